@@ -1,0 +1,10 @@
+namespace SELTAVEL
+{
+    /// <summary>
+    /// Exposes the object's identifier.
+    /// </summary>
+    public interface IIdentifiable
+    {
+        ID Get_ID();
+    }
+}

@@ -1,0 +1,13 @@
+using MHUtils;
+using UnityEngine;
+
+namespace SELTAVEL
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class OpenBugReportViewer : MonoBehaviour
+	{
+		
+	}
+}

@@ -1,0 +1,12 @@
+namespace SELTAVEL.PortfolioApp
+{
+    /// <summary>
+    /// Holds no state yet.
+    /// </summary>
+    public class TabItemView
+    {
+        public TabItemView()
+        {
+        }
+    }
+}

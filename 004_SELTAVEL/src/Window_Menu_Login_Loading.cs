@@ -1,0 +1,16 @@
+using MHUtils;
+using UnityEngine;
+
+namespace SELTAVEL
+{
+    /// <summary>
+    /// Shown while a login is pending; the login flow closes it through Do_StopLoading.
+    /// </summary>
+    public class Window_Menu_Login_Loading : MHUtils.Window
+    {
+        public void Do_StopLoading()
+        {
+            do_Close();
+        }
+    }
+}
