@@ -1,0 +1,215 @@
+// Stand-in for what the engine's scene and prefab files and its serializer do to a component's serialized fields
+// (public fields and [SerializeField] ones, not [NonSerialized] nor [HideInInspector]):
+// - Do_Fill, when a component is created, since there are no scene files: a null list or array becomes empty, a null
+//   string "", a null [Serializable] class a new instance; a null field of a Component type gets a child object named
+//   after the field with that component (or the nearest ancestor's component of that type), a GameObject field an
+//   empty child, a ScriptableObject type its JSON asset (Assets/<Type>.json in a part's folder) or a blank instance,
+//   any other engine asset type (Sprite, Texture2D, AudioClip, Material...) a blank placeholder.
+// - CloneTree, for Instantiate: a deep copy of the object tree, serialized values copied and references inside the
+//   copied tree pointing into the copy.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class SerializedFields
+    {
+        const int MaxFillDepth = 6;
+        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+
+        internal static FieldInfo[] get_fields(Type type)
+        {
+            if (fieldCache.TryGetValue(type, out FieldInfo[] found)) return found;
+            List<FieldInfo> fields = new List<FieldInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                        fields.Add(f);
+            return fieldCache[type] = fields.ToArray();
+        }
+
+        static bool is_serializable_class(Type t) => t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t)
+            && t != typeof(string) && !t.IsArray && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
+
+        static int fill_depth(Transform t) { int d = 0; for (; t != null; t = t.parent) d++; return d; }
+
+        /// <summary> Fills the component's null serialized fields as a scene would. </summary>
+        public static void Do_Fill(Component component)
+        {
+            foreach (FieldInfo f in get_fields(component.GetType()))
+            {
+                if (f.GetValue(component) is object v && !(v is Object o && o == null)) continue;
+                if (f.IsDefined(typeof(HideInInspector), false)) continue;
+                object value = blank_value(f.FieldType, 0) ?? reference_value(component, f);
+                if (value != null) f.SetValue(component, value);
+            }
+        }
+
+        static object reference_value(Component owner, FieldInfo f)
+        {
+            Type t = f.FieldType;
+            if (t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract))
+            {
+                if (fill_depth(owner.transform) > MaxFillDepth) return null;
+                if (t != typeof(GameObject))
+                    for (Transform a = owner.transform.parent; a != null; a = a.parent)
+                        if (a.gameObject.GetComponent(t) is Component c && !(c is Transform)) return c;
+                GameObject child = new GameObject(f.Name);
+                child.transform.SetParent(owner.transform, false);
+                if (t == typeof(GameObject)) return child;
+                return child.AddComponent(t);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) return Do_LoadAsset(t, t.Name) ?? ScriptableObject.CreateInstance(t);
+            if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+            return null;
+        }
+
+        /// <summary> The value the serializer gives a missing string, list, array or plain serializable class. </summary>
+        static object blank_value(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (!is_serializable_class(t) || depth > 6 || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+            object instance = Activator.CreateInstance(t, true);
+            foreach (FieldInfo f in get_fields(t))
+                if (f.GetValue(instance) == null && blank_value(f.FieldType, depth + 1) is object v) f.SetValue(instance, v);
+            return instance;
+        }
+
+        /// <summary> Loads a ScriptableObject of the type from the JSON asset of that name in a part's Assets folder, or null. </summary>
+        public static ScriptableObject Do_LoadAsset(Type type, string key)
+        {
+            string file = Do_FindAssetFile(key + ".json");
+            if (file == null) return null;
+            ScriptableObject asset = ScriptableObject.CreateInstance(type);
+            JsonConvert.PopulateObject(File.ReadAllText(file), asset, new JsonSerializerSettings { ContractResolver = new SerializedFieldsResolver() });
+            asset.name = key;
+            return asset;
+        }
+
+        /// <summary> Finds a file by its path relative to a part's Assets folder. </summary>
+        public static string Do_FindAssetFile(string relativePath)
+        {
+            foreach (string assets in Directory.GetDirectories(Application.projectRoot, "Assets"))
+                if (File.Exists(Path.Combine(assets, relativePath))) return Path.Combine(assets, relativePath);
+            foreach (string part in Directory.GetDirectories(Application.projectRoot))
+            {
+                string path = Path.Combine(part, "Assets", relativePath);
+                if (File.Exists(path)) return path;
+            }
+            return null;
+        }
+
+        /// <summary> Reads and writes the serialized fields, as the engine's serializer does. </summary>
+        public class SerializedFieldsResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => get_fields(objectType).Cast<MemberInfo>().ToList();
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+
+        internal static ScriptableObject Clone(ScriptableObject original)
+        {
+            ScriptableObject copy = ScriptableObject.CreateInstance(original.GetType());
+            copy_fields(original, copy, new Dictionary<Object, Object>(), 0);
+            copy.name = original.name + "(Clone)";
+            return copy;
+        }
+
+        internal static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        {
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject copy = clone_objects(source, map);
+            copy.name = source.name + "(Clone)";
+            foreach (var pair in map.ToList())
+                if (pair.Key is Component c && !(c is Transform)) copy_fields(c, pair.Value, map, 0);
+            if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
+            if (position.HasValue) copy.transform.position = position.Value;
+            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+            foreach (var pair in map.ToList())
+                if (pair.Value is Behaviour b) EngineLoop.on_component_added(b);
+            return copy;
+        }
+
+        static GameObject clone_objects(GameObject source, Dictionary<Object, Object> map)
+        {
+            GameObject copy = new GameObject(source.name);
+            if (source.transform is RectTransform sr)
+            {
+                copy.ensure_rect_transform();
+                RectTransform cr = (RectTransform)copy.transform;
+                cr.anchorMin = sr.anchorMin; cr.anchorMax = sr.anchorMax; cr.pivot = sr.pivot; cr.sizeDelta = sr.sizeDelta;
+            }
+            copy.transform.localPosition = source.transform.localPosition;
+            copy.transform.localRotation = source.transform.localRotation;
+            copy.transform.localScale = source.transform.localScale;
+            copy.tag = source.tag; copy.layer = source.layer;
+            if (!source.activeSelf) copy.SetActive(false);
+            map[source] = copy;
+            map[source.transform] = copy.transform;
+            foreach (Component c in source.components)
+            {
+                if (c is Transform || c == null) continue;
+                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour b) ((Behaviour)cc).set_enabled_silent(b.enabled);
+                copy.attach(cc);
+                map[c] = cc;
+            }
+            foreach (Transform child in source.transform)
+                clone_objects(child.gameObject, map).transform.SetParent(copy.transform, false);
+            return copy;
+        }
+
+        static void copy_fields(object from, object to, Dictionary<Object, Object> map, int depth)
+        {
+            foreach (FieldInfo f in get_fields(from.GetType()))
+                f.SetValue(to, copy_value(f.GetValue(from), map, depth));
+        }
+
+        static object copy_value(object value, Dictionary<Object, Object> map, int depth)
+        {
+            switch (value)
+            {
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out Object mapped) ? mapped : o;
+                case string _: return value;
+                case Array a:
+                    Array arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) arr.SetValue(copy_value(a.GetValue(i), map, depth), i);
+                    return arr;
+                case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+                    IList l = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (object item in list) l.Add(copy_value(item, map, depth));
+                    return l;
+            }
+            Type t = value.GetType();
+            if (t.IsValueType || depth > 10 || !is_serializable_class(t)) return value;
+            object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            copy_fields(value, copy, map, depth + 1);
+            return copy;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = type.Name;
+            return so;
+        }
+    }
+}
