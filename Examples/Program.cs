@@ -1,17 +1,24 @@
 using System;
 using System.IO;
 
-/// <summary> One short example per library part: dotnet run --project Examples -- PART [ARGS]. </summary>
+/// <summary> One short example per library part: dotnet run --project Examples -- EXAMPLE [ARGS]. </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
-        string part = args.Length > 0 ? args[0] : "";
-        switch (part)
+        string example = args.Length > 0 ? args[0] : "";
+        switch (example)
         {
             case "openfile": return Example_OpenFile(args.Length > 1 ? args[1] : "");
+            case "audio": return Examples.AudioExample.Run();
+            case "pathfinding": return Examples.PathFindingExample.Run();
+            case "windows": return Examples.WindowsExample.Run();
+            case "ui": return Examples.UIExample.Run();
+            case "recycler": return Examples.RecyclerExample.Run();
+            case "eventstack": return Examples.EventStackExample.Run();
+            case "dinos": return Examples.DinosExample.Run();
             default:
-                Console.WriteLine("usage: dotnet run --project Examples -- openfile FILE");
+                Console.WriteLine("usage: dotnet run --project Examples -- openfile FILE | audio | pathfinding | windows | ui | recycler | eventstack | dinos");
                 return 1;
         }
     }

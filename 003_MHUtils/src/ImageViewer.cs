@@ -160,7 +160,7 @@ namespace MHUtils
         protected Vector2 get_ResetPosition()
         {
             Vector2 anchoredPosition = imageRectT.anchoredPosition;
-            Vector2 imageSize = this.imageSize * scale;
+            Vector2 imageSize = this.imageSize * Mathf.Max(scale, 1f);
             Vector2 pivot = imageRectT.pivot;
 
             if (imageSize.x <= frameSize.x - (edgePadding * 2f))

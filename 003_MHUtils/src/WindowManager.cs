@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Coroutines;
 using System.Linq;
 using System;
 using UnityEngine.Events;
@@ -366,7 +365,7 @@ namespace MHUtils
 
         public async void Do_CloseAll()
         {
-            if (windows.Count == 0)
+            if (this.windows.Count == 0)
             {
                 return;
             }

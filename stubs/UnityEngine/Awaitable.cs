@@ -87,7 +87,7 @@ namespace UnityEngine
         }
     }
 
-    [AsyncMethodBuilder(typeof(Awaitable<>.AwaitableAsyncMethodBuilder))]
+    [AsyncMethodBuilder(typeof(AwaitableAsyncMethodBuilder<>))]
     public class Awaitable<T> : Awaitable
     {
         internal T result;
@@ -104,10 +104,13 @@ namespace UnityEngine
             public void UnsafeOnCompleted(Action continuation) => awaitable.on_completed(continuation);
         }
 
-        public new struct AwaitableAsyncMethodBuilder
-        {
+    }
+
+    /// <summary> The builder of async Awaitable&lt;T&gt; methods (a generic builder may not be nested in a generic type). </summary>
+    public struct AwaitableAsyncMethodBuilder<T>
+    {
             Awaitable<T> task;
-            public static AwaitableAsyncMethodBuilder Create() => new AwaitableAsyncMethodBuilder { task = new Awaitable<T>() };
+            public static AwaitableAsyncMethodBuilder<T> Create() => new AwaitableAsyncMethodBuilder<T> { task = new Awaitable<T>() };
             public Awaitable<T> Task => task;
             public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine
             {
@@ -130,5 +133,4 @@ namespace UnityEngine
                 awaiter.UnsafeOnCompleted(machine.MoveNext);
             }
         }
-    }
 }

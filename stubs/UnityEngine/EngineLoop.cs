@@ -82,6 +82,7 @@ namespace UnityEngine
             foreach (GameObject go in GameObject.all.ToList()) if (go != null && go.transform.parent == null) Do_DestroyNow(go);
             destroyQueue.Clear(); timers.Clear(); nextFrame.Clear(); pendingSceneLoad = null;
             while (context.posted.TryDequeue(out _)) { }
+            Input.Do_Reset();
         }
 
         internal static void Do_OnNextFrame(Action action) => nextFrame.Add(action);

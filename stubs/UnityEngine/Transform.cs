@@ -109,8 +109,20 @@ namespace UnityEngine
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+        public Vector2 anchoredPosition { get => (Vector2)localPosition - anchor_reference; set => localPosition = new Vector3(value.x + anchor_reference.x, value.y + anchor_reference.y, localPosition.z); }
+        public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); } }
+        /// <summary> The point of the parent's rect that anchoredPosition is measured from (the anchors, split by the pivot). </summary>
+        Vector2 anchor_reference => parent is RectTransform p ? p.rect.position + p.rect.size * (anchorMin + (anchorMax - anchorMin) * pivot) : Vector2.zero;
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
+            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += new Vector2(d.x * (1f - pivot.x), d.y * (1f - pivot.y)); }
+        }
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + new Vector2(sizeDelta.x * (1f - pivot.x), sizeDelta.y * (1f - pivot.y));
+            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += new Vector2(d.x * pivot.x, d.y * pivot.y); }
+        }
 
         Vector2 parent_size => parent is RectTransform p ? p.rect.size : Vector2.zero;
         public Rect rect

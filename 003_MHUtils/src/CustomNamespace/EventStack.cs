@@ -108,6 +108,7 @@ namespace CustomNamespace
             MHEvent[] eventsToSend = events.savedEvents.ToArray();
 
             WWWForm form = new WWWForm();
+            form.AddField("events", Newtonsoft.Json.JsonConvert.SerializeObject(eventsToSend));
 
             using (UnityWebRequest request = UnityWebRequest.Post("https://events.analytics.example/event", form))
             {

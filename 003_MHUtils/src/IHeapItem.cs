@@ -1,6 +1,6 @@
 using System;
 
-namespace SELTAVEL
+namespace MHUtils
 {
 	/// <summary>
 	/// Stores the item's current slot in the heap so it can be found without searching.

@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using NaughtyAttributes;
 
-namespace SELTAVEL
+namespace MHUtils
 {
-    public class SingletonMonoBehaviour<T> : MonoBehaviour where T : Component
+    public class Singleton<T> : MonoBehaviour where T : Component
     {
         private static readonly object Lock = new object();
         private static T instance;
@@ -51,7 +51,7 @@ namespace SELTAVEL
                         // An instance that is disabled or of the wrong type can still carry the
                         // autoCreateInstance setting; when no such instance is found, a new object
                         // is always created.
-                        var singletonInstance = FindFirstObjectByType<SingletonMonoBehaviour<T>>();
+                        var singletonInstance = FindFirstObjectByType<Singleton<T>>();
                         if (singletonInstance != null && !singletonInstance.autoCreateInstance)
                         {
                             Debug.LogWarning($"[SingletonMonoBehaviour] An instance of {typeof(T).Name} is needed but none exists in the scene and auto-creation is disabled.");
@@ -131,7 +131,7 @@ namespace SELTAVEL
         /// <summary>
         /// Called when the script instance is being destroyed.
         /// </summary>
-        protected void OnDestroy()
+        protected virtual void OnDestroy()
         {
             // Only the registered instance clears the singleton; a duplicate being destroyed
             // leaves it alone.

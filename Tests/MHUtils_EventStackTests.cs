@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using CustomNamespace;
+using MHUtils;
+using MHUtils.MHE;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using WebStandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// 003 job 6: the event stack keeps events on disk and posts them in a batch to the web stand-in, reached through
+    /// ENGINE_WEB_SERVER; a refused batch stays on disk and goes on the next try.
+    /// </summary>
+    public class MHUtils_EventStackTests : EngineTest, IDisposable
+    {
+        readonly WebServer server = WebServer.Start(port: 0);
+
+        public MHUtils_EventStackTests()
+        {
+            Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", server.url);
+            SceneManager.Do_RegisterScene("EventStackTest", () => { });
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Dispose();
+            Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", null);
+            Dispose();
+        }
+
+        static int get_SavedCount()
+        {
+            SavedEvents saved = new SavedEvents();
+            SaveManager.Do_Load("eventstack", ref saved);
+            return saved.savedEvents.Count;
+        }
+
+        [Fact]
+        public void Events_posted_in_a_batch_reach_the_server()
+        {
+            EventStack.Do_AddEvent("QuestFinished", "quest", new[] { new EventValue("quest", 7) });
+            EventStack.Do_AddEvent("HorseSold", "horse", new[] { new EventValue("price", 1200), new EventValue("days", 3) });
+            Assert.Equal(2, get_SavedCount());
+
+            SceneManager.LoadScene("EventStackTest");
+            EngineLoop.Do_RunSeconds(59f);
+            Assert.Equal(0, server.postCount);
+            EngineLoop.Do_RunSeconds(2f);
+
+            Assert.Equal(1, server.postCount);
+            var events = server.Get_Events().Select(e => Newtonsoft.Json.Linq.JObject.Parse(e)).ToList();
+            Assert.Equal(new[] { "QuestFinished", "HorseSold" }, events.Select(e => (string)e["Type"]));
+            Assert.Equal("1200", (string)events[1]["Values"][0]["Value"]);
+            Assert.Equal(0, get_SavedCount());
+        }
+
+        [Fact]
+        public void Refused_events_stay_on_disk_and_go_on_the_next_try()
+        {
+            server.refuseEvents = true;
+            EventStack.Do_AddEvent("LoggedIn", "login", Enumerable.Empty<EventValue>());
+            SceneManager.LoadScene("EventStackTest");
+            EngineLoop.Do_RunSeconds(61f);
+
+            Assert.Equal(1, server.postCount);
+            Assert.Empty(server.Get_Events());
+            Assert.Equal(1, get_SavedCount());
+
+            server.refuseEvents = false;
+            EventStack.Do_AddEvent("PushLogs", "push", Enumerable.Empty<EventValue>());
+            EngineLoop.Do_RunSeconds(60f);
+
+            Assert.Equal(2, server.postCount);
+            Assert.Equal(new[] { "LoggedIn", "PushLogs" }, server.Get_Events().Select(e => (string)Newtonsoft.Json.Linq.JObject.Parse(e)["Type"]));
+            Assert.Equal(0, get_SavedCount());
+        }
+
+        [Fact]
+        public void Code_hosts_go_to_the_stand_in_and_files_are_read()
+        {
+            string www = System.IO.Path.Combine(dataPath, "www");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(www, "stable-success"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(www, "stable-success", "LatestVersion.txt"), "1.2.3");
+            using WebServer files = WebServer.Start(port: 0, folder: www);
+            Environment.SetEnvironmentVariable("ENGINE_WEB_HOSTS", "downloads.studio.example=" + files.url);
+            try
+            {
+                UnityWebRequest version = UnityWebRequest.Get("https://downloads.studio.example/stable-success/LatestVersion.txt");
+                Awaitable awaited = do_Await(version);
+                Assert.True(EngineLoop.Do_RunUntil(() => awaited.IsCompleted, 8));
+                Assert.Equal(UnityWebRequest.Result.Success, version.result);
+                Assert.Equal("1.2.3", version.downloadHandler.text);
+
+                UnityWebRequest missing = UnityWebRequest.Get("https://downloads.studio.example/none.txt");
+                missing.SendWebRequest();
+                Assert.True(EngineLoop.Do_RunUntil(() => missing.isDone, 8));
+                Assert.Equal(404, missing.responseCode);
+                Assert.Equal(UnityWebRequest.Result.ProtocolError, missing.result);
+            }
+            finally { Environment.SetEnvironmentVariable("ENGINE_WEB_HOSTS", null); }
+
+            string file = System.IO.Path.Combine(dataPath, "hello.txt");
+            System.IO.File.WriteAllText(file, "hello");
+            UnityWebRequest local = UnityWebRequest.Get("file://" + file);
+            local.SendWebRequest();
+            Assert.True(EngineLoop.Do_RunUntil(() => local.isDone, 4));
+            Assert.Equal("hello", local.downloadHandler.text);
+
+            Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", null);
+            UnityWebRequest unset = UnityWebRequest.Get("https://downloads.studio.example/stable-success/LatestVersion.txt");
+            unset.SendWebRequest();
+            Assert.True(EngineLoop.Do_RunUntil(() => unset.isDone, 4));
+            Assert.Equal(UnityWebRequest.Result.ConnectionError, unset.result);
+        }
+
+        static async Awaitable do_Await(UnityWebRequest request)
+        {
+            await request.SendWebRequest();
+        }
+    }
+}
