@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The program's start, as the engine would start the game: registers the scenes, loads the first one and runs the
-/// engine loop on typed commands, one a line: wait SECONDS, screen, quit.
+/// engine loop on typed commands, one a line: wait SECONDS, click NAME, type NAME TEXT, key KEYCODE, screen, quit.
 /// </summary>
 public static class Program
 {
@@ -23,6 +23,9 @@ public static class Program
             switch (words[0])
             {
                 case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
+                case "click": Do_WithObject(words, go => UnityEngine.EventSystems.EventSystem.Do_Click(go)); break;
+                case "type": Do_Type(words.Length > 1 ? words[1] : ""); break;
+                case "key": Input.Do_PressKey(Enum.Parse<KeyCode>(words.Length > 1 ? words[1] : "None", true)); EngineLoop.Do_Frame(); break;
                 case "screen": Do_PrintScreen(); break;
                 case "quit": Application.Quit(); break;
                 default: Console.WriteLine($"[Player] unknown command: {words[0]}"); break;
@@ -32,7 +35,30 @@ public static class Program
         return 0;
     }
 
-    /// <summary> Prints the active objects as a tree: the renderer's stand-in. </summary>
+    /// <summary> Runs the action on the active object of that name, then one frame. </summary>
+    static void Do_WithObject(string[] words, Action<GameObject> action)
+    {
+        string name = words.Length > 1 ? words[1].Trim() : "";
+        GameObject go = GameObject.Find(name);
+        if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return; }
+        action(go);
+        EngineLoop.Do_Frame();
+    }
+
+    /// <summary> type NAME TEXT: selects the named input field and sets its text, as typing would. </summary>
+    static void Do_Type(string rest)
+    {
+        string[] parts = rest.Split(' ', 2);
+        Do_WithObject(parts, go =>
+        {
+            TMPro.TMP_InputField field = go.GetComponent<TMPro.TMP_InputField>();
+            if (field == null) { Console.WriteLine($"[Player] {go.name} has no input field"); return; }
+            field.Select();
+            field.text = parts.Length > 1 ? parts[1] : "";
+        });
+    }
+
+    /// <summary> Prints the active objects as a tree with their texts: the renderer's stand-in. </summary>
     static void Do_PrintScreen()
     {
         foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.activeInHierarchy))
@@ -41,7 +67,8 @@ public static class Program
 
     static void Do_PrintObject(Transform t, int depth)
     {
-        Console.WriteLine(new string(' ', depth * 2) + t.name);
+        TMPro.TMP_Text text = t.GetComponent<TMPro.TMP_Text>();
+        Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null && text.text != "" ? $": \"{text.text}\"" : ""));
         foreach (Transform child in t) if (child.gameObject.activeSelf) Do_PrintObject(child, depth + 1);
     }
 }

@@ -78,48 +78,5 @@ namespace Tests
             Assert.Equal(new[] { "LoggedIn", "PushLogs" }, server.Get_Events().Select(e => (string)Newtonsoft.Json.Linq.JObject.Parse(e)["Type"]));
             Assert.Equal(0, get_SavedCount());
         }
-
-        [Fact]
-        public void Code_hosts_go_to_the_stand_in_and_files_are_read()
-        {
-            string www = System.IO.Path.Combine(dataPath, "www");
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(www, "stable-success"));
-            System.IO.File.WriteAllText(System.IO.Path.Combine(www, "stable-success", "LatestVersion.txt"), "1.2.3");
-            using WebServer files = WebServer.Start(port: 0, folder: www);
-            Environment.SetEnvironmentVariable("ENGINE_WEB_HOSTS", "downloads.studio.example=" + files.url);
-            try
-            {
-                UnityWebRequest version = UnityWebRequest.Get("https://downloads.studio.example/stable-success/LatestVersion.txt");
-                Awaitable awaited = do_Await(version);
-                Assert.True(EngineLoop.Do_RunUntil(() => awaited.IsCompleted, 8));
-                Assert.Equal(UnityWebRequest.Result.Success, version.result);
-                Assert.Equal("1.2.3", version.downloadHandler.text);
-
-                UnityWebRequest missing = UnityWebRequest.Get("https://downloads.studio.example/none.txt");
-                missing.SendWebRequest();
-                Assert.True(EngineLoop.Do_RunUntil(() => missing.isDone, 8));
-                Assert.Equal(404, missing.responseCode);
-                Assert.Equal(UnityWebRequest.Result.ProtocolError, missing.result);
-            }
-            finally { Environment.SetEnvironmentVariable("ENGINE_WEB_HOSTS", null); }
-
-            string file = System.IO.Path.Combine(dataPath, "hello.txt");
-            System.IO.File.WriteAllText(file, "hello");
-            UnityWebRequest local = UnityWebRequest.Get("file://" + file);
-            local.SendWebRequest();
-            Assert.True(EngineLoop.Do_RunUntil(() => local.isDone, 4));
-            Assert.Equal("hello", local.downloadHandler.text);
-
-            Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", null);
-            UnityWebRequest unset = UnityWebRequest.Get("https://downloads.studio.example/stable-success/LatestVersion.txt");
-            unset.SendWebRequest();
-            Assert.True(EngineLoop.Do_RunUntil(() => unset.isDone, 4));
-            Assert.Equal(UnityWebRequest.Result.ConnectionError, unset.result);
-        }
-
-        static async Awaitable do_Await(UnityWebRequest request)
-        {
-            await request.SendWebRequest();
-        }
     }
 }

@@ -236,7 +236,7 @@ namespace SELTAVEL
                     do_Zoom(0);
                 },
                 speed,
-                reachedTransformCallback: reachedTransformCallback));
+                onComplete: reachedTransformCallback));
         }
 
         /// <summary>

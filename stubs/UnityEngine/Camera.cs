@@ -16,6 +16,7 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public Color backgroundColor { get; set; }
         public float depth { get; set; }
+        public RenderTexture targetTexture { get; set; }
         public int pixelWidth { get; set; } = 1920;
         public int pixelHeight { get; set; } = 1080;
         public float aspect => (float)pixelWidth / pixelHeight;
