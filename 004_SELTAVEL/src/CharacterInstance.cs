@@ -101,7 +101,7 @@ namespace SELTAVEL
         /// A press or the timeout makes it leave unless autoLeaveAfterDialogue is false, which only
         /// affects the press path.
         /// </summary>
-        public void Do_DialogueRoutine(Dialogue dialogue, ExclemationState importance, Action completeCallback, Action<DialogueOption> optionCallback = null,
+        public void Do_DialogueRoutine(Dialogue dialogue, ExclemationState importance, Action completeCallback = null, Action<DialogueOption> optionCallback = null,
             Action timeOutCallback = null, GameTime returnTime = null, bool autoLeaveAfterDialogue = true)
         {
             // A missing or non-positive return time falls back to 19:00 game time.
@@ -187,7 +187,7 @@ namespace SELTAVEL
         /// occupyCharacterSlot reserves a slot whose path leads to it. Otherwise the character only
         /// uses the entrance path. The first point is a snap position, not a step.
         /// </summary>
-        public void Do_Spawn(bool occupyCharacterSlot, System.Action onComplete)
+        public void Do_Spawn(bool occupyCharacterSlot, System.Action onComplete = null)
         {
             isLeaving = false;
             IEnumerable<Vector2Int> path;
@@ -212,7 +212,7 @@ namespace SELTAVEL
         {
             Do_Despawn(null, null);
         }
-        public virtual void Do_Despawn(Action onExitReached, Action onDespawning)
+        public virtual void Do_Despawn(Action onExitReached, Action onDespawning = null)
         {
             isLeaving = true;
             // The slot is released at once, not on arrival, so a new character can claim it while

@@ -186,7 +186,7 @@ namespace SELTAVEL
         /// <summary>
         /// Rotates to face the character toward a position in world space
         /// </summary>
-        public float Do_Turn(Vector3 lookAt, Action onComplete)
+        public float Do_Turn(Vector3 lookAt, Action onComplete = null)
         {
             // LookAt sets the final rotation instantly so the target yaw can be read. The routine
             // then animates back from startAngle.

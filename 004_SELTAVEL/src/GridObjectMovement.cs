@@ -1,3 +1,4 @@
+using MHUtils;
 using UnityEngine;
 
 namespace SELTAVEL

@@ -77,7 +77,7 @@ namespace SELTAVEL
 
             // Camera work
             checkCameraPosition = false;
-            CameraControls.Instance.Do_LookAtTransform(activeHorse.transform, 0.9f, arrive: () =>
+            CameraControls.Instance.Do_LookAtTransform(activeHorse.transform, 0.9f, reachedTransformCallback: () =>
             {
                 checkCameraPosition = true;
                 cameraStartPosition = CameraControls.Instance.Get_CameraPosition();

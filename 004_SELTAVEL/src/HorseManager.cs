@@ -262,7 +262,7 @@ namespace SELTAVEL {
 		/// The price is fixed when placement starts, e.g. 900 with a 1.2 event multiplier gives
 		/// 1080. Nothing is committed until the horse is placed.
 		/// </summary>
-		public void Do_BuyHorse(HorseData_Available dataAvailable, System.Action<Instance_Horse> onPlaced, System.Action onCancelled) {
+		public void Do_BuyHorse(HorseData_Available dataAvailable, System.Action<Instance_Horse> onPlaced = null, System.Action onCancelled = null) {
 			int day = TimeManager.Instance.CurrentDay;
 			HorseData_Stabled dataStabled = new HorseData_Stabled(dataAvailable, day, HorseCareProfile.Get_PersonalCareProfile());
 			float demandMultiplier = EventManager.Instance.Get_ActiveEventMultiplier(EventType.PriceChange_Horses);
@@ -277,7 +277,7 @@ namespace SELTAVEL {
 				// destroyed here.
 				if (!FinanceManager.Instance.Do_SubtractMoney(price, FinancialHistoryType.Exp_BuyHorse)) {
 					Window_Popup.Show(new LocString("Localization", "[NOMONEY]"), false);
-					onCancelled();
+					onCancelled?.Invoke();
 					return;
 				}
 

@@ -57,7 +57,7 @@ namespace SELTAVEL {
 			cancelButton.gameObject.SetActive(!forceToPlace);
 			do_Start(horse, onCancel, onBuy);
 		}
-		public void Do_MoveHorseToBox(Instance_Horse horse, System.Action onCancel, System.Action onPlace) {
+		public void Do_MoveHorseToBox(Instance_Horse horse, System.Action onCancel = null, System.Action onPlace = null) {
 			on_Cancel();
 			placeType = typeof(HorseArea_Stable);
 			stableText.SetActive(true);

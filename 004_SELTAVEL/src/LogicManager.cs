@@ -69,7 +69,7 @@ namespace SELTAVEL
             return false;
         }
 
-        public bool Get_SavedFlag(string key, bool defaultValue)
+        public bool Get_SavedFlag(string key, bool defaultValue = false)
         {
             // Search data
             foreach (SaveFlag saveFlag in savedFlags)
@@ -112,7 +112,7 @@ namespace SELTAVEL
             return true;
         }
 
-        public bool Do_SaveFlag(string key, bool flag)
+        public bool Do_SaveFlag(string key, bool flag = true)
         {
             // Search data
             foreach (SaveFlag saveFlag in savedFlags)

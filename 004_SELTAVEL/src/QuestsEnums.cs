@@ -152,6 +152,7 @@ namespace SELTAVEL
         Service_Delivery_Speed,
         Service_Delivery_Discount,
         Tiles_Advanced,
-        SocialMedia
+        SocialMedia,
+        None = NONE
     }
 }

@@ -59,6 +59,7 @@ namespace SELTAVEL
     public enum FinancialHistoryType
     {
         NONE,
+        None = NONE,
         CHEAT,
         Exp_Rec_Wage,
         Exp_Firing,
@@ -204,7 +205,9 @@ namespace SELTAVEL
         Satisfied,
         NeedsAttention,
         Overdue,
-        Neglected
+        Neglected,
+        None = NONE,
+        Null = NONE
     }
 
     /// <summary>
@@ -229,7 +232,8 @@ namespace SELTAVEL
     public enum HorseType
     {
         Personal,
-        Pension
+        Pension,
+        EQ = Personal
     }
 
     public enum HorseState

@@ -17,6 +17,11 @@ namespace SELTAVEL
         private SavableInt level = new SavableInt("level");
         private SavableString saveDate = new SavableString("savedate");
 
+        // -KeyPoint- Properties
+        public int Day => day.value;
+        public int Level => level.value;
+        public string SaveDate => saveDate.value;
+
 
         // -KeyPoint- Constructors
         public SaveFileInfo() { }

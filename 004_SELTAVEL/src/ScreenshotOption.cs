@@ -9,6 +9,9 @@ namespace SELTAVEL
     /// </summary>
     public class ScreenshotOption
     {
+        /// <summary> Weights for the kinds of view, passed as the weight. </summary>
+        public static class Type { public const int Spacious = 1; }
+
         public int weight;
         public GridBuilding building;
         public Vector3 position;

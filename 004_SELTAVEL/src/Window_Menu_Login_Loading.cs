@@ -6,7 +6,7 @@ namespace SELTAVEL
     /// <summary>
     /// Shown while a login is pending; the login flow closes it through Do_StopLoading.
     /// </summary>
-    public class Window_Menu_Login_Loading : MHUtils.Window
+    public class Window_Menu_Login_Loading : Window
     {
         public void Do_StopLoading()
         {

@@ -10,7 +10,7 @@ namespace SELTAVEL
     /// <summary>
     /// Username and password entry; submits both to the login handler's callback.
     /// </summary>
-    public class Window_Menu_Login_PasswordFlow : MHUtils.Window
+    public class Window_Menu_Login_PasswordFlow : Window
     {
         [UnityEngine.Header("Login Password Flow")]
         [UnityEngine.SerializeField]

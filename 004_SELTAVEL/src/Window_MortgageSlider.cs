@@ -79,7 +79,7 @@ namespace SELTAVEL
         public void Do_SetWindow(
             int amount,
             Action<int>onMortgageValueSelected,
-            Action onCancelled
+            Action onCancelled = null
             )
         {
             this.amount = amount;
