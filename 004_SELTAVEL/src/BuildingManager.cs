@@ -287,7 +287,7 @@ namespace SELTAVEL
 				var callback = false;
 				Singleton<CameraControls>.Instance.Do_LookAtTransform(building.Movement.Get_MiddlePoint(), 0.5f, 0.7f,
 					MHUtils.EaseType.Quadratic, MHUtils.CalculateType.Multiple,
-					onComplete: () => { callback = true; });
+					reachedTransformCallback: () => { callback = true; });
 
 				while (!callback)
 					await Awaitable.NextFrameAsync();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DataCraft;
 using UnityEngine;
 
 namespace SELTAVEL

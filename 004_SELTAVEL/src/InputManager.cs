@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DataCraft;
 using MHUtils;
 using UnityEngine;
 using UnityEngine.EventSystems;

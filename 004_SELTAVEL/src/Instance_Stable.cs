@@ -1,5 +1,4 @@
 using System;
-using DataCraft;
 using UnityEngine;
 
 namespace SELTAVEL {

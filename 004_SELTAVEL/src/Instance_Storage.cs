@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataCraft;
 using TMPro;
 using UnityEngine.UI;
 using MHUtils;

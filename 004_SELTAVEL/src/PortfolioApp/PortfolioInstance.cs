@@ -1,0 +1,22 @@
+using Telrevia.DataCraft.NodeModels;
+using Telrevia.Unity.Auth;
+using UnityEngine;
+
+namespace SELTAVEL.PortfolioApp
+{
+    /// <summary>
+    /// The signed-in user as the portfolio sees it; set by the main menu after login and read through
+    /// SingletonMonoBehaviour&lt;PortfolioInstance&gt;.Instance.
+    /// </summary>
+    public class PortfolioInstance : MonoBehaviour
+    {
+        public LoginInfo LoginInfo { get; private set; }
+        public UserNode UserNode { get; private set; }
+
+        public void SetupInstance(LoginInfo loginInfo, UserNode userNode)
+        {
+            LoginInfo = loginInfo;
+            UserNode = userNode;
+        }
+    }
+}
