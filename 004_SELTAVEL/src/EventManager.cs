@@ -71,6 +71,19 @@ namespace SELTAVEL
 		}
 
 		/// <summary>
+		/// The multiplier of the price change event for that feed (hay or straw), otherwise 1.
+		/// </summary>
+		public float Get_ActiveEventMultiplier(StorageType type)
+		{
+			switch (type)
+			{
+				case StorageType.Hay: return Get_ActiveEventMultiplier(EventType.PriceChange_Hay);
+				case StorageType.Straw: return Get_ActiveEventMultiplier(EventType.PriceChange_Straw);
+				default: return 1f;
+			}
+		}
+
+		/// <summary>
 		/// Starts the event at once, replacing a running one.
 		/// </summary>
 		public void Test_PlayEvent(SaveEvent saveEvent)

@@ -1,4 +1,5 @@
 using System;
+using MHUtils;
 using UnityEngine;
 
 namespace SELTAVEL

@@ -64,6 +64,15 @@ namespace SELTAVEL {
         }
 
         /// <summary>
+        /// The form Quests builds its quests with: on_success, then on_done, run when the quest is
+        /// finished and triggerableQuestDone names the quest that follows.
+        /// </summary>
+        public Quest(string identifier, LocString title, Dialogue dialogue, QuestReward reward, Action on_success,
+            string triggerableQuestDone = null, Action on_done = null, params QuestObjective[] objectives)
+            : this(identifier, title, dialogue, reward, null, on_success + on_done, triggerableQuestDone, objectives) {
+        }
+
+        /// <summary>
         /// Hidden quests carry no name, dialogue or reward; the objectives array is stored as
         /// passed, not copied.
         /// </summary>
