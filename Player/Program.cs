@@ -11,8 +11,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        SceneManager.Do_RegisterScene("Empty", () => { });
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : "Empty");
+        using IDisposable standIns = GameScenes.Do_StartStandIns();
+        GameScenes.Do_Register();
+        SceneManager.LoadScene(args.Length > 0 ? args[0] : SELTAVEL.SceneLoader.menuScene);
         EngineLoop.Do_Frame();
         Console.WriteLine($"[Player] scene {SceneManager.GetActiveScene().name} started");
         string line;
@@ -49,7 +50,7 @@ public static class Program
     static void Do_Type(string rest)
     {
         string[] parts = rest.Split(' ', 2);
-        Do_WithObject(parts, go =>
+        Do_WithObject(new[] { "type", parts[0] }, go =>
         {
             TMPro.TMP_InputField field = go.GetComponent<TMPro.TMP_InputField>();
             if (field == null) { Console.WriteLine($"[Player] {go.name} has no input field"); return; }

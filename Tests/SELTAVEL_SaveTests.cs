@@ -1,166 +1,108 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
 using System.Linq;
-using MHUtils;
+using System.Text;
 using SELTAVEL;
+using Telrevia.DataCraft.Lib;
+using Telrevia.DataCraft.Unity.Api;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary> The save system: states written and read back, old saves, IDs and the new-game template. </summary>
+    /// <summary> The save system: a game's state written by the game manager and read back, older saves, the session's save. </summary>
     public class SELTAVEL_SaveTests : EngineTest
     {
-        /// <summary> Saved data as the game's data classes hold it: one of each savable field. </summary>
-        class Probe : ReadWriteSaveData
+        /// <summary> The game manager base, its load opened for the test. </summary>
+        public class SaveGame : GameManagerBase
         {
-            public SavableInt number = new SavableInt("number", 7);
-            public SavableString text = new SavableString("text", "none");
-            public SavableBool flag = new SavableBool("flag", true);
-            public SavableEnum<LetterStatus> status = new SavableEnum<LetterStatus>("status");
-            public SavableID id = new SavableID();
-            public SavablePercentage share = new SavablePercentage("share", 0.4f);
-            public SavableColor color = new SavableColor("color", new Color(0, 0, 0, 0));
-            public SavableList_Int ints = new SavableList_Int("ints");
-            public SavableList_String strings = new SavableList_String("strings", new List<string> { "start" });
-            public SavableList_Vector3Int history = new SavableList_Vector3Int("history");
-            public SavableArray_Int slots = new SavableArray_Int("slots", typeof(HorseCareType));
-
-            public override string Get_DataKey() => "probe";
+            public void Do_Load(SaveFile saveFile) => do_LoadSaveFile(saveFile, LoadType.Simulated);
         }
 
-        static SaveFile get_ThroughBytes(SaveFile saveFile) => SaveFile.Do_DeserializeFromBytes(SaveFile.Do_SerializeToBytes(saveFile));
-
-        [Fact]
-        public void A_state_written_and_read_back_gives_the_same_values()
+        static SaveGame do_LoadGame(SaveFile saveFile)
         {
-            Probe written = new Probe();
-            written.number.value = -12;
-            written.text.value = "Stal \"de Hoef\", 3";
-            written.flag.BoolValue = false;
-            written.status.EnumValue = LetterStatus.Read;
-            written.id.IdValue = new ID(42);
-            written.share.PointsValue = 136;
-            written.color.colorValue = new Color(0.25f, 0.5f, 1f, 1f);
-            written.ints.Do_AddValue(3);
-            written.ints.Do_AddValue(5);
-            written.strings.Do_AddValue("quest_two");
-            written.history.value.Add(new Vector3Int(4, -250, 2));
-            written.slots.Do_SetIDValue((int)HorseCareType.Water, new ID(9));
-
-            SaveFile saveFile = new SaveFile();
-            ReadWriteUtility.Do_WriteData(new[] { written, new Probe() }, saveFile);
-            ReadWriteUtility.Do_WriteData(new[] { new SaveFlag("met_postman", true) }, saveFile);
-            Assert.False(saveFile.Get_IsEmpty());
-
-            SaveFile loaded = get_ThroughBytes(saveFile);
-            List<Probe> probes = ReadWriteUtility.Do_ReadData<Probe>("probe", loaded).ToList();
-            Assert.Equal(2, probes.Count);
-            Probe read = probes[0];
-            Assert.Equal(-12, read.number.value);
-            Assert.Equal("Stal \"de Hoef\", 3", read.text.value);
-            Assert.False(read.flag.BoolValue);
-            Assert.Equal(LetterStatus.Read, read.status.EnumValue);
-            Assert.Equal(42, read.id.IdValue.Get_IntValue());
-            Assert.Equal(136, read.share.Percentage.PointsValue);
-            Assert.Equal(0.136f, read.share.PercentageValue, 4);
-            Assert.Equal(new Color(0.25f, 0.5f, 1f, 1f), read.color.colorValue);
-            Assert.False(read.color.isNull);
-            Assert.Equal(new List<int> { 3, 5 }, read.ints.value);
-            Assert.Equal(new List<string> { "start", "quest_two" }, read.strings.value);
-            Assert.Equal(new[] { new Vector3Int(4, -250, 2) }, read.history.value);
-            Assert.Equal(9, read.slots.Get_Value(HorseCareType.Water));
-            Assert.True(read.slots.Get_BoolValue(HorseCareType.Water));
-            Assert.False(read.slots.Get_BoolValue(HorseCareType.Brush));
-            Assert.Equal(7, probes[1].number.value);
-            Assert.True(probes[1].color.isNull);
-
-            SaveFlag flag = ReadWriteUtility.Do_ReadData<SaveFlag>(SaveFlag.dataKey, loaded).Single();
-            Assert.Equal("met_postman", flag.Key);
-            Assert.True(flag.Flag);
+            EngineLoop.Do_Reset();
+            SaveGame game = new GameObject("game").AddComponent<SaveGame>();
+            game.Do_Load(saveFile);
+            return game;
         }
 
+        /// <summary> The save as JSON, without its info entry (which carries the time it was made). </summary>
+        static string get_Json(SaveFile saveFile) => Encoding.UTF8.GetString(SaveFile.Do_SerializeToBytes(
+            new SaveFile(saveFile.Get_Categories().Where(c => c.Key != SaveFileInfo.dataKey))));
+
         [Fact]
-        public void An_object_is_saved_under_its_key_and_its_base_class_fields_come_along()
+        public void A_state_written_by_the_game_manager_is_read_back_the_same()
         {
-            SaveFileInfo info = new SaveFileInfo(12, 3);
-            info.Do_SetSaveDate();
-            SaveFile saveFile = new SaveFile();
-            info.Do_WriteData(saveFile);
+            SaveGame game = do_LoadGame(null);
+            game.Do_ChangeCompanyName("Stal \"de Hoef\"");
+            TimeManager.Instance.Do_SetToNextDay();
+            IDGenerator.Instance.Get_NewID();
+            ScheduleManager_Mail.Instance.Do_DeliverMail(new[] { new Letter(1, "Oma", new LocString("Localization_Grandma", "[LETTER]", "5")) });
+            SaveFile written = game.Get_Save();
 
-            Assert.True(get_ThroughBytes(saveFile).Get_FirstSaveData(SaveFileInfo.dataKey, out SaveFileData data));
-            Assert.Equal("12", data.Get_Value("day", ""));
-            Assert.Equal("3", data.Get_Value("level", ""));
-            Assert.NotEqual("", data.Get_Value("savedate", ""));
-
-            Probe probe = new Probe();
-            Assert.False(ReadWriteUtility.Do_ReadData("missing", probe, saveFile));
-            Assert.Equal(7, probe.number.value);
+            game = do_LoadGame(SaveFile.Do_DeserializeFromBytes(SaveFile.Do_SerializeToBytes(written)));
+            Assert.Equal(get_Json(written), get_Json(game.Get_Save()));
+            Assert.Equal("Stal \"de Hoef\"", game.Get_CompanyName());
+            Assert.Equal(1, TimeManager.Instance.CurrentDay);
+            Assert.Equal(25000, FinanceManager.Instance.Money);
+            Assert.Equal(2, IDGenerator.Instance.Get_NewID().Get_IntValue());
+            Letter letter = ScheduleManager_Mail.Instance.Get_DeliveredMail().Single();
+            Assert.Equal(("Oma", LetterStatus.Delivered, "5"), (letter.SenderName, letter.Status, letter.Get_LocString().parameters.Single()));
         }
 
         [Fact]
         public void A_savable_missing_from_an_older_save_keeps_its_default()
         {
-            SaveFileData older = new SaveFileData("probe", new[] { new SaveFileValue("number", 3) });
-            SaveFile saveFile = new SaveFile();
-            saveFile.Do_AddData(older);
+            SaveFile older = new SaveFile();
+            older.Do_AddData(new SaveFileData("gamemanager", new[] { new SaveFileValue("completed_lessons", "[\"les1\"]") }));
+            older.Do_AddData(new SaveFileData(TimeManager.dataKey, new[] { new SaveFileValue("day", 3) }));
 
-            Probe read = ReadWriteUtility.Do_ReadData<Probe>("probe", get_ThroughBytes(saveFile)).Single();
-            Assert.Equal(3, read.number.value);
-            Assert.Equal("none", read.text.value);
-            Assert.True(read.flag.BoolValue);
-            Assert.Equal(400, read.share.PointsValue);
-            Assert.True(read.id.IdValue.Get_IsNull());
-            Assert.Equal(new List<string> { "start" }, read.strings.value);
-            Assert.Equal(System.Enum.GetValues(typeof(HorseCareType)).Length, read.slots.value.Length);
+            SaveGame game = do_LoadGame(older);
+            Assert.Equal("Stable Success", game.Get_CompanyName());
+            Assert.Equal(3, TimeManager.Instance.CurrentDay);
+            game.Get_Save().Get_FirstSaveData("gamemanager", out SaveFileData data);
+            Assert.Equal("[\"les1\"]", data.Get_Value("completed_lessons", ""));
         }
 
         [Fact]
-        public void New_ids_are_unique_and_the_count_goes_on_after_a_load()
+        public void The_session_save_goes_to_the_users_node_and_comes_back_at_the_next_login()
         {
-            IDGenerator generator = SingletonCreator<IDGenerator>.Instance;
-            generator.Do_ReadData(new SaveFile());
-            ID first = generator.Get_NewID();
-            ID second = IDGenerator.Instance.Get_NewID();
-            Assert.False(first.Get_IsNull());
-            Assert.False(first.Equals(second));
+            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
+            try
+            {
+                do_Login("student", "hooi-en-stro");
+                Assert.Null(SessionManager.Get_PlayerSaveFile());
+                SaveFile saveFile = new SaveFile();
+                saveFile.Do_AddData(new SaveFileData(TimeManager.dataKey, new[] { new SaveFileValue("day", 4) }));
+                do_Wait(SessionManager.Do_Save(saveFile));
 
-            SaveFile saveFile = new SaveFile();
-            generator.Do_WriteData(saveFile);
-            generator.Get_NewID();
-            generator.Do_ReadData(get_ThroughBytes(saveFile));
-            Assert.Equal(second.Get_IntValue() + 1, generator.Get_NewID().Get_IntValue());
+                do_Login("docent", "zadel-42");
+                Assert.Null(SessionManager.Get_PlayerSaveFile());
+                do_Login("student", "hooi-en-stro");
+                Assert.True(SessionManager.Get_PlayerSaveFile().Get_FirstSaveData(TimeManager.dataKey, out SaveFileData data));
+                Assert.Equal("4", data.Get_Value("day", ""));
+                Assert.NotNull(SessionManager.user.SaveDate);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, null);
+                DCLib.Instance.SignOut();
+                // The session lives for the whole run; other tests start logged out.
+                typeof(SessionManager).GetProperty(nameof(SessionManager.user)).SetValue(null, null);
+            }
         }
 
-        [Fact]
-        public void The_new_game_template_loads_from_its_asset_and_hands_out_copies()
+        static void do_Login(string userName, string password)
         {
-            EditorSaveFile template = (EditorSaveFile)SerializedFields.Do_LoadAsset(typeof(EditorSaveFile), nameof(EditorSaveFile));
-            Assert.NotNull(template);
-            SaveFile newGame = template.Get();
-            Assert.False(newGame.Get_IsEmpty());
-            Assert.True(newGame.Get_FirstSaveData("finances", out SaveFileData finances));
-            Assert.True(int.Parse(finances.Get_Value("money", "0")) > 0);
-
-            finances.Do_ModifyValue(new SaveFileValue("money", 1));
-            template.Get().Get_FirstSaveData("finances", out SaveFileData fresh);
-            Assert.NotEqual("1", fresh.Get_Value("money", ""));
-
-            Assert.True(new SaveFile().Get_IsEmpty());
-            template.Do_Save(new SaveFile(newGame.Get_Categories().Where(c => c.Key == "finances")));
-            template.Get().Get_FirstSaveData("finances", out SaveFileData saved);
-            Assert.Equal("1", saved.Get_Value("money", ""));
+            DCLib.Instance.SignIn(DataCraftServer.Get_PasswordGrant(userName, password));
+            do_Wait(SessionManager.Do_FetchData());
         }
 
-        [Fact]
-        public void A_save_file_survives_the_local_save_manager()
+        static void do_Wait(Awaitable awaitable)
         {
-            SaveFile saveFile = new SaveFile();
-            ReadWriteUtility.Do_WriteData(new[] { new SaveFlag("a", true) }, saveFile);
-            SaveManager.Do_Save("savetest", saveFile);
-
-            SaveFile loaded = null;
-            Assert.True(SaveManager.Do_Load("savetest", ref loaded));
-            Assert.True(ReadWriteUtility.Do_ReadData<SaveFlag>(SaveFlag.dataKey, loaded).Single().Flag);
+            Assert.True(EngineLoop.Do_RunUntil(() => awaitable.IsCompleted, 64));
+            awaitable.GetAwaiter().GetResult();
         }
     }
 }

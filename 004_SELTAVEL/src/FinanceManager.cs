@@ -181,7 +181,7 @@ namespace SELTAVEL {
 		}
 
 		public bool Get_HasEnoughMoney (int amount) {
-			return true;
+			return amount <= 0 || money.value >= amount;
 		}
 
 		public bool Do_AddMoney (int amount, FinancialHistoryType type) {
@@ -193,11 +193,13 @@ namespace SELTAVEL {
 			return do_AddMoney(amount, day, type);
 		}
 		public bool Do_SubtractMoney (int amount, FinancialHistoryType type) {
+			if (!Get_HasEnoughMoney(amount)) { return false; }
 			Do_ForceSubtractMoney(amount, type);
 			return true;
 		}
 
 		public bool Do_SubtractMoney (int amount, int day, FinancialHistoryType type) {
+			if (!Get_HasEnoughMoney(amount)) { return false; }
 			Do_ForceSubtractMoney(amount, day, type);
 			return true;
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SELTAVEL;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 
 namespace MHUtils
 {
@@ -56,11 +57,22 @@ namespace MHUtils
         }
 
         /// <summary>
-        /// Returns null (after AddressableUtility logs the key) when no prefab has the key.
+        /// The prefab comes from the prefabs the scene lists or, when it lists none, from Addressables
+        /// under the same key. Returns null (after the key is logged) when no prefab has the key.
         /// </summary>
         protected TInstance do_Instantiate(SaveFileData saveData)
         {
-            if (!AddressableUtility.Get_Prefab(get_PrefabKey(saveData), prefabs ?? new TInstance[0], out TInstance prefab))
+            string key = get_PrefabKey(saveData);
+            TInstance prefab;
+            if (prefabs == null || prefabs.Length == 0)
+            {
+                prefab = Addressables.LoadAssetAsync<TInstance>(key).WaitForCompletion();
+            }
+            else
+            {
+                AddressableUtility.Get_Prefab(key, prefabs, out prefab);
+            }
+            if (prefab == null)
             {
                 return null;
             }

@@ -49,6 +49,14 @@ namespace SELTAVEL
             on_PauseChange(Singleton<TimeManager>.Instance.IsTimePaused);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            TimeManager.onTimePauseChange.RemoveListener(on_PauseChange);
+            TimeManager.onNewMinuteStep.RemoveListener(Do_UpdateTime);
+        }
+
         // FUNCTIONS =========================================================================
 
         public void Do_UpdateTime()

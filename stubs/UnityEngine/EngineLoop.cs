@@ -83,6 +83,7 @@ namespace UnityEngine
             destroyQueue.Clear(); timers.Clear(); nextFrame.Clear(); pendingSceneLoad = null;
             while (context.posted.TryDequeue(out _)) { }
             Input.Do_Reset();
+            SceneManagement.SceneManager.on_reset();
         }
 
         internal static void Do_OnNextFrame(Action action) => nextFrame.Add(action);

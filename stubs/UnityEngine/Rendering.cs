@@ -1,5 +1,6 @@
 // Stand-in for the engine's Renderer: it holds its material. Nothing draws. As in the engine, reading `material`
-// the first time gives the renderer its own copy of the shared material, so changing it leaves other users alone.
+// the first time gives the renderer its own copy of the shared material, so changing it leaves other users alone;
+// a renderer that no scene gave a material gets a blank one of its own, as a scene's renderer always has one.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -19,9 +20,9 @@ namespace UnityEngine
         {
             get
             {
-                if (!hasOwnMaterial && sharedMaterialValue != null)
+                if (!hasOwnMaterial)
                 {
-                    sharedMaterialValue = new Material(sharedMaterialValue);
+                    sharedMaterialValue = sharedMaterialValue != null ? new Material(sharedMaterialValue) : new Material();
                     hasOwnMaterial = true;
                 }
                 return sharedMaterialValue;

@@ -68,6 +68,18 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
+        /// <summary> After the engine is reset (tests): a fresh untitled scene is active, announced as a load is. </summary>
+        internal static void on_reset()
+        {
+            Scene previous = active;
+            loaded.Clear();
+            active = new Scene { handle = nextHandle++, name = "Untitled", buildIndex = -1 };
+            loaded.Add(active.handle);
+            sceneUnloaded?.Invoke(previous);
+            activeSceneChanged?.Invoke(previous, active);
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+        }
+
         static void load(int index, LoadSceneMode mode)
         {
             Scene previous = active;

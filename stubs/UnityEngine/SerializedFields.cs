@@ -4,7 +4,10 @@
 //   string "", a null [Serializable] class a new instance; a null field of a Component type gets a child object named
 //   after the field with that component (or the nearest ancestor's component of that type), a GameObject field an
 //   empty child, a ScriptableObject type its JSON asset (Assets/<Type>.json in a part's folder) or a blank instance,
-//   any other engine asset type (Sprite, Texture2D, AudioClip, Material...) a blank placeholder.
+//   any other engine asset type (Sprite, Texture2D, AudioClip, Material...) a blank placeholder. A child made for a
+//   field of a type that takes pointer events also gets an Image, the raycast target such a UI object has.
+//   Before that, the values a scene or prefab would give are read from the component data file
+//   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData).
 // - CloneTree, for Instantiate: a deep copy of the object tree, serialized values copied and references inside the
 //   copied tree pointing into the copy.
 using System;
@@ -14,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -42,6 +46,7 @@ namespace UnityEngine
         /// <summary> Fills the component's null serialized fields as a scene would. </summary>
         public static void Do_Fill(Component component)
         {
+            if (get_data(component.GetType()) is JObject data) do_ApplyData(component, data);
             foreach (FieldInfo f in get_fields(component.GetType()))
             {
                 if (f.GetValue(component) is object v && !(v is Object o && o == null)) continue;
@@ -63,11 +68,86 @@ namespace UnityEngine
                 GameObject child = new GameObject(f.Name);
                 child.transform.SetParent(owner.transform, false);
                 if (t == typeof(GameObject)) return child;
+                if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(t) && !typeof(UI.Graphic).IsAssignableFrom(t)) child.AddComponent<UI.Image>();
                 return child.AddComponent(t);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) return Do_LoadAsset(t, t.Name) ?? ScriptableObject.CreateInstance(t);
             if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
             return null;
+        }
+
+        static GameObject prefabHolder;
+        static readonly Dictionary<string, Object> prefabCache = new Dictionary<string, Object>();
+        static readonly Dictionary<Type, JObject> dataCache = new Dictionary<Type, JObject>();
+        static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { ContractResolver = new SerializedFieldsResolver() });
+
+        /// <summary> The component data of the type: Components/<Namespace.Type>.json of its class and base classes, the class's own values first. </summary>
+        static JObject get_data(Type type)
+        {
+            if (dataCache.TryGetValue(type, out JObject data)) return data;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                if (Do_FindAssetFile(Path.Combine("Components", t.FullName + ".json")) is string file)
+                {
+                    JObject more = JObject.Parse(File.ReadAllText(file));
+                    if (data == null) data = more; else data.Merge(more, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+                }
+            return dataCache[type] = data;
+        }
+
+        /// <summary>
+        /// Sets serialized fields from data as a scene or prefab file would: a plain value is read as the field's type;
+        /// for a Component or GameObject field "." means the object's own one, and an object gives the field its filled
+        /// child with these values in turn; an array or list of a Component type takes prefab entries
+        /// { "type": component class, "fields": { ... }, "rectTransform": true for a UI prefab }, each built once as a
+        /// prefab: an object with that component and
+        /// those values, kept under an inactive holder so that it never runs.
+        /// </summary>
+        static void do_ApplyData(Component component, JObject data)
+        {
+            foreach (var pair in data)
+            {
+                FieldInfo f = get_fields(component.GetType()).FirstOrDefault(x => x.Name == pair.Key)
+                    ?? throw new ArgumentException($"{component.GetType().Name} has no serialized field {pair.Key}");
+                Type t = f.FieldType;
+                Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+                if (element != null && typeof(Component).IsAssignableFrom(element))
+                {
+                    IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    foreach (JObject entry in pair.Value) list.Add(get_prefab(entry));
+                    if (t.IsArray) { Array arr = Array.CreateInstance(element, list.Count); list.CopyTo(arr, 0); f.SetValue(component, arr); }
+                    else f.SetValue(component, list);
+                }
+                else if (t == typeof(GameObject) && pair.Value.Type == JTokenType.String) f.SetValue(component, component.gameObject);
+                else if (typeof(Component).IsAssignableFrom(t) && pair.Value.Type == JTokenType.String)
+                    f.SetValue(component, component.GetComponent(t) ?? component.gameObject.AddComponent(t));
+                else if (typeof(Component).IsAssignableFrom(t) && pair.Value is JObject inner)
+                {
+                    if (!(f.GetValue(component) is Component c) || c == null) f.SetValue(component, c = (Component)reference_value(component, f));
+                    do_ApplyData(c, inner);
+                }
+                else f.SetValue(component, pair.Value.ToObject(t, serializer));
+            }
+        }
+
+        static Object get_prefab(JObject entry)
+        {
+            string cacheKey = entry.ToString(Formatting.None);
+            if (prefabCache.TryGetValue(cacheKey, out Object prefab) && prefab != null) return prefab;
+            if (prefabHolder == null)
+            {
+                prefabHolder = new GameObject("Prefabs");
+                prefabHolder.SetActive(false);
+                Object.DontDestroyOnLoad(prefabHolder);
+            }
+            string typeName = (string)entry["type"];
+            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
+                ?? throw new ArgumentException($"Prefab entry: no type {typeName}");
+            GameObject go = new GameObject(type.Name);
+            if ((bool?)entry["rectTransform"] == true) go.ensure_rect_transform();
+            go.transform.SetParent(prefabHolder.transform, false);
+            Component c = go.AddComponent(type);
+            if (entry["fields"] is JObject fields) do_ApplyData(c, fields);
+            return prefabCache[cacheKey] = c;
         }
 
         /// <summary> The value the serializer gives a missing string, list, array or plain serializable class. </summary>

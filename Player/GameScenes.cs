@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using SELTAVEL;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's two scenes, as the program registers them: each a short list of root objects with the start classes. The
+/// managers that the code reaches through Singleton&lt;T&gt;.Instance come by themselves.
+/// </summary>
+public static class GameScenes
+{
+    public static void Do_Register()
+    {
+        SceneManager.Do_RegisterScene(SceneLoader.menuScene, () =>
+        {
+            new GameObject("LogoScreen").AddComponent<LogoScreen>();
+            new GameObject("InputManager").AddComponent<InputManager>();
+            new GameObject("MainMenuManager").AddComponent<MainMenuManager>();
+        });
+        SceneManager.Do_RegisterScene(SceneLoader.gameScene, () =>
+        {
+            new GameObject("InputManager").AddComponent<InputManager>();
+            new GameObject("GameManager").AddComponent<GameManager>();
+        });
+    }
+
+    /// <summary>
+    /// Points the code's servers at the stand-ins on this machine, unless a setting already does: the web stand-in in
+    /// this process on a free 127.0.0.1 port, and the DataCraft stand-in's data folder seeded from Tests/Data/DataCraft.
+    /// </summary>
+    public static IDisposable Do_StartStandIns()
+    {
+        if (Environment.GetEnvironmentVariable("DATACRAFT_SEED_PATH") == null)
+            Environment.SetEnvironmentVariable("DATACRAFT_SEED_PATH", Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
+        if (Environment.GetEnvironmentVariable("ENGINE_WEB_SERVER") != null) return null;
+        WebStandIn.WebServer server = WebStandIn.WebServer.Start(port: 0);
+        Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", server.url);
+        return server;
+    }
+}

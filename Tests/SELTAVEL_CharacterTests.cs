@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MHUtils;
+using SELTAVEL;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary> Characters by the game clock: booked visits and the wages of hired staff. </summary>
+    public class SELTAVEL_CharacterTests : EngineTest
+    {
+        /// <summary> The game clock as a loaded save leaves it: day 0, 6:00, running. </summary>
+        static TimeManager get_Clock()
+        {
+            TimeManager time = Singleton<TimeManager>.Instance;
+            time.Do_ReadData(new SaveFile(), false);
+            time.Do_SetTimeMultiplier(5);
+            return time;
+        }
+
+        /// <summary> The next day as the end-of-day screen starts it, with the managers the game manager calls. </summary>
+        static void do_StartNextDay(TimeManager time, params IStartOfDay[] managers)
+        {
+            time.Do_SetToNextDay();
+            time.Do_SetStartTime();
+            foreach (IStartOfDay manager in managers) manager.On_StartOfDay(time.CurrentDay);
+        }
+
+        static FieldInfo get_Field(System.Type type, string name) => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        static void set_Field(System.Type type, object target, string name, object value) => get_Field(type, name).SetValue(target, value);
+
+        [Fact]
+        public void A_booked_visit_arrives_on_its_day_and_time_and_not_before()
+        {
+            TimeManager time = get_Clock();
+            // What the game scene holds: the postman's model prefab and an entrance to walk in by.
+            CharacterModel prefab = new GameObject("character_postman").AddComponent<CharacterModel_Human>();
+            set_Field(typeof(CharacterModel), prefab, "prefabKey", "character_postman");
+            set_Field(typeof(CharacterManager), Singleton<CharacterManager>.Instance, "modelPrefabs", new[] { prefab });
+            GridObjectMovement entrance = (GridObjectMovement)get_Field(typeof(CharacterSpawner), "entranceArea").GetValue(Singleton<CharacterSpawner>.Instance);
+            set_Field(typeof(GridObjectMovement), entrance, "gridArea", new GridArea(new Vector2Int(0, 0), new Vector2Int(1, 1)));
+            bool get_Arrived() => Object.FindObjectsByType<CharacterModel>(FindObjectsSortMode.None).Any(model => model != prefab);
+
+            ScheduleManager_Mail mail = Singleton<ScheduleManager_Mail>.Instance;
+            mail.Do_ScheduleVisit(new Letter(2, "Bank", new LocString("Localization_Events", "[MAIL_TODELIVER]")));
+            Assert.True(mail.Get_HasVisitScheduled(2));
+
+            do_StartNextDay(time, mail);
+            EngineLoop.Do_RunUntil(() => get_Arrived() || time.CurrentTime.Hour >= 13);
+            Assert.False(get_Arrived());
+
+            do_StartNextDay(time, mail);
+            EngineLoop.Do_RunUntil(() => get_Arrived() || time.CurrentTime.Hour >= 13);
+            Assert.True(get_Arrived());
+            Assert.Equal(2, time.CurrentDay);
+            Assert.InRange(time.CurrentTime.Hour, 10, 11);
+            Assert.False(mail.Get_HasVisitScheduled(2));
+        }
+
+        [Fact]
+        public void Hiring_adds_the_wage_to_the_days_costs()
+        {
+            TimeManager time = get_Clock();
+            for (int i = 0; i < 4; i++) time.Do_SetToNextDay();
+            Singleton<EmployeeManager>.Instance.Do_HireEmployee(new EmployeeData_Available(EmployeeType.Caregiver, time.CurrentDay, 1), 1);
+
+            for (int i = 0; i < 3; i++) do_StartNextDay(time, Singleton<FinanceManager>.Instance);
+
+            // Paid on the first day of the week, pro rata for the 3 days since hiring: 350 / 7 * 3.
+            Computer_IncomeStatement.Get_IncomeStatement(new GameDate(7), new GameDate(8), out Dictionary<FinancialHistoryType, int> amountPerType,
+                out int _, out int expenses, out int _, out int _);
+            Assert.Equal(150, amountPerType[FinancialHistoryType.Exp_Rec_Wage]);
+            Assert.Equal(150, expenses);
+            Assert.Equal(-150, Singleton<FinanceManager>.Instance.Money);
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System.Linq;
+using System.Reflection;
+using MHUtils;
+using SELTAVEL;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary> Horses: one bought and placed in a stable box, its care run by game time, its data saved and read back. </summary>
+    public class SELTAVEL_HorseTests : EngineTest
+    {
+        // A time bar of an earlier test's world stays on this static event (TimeUI never leaves it): not this world's.
+        public SELTAVEL_HorseTests() => TimeManager.onTimePauseChange.RemoveAllListeners();
+
+        static void set_Field(object target, string name, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+        }
+
+        /// <summary>
+        /// As the game scene holds them: one horse prefab per variant on the manager, and a stable with one box where
+        /// the camera looks, then the player buys a horse from the board and places it in the box.
+        /// </summary>
+        static HorseData_Stabled do_BuyAndPlaceHorse()
+        {
+            HorseManager manager = Singleton<HorseManager>.Instance;
+            set_Field(manager, "prefabs", Enumerable.Range(0, HorseManager.horseVariants).Select(variant =>
+            {
+                Instance_Horse prefab = new GameObject("horse_" + variant).AddComponent<Instance_Horse>();
+                set_Field(prefab, "prefabKey", "horse_" + variant);
+                return prefab;
+            }).ToArray());
+
+            Instance_Stable stable = new GameObject("Stable").AddComponent<Instance_Stable>();
+            HorseArea_Stable box = new GameObject("Box").AddComponent<HorseArea_Stable>();
+            box.transform.SetParent(stable.transform, false);
+            BoxCollider collider = box.gameObject.AddComponent<BoxCollider>();
+            collider.size = new Vector3(1000, 1000, 1000);
+            set_Field(box, "collider", collider);
+            set_Field(stable, "horseAreas", new[] { box });
+            stable.Do_ReadData(new SaveFileData("building"));
+
+            HorsePlacer placer = Singleton<HorsePlacer>.Instance;
+            foreach (MH_Button button in placer.GetComponentsInChildren<MH_Button>(true)) button.gameObject.AddComponent<UnityEngine.UI.Image>();
+            EditorSaveFile newGame = (EditorSaveFile)SerializedFields.Do_LoadAsset(typeof(EditorSaveFile), nameof(EditorSaveFile));
+            Singleton<FinanceManager>.Instance.Do_ReadData(newGame.Get());
+            manager.On_EndOfDay(0);
+            HorseData_Available offered = manager.Get_AvailableHorseData().First();
+            Instance_Horse placed = null;
+            manager.Do_BuyHorse(offered, horse => placed = horse);
+            MH_Button placeButton = (MH_Button)typeof(HorsePlacer).GetField("placeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(placer);
+            Assert.True(EngineLoop.Do_RunUntil(() => placeButton.Get_IsInputEnabled(), 1000));
+            placeButton.onButtonPressed.Invoke();
+            Assert.NotNull(placed);
+            return placed.Get_HorseData();
+        }
+
+        static HorseCarePhase get_Phase(HorseData_Stabled horse, HorseCareType careType)
+        {
+            horse.Get_TimerState(careType, out HorseCarePhase phase, out _);
+            return phase;
+        }
+
+        [Fact]
+        public void Care_left_unattended_turns_overdue_with_game_time_and_neglected_at_the_end_of_the_day()
+        {
+            HorseData_Stabled horse = do_BuyAndPlaceHorse();
+            HorseManager manager = Singleton<HorseManager>.Instance;
+            TimeManager time = Singleton<TimeManager>.Instance;
+            time.Do_ReadData(new SaveFile(), false);
+            time.Do_SetTimeMultiplier(5);
+            int health = horse.Get_Health().PointsValue, happiness = horse.Get_Happiness().PointsValue;
+
+            manager.On_StartOfDay(time.CurrentDay);
+            Assert.Equal(HorseCarePhase.NeedsAttention, get_Phase(horse, HorseCareType.PrimaryFood));
+            Assert.Equal(HorseCarePhase.Null, get_Phase(horse, HorseCareType.PowerFood));
+            Assert.True(horse.Do_PlayerCareForHorse(HorseCareType.Water));
+            Assert.Equal(horse.Get_RideProductivity(), manager.Get_PersonalHorseProductivity());
+
+            Assert.True(EngineLoop.Do_RunUntil(() => get_Phase(horse, HorseCareType.PrimaryFood) == HorseCarePhase.Overdue));
+            Assert.Equal(TimeManager.dayStartHour * TimeManager.minuteStepsPerHour + HorseCareTimer_Daily.overdueAfterSteps, time.CurrentTime.Get_TotalMinuteSteps());
+            Assert.Equal(0, manager.Get_PersonalHorseProductivity());
+
+            manager.On_EndOfDay(time.CurrentDay);
+            Assert.Equal(HorseCarePhase.Neglected, get_Phase(horse, HorseCareType.PrimaryFood));
+            Assert.Equal(HorseCarePhase.Satisfied, get_Phase(horse, HorseCareType.Water));
+            Assert.Equal(ExclemationState.Red, horse.Get_ExclemationState());
+            // Food, manure and straw cost 5 health and 5 happiness each, brushing 10 happiness; water was given.
+            Assert.Equal(health - 15, horse.Get_Health().PointsValue);
+            Assert.Equal(happiness - 25, horse.Get_Happiness().PointsValue);
+        }
+
+        [Fact]
+        public void Hoof_care_falls_due_after_its_days_worsens_every_three_days_and_the_hoofsmith_resets_it()
+        {
+            HorseData_Stabled horse = do_BuyAndPlaceHorse();
+            HorseManager manager = Singleton<HorseManager>.Instance;
+            int day = 0;
+            while (get_Phase(horse, HorseCareType.HoofSmith) == HorseCarePhase.Satisfied && day < 100) manager.On_EndOfDay(day++);
+            Assert.InRange(day, 1, 56);
+            HorseCarePhase[] phases = Enumerable.Range(0, 6).Select(_ => { manager.On_EndOfDay(day++); return get_Phase(horse, HorseCareType.HoofSmith); }).ToArray();
+            Assert.Equal(new[] { HorseCarePhase.NeedsAttention, HorseCarePhase.NeedsAttention, HorseCarePhase.Overdue,
+                HorseCarePhase.Overdue, HorseCarePhase.Overdue, HorseCarePhase.Neglected }, phases);
+
+            Assert.True(horse.Do_SpecialistCare(HorseCareType.HoofSmith));
+            horse.Get_TimerState(HorseCareType.HoofSmith, out HorseCarePhase phase, out GameTime left);
+            Assert.Equal(HorseCarePhase.Satisfied, phase);
+            Assert.Equal(55, left.Get_TotalMinuteSteps() / TimeManager.minuteStepsPerDay);
+        }
+
+        [Fact]
+        public void A_bought_horse_is_paid_for_stabled_saved_and_read_back()
+        {
+            HorseData_Stabled bought = do_BuyAndPlaceHorse();
+            HorseManager manager = Singleton<HorseManager>.Instance;
+            Assert.Equal(1, manager.Get_HorseCount(HorseType.Personal));
+            Assert.True(Singleton<FinanceManager>.Instance.Money < 25000);
+            int offers = manager.Get_AvailableHorseData().Count();
+            Assert.DoesNotContain(manager.Get_AvailableHorseData(), offered => offered.Get_ID().Equals(bought.Get_ID()));
+            bought.Do_ModifyHealth(-123);
+
+            SaveFile saveFile = new SaveFile();
+            manager.Do_WriteData(saveFile);
+            manager.Do_ReadData(SaveFile.Do_DeserializeFromBytes(SaveFile.Do_SerializeToBytes(saveFile)));
+
+            HorseData_Stabled read = manager.Get_StabledHorseData().Single();
+            Assert.NotSame(bought, read);
+            Assert.Equal(offers, manager.Get_AvailableHorseData().Count());
+            Assert.Equal(bought.Get_ID(), read.Get_ID());
+            Assert.Equal((bought.Name, bought.Gender, bought.Variant, bought.Type, bought.BaseProductivity, bought.StabledSinceDay),
+                (read.Name, read.Gender, read.Variant, read.Type, read.BaseProductivity, read.StabledSinceDay));
+            Assert.Equal(bought.Get_Health().PointsValue, read.Get_Health().PointsValue);
+            Assert.Equal(bought.Get_Happiness().PointsValue, read.Get_Happiness().PointsValue);
+            Assert.Equal(bought.Get_CaregiverBurden(), read.Get_CaregiverBurden());
+            foreach (HorseCareType careType in System.Enum.GetValues<HorseCareType>().Skip(1))
+            {
+                Assert.True(bought.Get_TimerState(careType, out HorseCarePhase phase, out GameTime span));
+                Assert.True(read.Get_TimerState(careType, out HorseCarePhase readPhase, out GameTime readSpan));
+                Assert.Equal((phase, span.Get_TotalMinuteSteps()), (readPhase, readSpan.Get_TotalMinuteSteps()));
+            }
+        }
+    }
+}
