@@ -21,6 +21,7 @@ public static class GameScenes
         SceneManager.Do_RegisterScene(SceneLoader.gameScene, () =>
         {
             new GameObject("InputManager").AddComponent<InputManager>();
+            new GameObject("MoneyUI").AddComponent<MoneyUI>();
             new GameObject("GameManager").AddComponent<GameManager>();
         });
     }

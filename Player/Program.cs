@@ -24,7 +24,7 @@ public static class Program
             switch (words[0])
             {
                 case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
-                case "click": Do_WithObject(words, go => UnityEngine.EventSystems.EventSystem.Do_Click(go)); break;
+                case "click": Do_WithObject(words, Do_Click); break;
                 case "type": Do_Type(words.Length > 1 ? words[1] : ""); break;
                 case "key": Input.Do_PressKey(Enum.Parse<KeyCode>(words.Length > 1 ? words[1] : "None", true)); EngineLoop.Do_Frame(); break;
                 case "screen": Do_PrintScreen(); break;
@@ -40,10 +40,48 @@ public static class Program
     static void Do_WithObject(string[] words, Action<GameObject> action)
     {
         string name = words.Length > 1 ? words[1].Trim() : "";
-        GameObject go = GameObject.Find(name);
+        GameObject go = Do_Find(name);
         if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return; }
         action(go);
         EngineLoop.Do_Frame();
+    }
+
+    /// <summary> The active object of that name; PARENT/NAME picks the one under a parent of that name. </summary>
+    static GameObject Do_Find(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (Transform t in UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.InstanceID))
+            if (t.name == names[^1] && Get_HasAncestors(t.parent, names, names.Length - 2)) return t.gameObject;
+        return null;
+    }
+
+    static bool Get_HasAncestors(Transform at, string[] names, int i)
+    {
+        for (; i >= 0; at = at.parent)
+        {
+            if (at == null) return false;
+            if (at.name == names[i]) i--;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// A UI object gets pointer down, up and click; an object of the world (a building, a horse) gets the tap that the
+    /// InputManager's raycast hands its touchables: start, end and pressed.
+    /// </summary>
+    static void Do_Click(GameObject go)
+    {
+        if (go.GetComponentInParent<UnityEngine.EventSystems.IEventSystemHandler>() != null)
+        {
+            UnityEngine.EventSystems.EventSystem.Do_Click(go);
+            return;
+        }
+        foreach (SELTAVEL.ITouchable touchable in go.GetComponentsInChildren<SELTAVEL.ITouchable>())
+        {
+            touchable.Input_OnStartTouch(go.transform.position);
+            touchable.Input_OnEndTouch();
+            touchable.Input_OnPressed();
+        }
     }
 
     /// <summary> type NAME TEXT: selects the named input field and sets its text, as typing would. </summary>
