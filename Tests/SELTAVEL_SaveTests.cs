@@ -37,7 +37,7 @@ namespace Tests
             SaveGame game = do_LoadGame(null);
             game.Do_ChangeCompanyName("Stal \"de Hoef\"");
             TimeManager.Instance.Do_SetToNextDay();
-            IDGenerator.Instance.Get_NewID();
+            int lastID = IDGenerator.Instance.Get_NewID().Get_IntValue();
             ScheduleManager_Mail.Instance.Do_DeliverMail(new[] { new Letter(1, "Oma", new LocString("Localization_Grandma", "[LETTER]", "5")) });
             SaveFile written = game.Get_Save();
 
@@ -46,7 +46,7 @@ namespace Tests
             Assert.Equal("Stal \"de Hoef\"", game.Get_CompanyName());
             Assert.Equal(1, TimeManager.Instance.CurrentDay);
             Assert.Equal(25000, FinanceManager.Instance.Money);
-            Assert.Equal(2, IDGenerator.Instance.Get_NewID().Get_IntValue());
+            Assert.Equal(lastID + 1, IDGenerator.Instance.Get_NewID().Get_IntValue());
             Letter letter = ScheduleManager_Mail.Instance.Get_DeliveredMail().Single();
             Assert.Equal(("Oma", LetterStatus.Delivered, "5"), (letter.SenderName, letter.Status, letter.Get_LocString().parameters.Single()));
         }
