@@ -22,6 +22,7 @@ public static class GameScenes
         {
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("MoneyUI").AddComponent<MoneyUI>();
+            new GameObject("MainMenuButton").AddComponent<MainMenuButton>();
             new GameObject("GameManager").AddComponent<GameManager>();
         });
     }

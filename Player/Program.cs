@@ -17,33 +17,37 @@ public static class Program
         EngineLoop.Do_Frame();
         Console.WriteLine($"[Player] scene {SceneManager.GetActiveScene().name} started");
         string line;
-        while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
-        {
-            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
-            switch (words[0])
-            {
-                case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
-                case "click": Do_WithObject(words, Do_Click); break;
-                case "type": Do_Type(words.Length > 1 ? words[1] : ""); break;
-                case "key": Input.Do_PressKey(Enum.Parse<KeyCode>(words.Length > 1 ? words[1] : "None", true)); EngineLoop.Do_Frame(); break;
-                case "screen": Do_PrintScreen(); break;
-                case "quit": Application.Quit(); break;
-                default: Console.WriteLine($"[Player] unknown command: {words[0]}"); break;
-            }
-        }
+        while (!Application.isQuitRequested && (line = Console.ReadLine()) != null) Do_Command(line);
         Console.WriteLine("[Player] stopped");
         return 0;
     }
 
+    /// <summary> Carries out one typed command; false when it names no active object or is unknown. </summary>
+    public static bool Do_Command(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
+        {
+            case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); return true;
+            case "click": return Do_WithObject(words, Do_Click);
+            case "type": return Do_Type(words.Length > 1 ? words[1] : "");
+            case "key": Input.Do_PressKey(Enum.Parse<KeyCode>(words.Length > 1 ? words[1] : "None", true)); EngineLoop.Do_Frame(); return true;
+            case "screen": Do_PrintScreen(); return true;
+            case "quit": Application.Quit(); return true;
+            default: Console.WriteLine($"[Player] unknown command: {words[0]}"); return false;
+        }
+    }
+
     /// <summary> Runs the action on the active object of that name, then one frame. </summary>
-    static void Do_WithObject(string[] words, Action<GameObject> action)
+    static bool Do_WithObject(string[] words, Action<GameObject> action)
     {
         string name = words.Length > 1 ? words[1].Trim() : "";
         GameObject go = Do_Find(name);
-        if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return; }
+        if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return false; }
         action(go);
         EngineLoop.Do_Frame();
+        return true;
     }
 
     /// <summary> The active object of that name; PARENT/NAME picks the one under a parent of that name. </summary>
@@ -85,10 +89,10 @@ public static class Program
     }
 
     /// <summary> type NAME TEXT: selects the named input field and sets its text, as typing would. </summary>
-    static void Do_Type(string rest)
+    static bool Do_Type(string rest)
     {
         string[] parts = rest.Split(' ', 2);
-        Do_WithObject(new[] { "type", parts[0] }, go =>
+        return Do_WithObject(new[] { "type", parts[0] }, go =>
         {
             TMPro.TMP_InputField field = go.GetComponent<TMPro.TMP_InputField>();
             if (field == null) { Console.WriteLine($"[Player] {go.name} has no input field"); return; }
