@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using CustomNamespace;
 using MHUtils;
 using MHUtils.MHE;
@@ -23,6 +24,8 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", server.url);
             SceneManager.Do_RegisterScene("EventStackTest", () => { });
+            // The stack lives for the whole run, as in the game: events that other tests logged are dropped first.
+            ((SavedEvents)typeof(EventStack).GetField("events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).savedEvents.Clear();
         }
 
         void IDisposable.Dispose()

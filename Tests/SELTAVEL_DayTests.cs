@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using CustomNamespace;
-using MHUtils.MHE;
 using SELTAVEL;
 using TMPro;
 using UnityEngine;
@@ -54,26 +51,8 @@ namespace Tests
         [Fact]
         public void The_day_ends_at_its_end_time_and_the_next_starts_after_continue()
         {
-            try
-            {
-                do_RollDay();
-            }
-            finally
-            {
-                // The day's analytics went to the event stack, which lives for the whole run: other tests start without them.
-                SavedEvents events = (SavedEvents)typeof(EventStack).GetField("events", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                events.savedEvents.Clear();
-            }
-        }
-
-        void do_RollDay()
-        {
             DayGame game = new GameObject("game").AddComponent<DayGame>();
             game.Do_Start();
-            // The scene gives the end-of-day screen its rooster sounds.
-            EndOfDayScreen screen = TimeManager.Instance.GetComponentInChildren<EndOfDayScreen>(true);
-            typeof(EndOfDayScreen).GetField("roosterClips", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(screen, new[] { new AudioClip() });
             TimeManager.Instance.Do_SetTimeMultiplier(10);
 
             Assert.True(EngineLoop.Do_RunUntil(() => game.steps.Contains("end done"), 64 * 20));
