@@ -1,8 +1,6 @@
-using System.Reflection;
 using MHUtils;
 using SELTAVEL;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -11,34 +9,6 @@ namespace Tests
     /// <summary> Buildings on the grid: placing through the placer, and the buildings in the save. </summary>
     public class SELTAVEL_BuildingTests : EngineTest
     {
-        public SELTAVEL_BuildingTests()
-        {
-            // A time bar of an earlier test's world stays on this static event (TimeUI never leaves it): not this world's.
-            TimeManager.onTimePauseChange.RemoveAllListeners();
-            // The prefab of a building type, as the game's Addressables hold it: the building class with the size of its
-            // database entry.
-            Addressables.Do_RegisterPrefab("storage", () =>
-            {
-                Instance_Storage storage = new GameObject("storage").AddComponent<Instance_Storage>();
-                storage.Movement.Do_SetSize(BuildingDatabase.Get_Entry("storage").size);
-                return storage.gameObject;
-            });
-            // The grid manager as the game scene holds it, with the size of the main plot set before it wakes.
-            GameObject gridObject = new GameObject("GridManager");
-            gridObject.SetActive(false);
-            GridManager gridManager = gridObject.AddComponent<GridManager>();
-            do_SetField(gridManager, "gridSize", new Vector2Int(20, 20));
-            gridObject.SetActive(true);
-            // The camera rig, as the scene holds it: the drag moves the rig's own object, the point the camera looks at.
-            do_SetField(Singleton<CameraControls>.Instance, "dragTransform", Singleton<CameraControls>.Instance.transform);
-            // The placer's buttons, as the scene holds them: each on its image.
-            foreach (MH_Button button in GridObjectPlacer.Instance.GetComponentsInChildren<MH_Button>(true))
-                button.gameObject.AddComponent<UnityEngine.UI.Image>();
-        }
-
-        static void do_SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         /// <summary> Moves the camera over the point and lets the placer follow it. </summary>
         static void do_LookAt(Vector3 position)
         {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using MHUtils;
 using SELTAVEL;
 using UnityEngine;
@@ -28,20 +27,11 @@ namespace Tests
             foreach (IStartOfDay manager in managers) manager.On_StartOfDay(time.CurrentDay);
         }
 
-        static FieldInfo get_Field(System.Type type, string name) => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-        static void set_Field(System.Type type, object target, string name, object value) => get_Field(type, name).SetValue(target, value);
-
         [Fact]
         public void A_booked_visit_arrives_on_its_day_and_time_and_not_before()
         {
             TimeManager time = get_Clock();
-            // What the game scene holds: the postman's model prefab and an entrance to walk in by.
-            CharacterModel prefab = new GameObject("character_postman").AddComponent<CharacterModel_Human>();
-            set_Field(typeof(CharacterModel), prefab, "prefabKey", "character_postman");
-            set_Field(typeof(CharacterManager), Singleton<CharacterManager>.Instance, "modelPrefabs", new[] { prefab });
-            GridObjectMovement entrance = (GridObjectMovement)get_Field(typeof(CharacterSpawner), "entranceArea").GetValue(Singleton<CharacterSpawner>.Instance);
-            set_Field(typeof(GridObjectMovement), entrance, "gridArea", new GridArea(new Vector2Int(0, 0), new Vector2Int(1, 1)));
-            bool get_Arrived() => Object.FindObjectsByType<CharacterModel>(FindObjectsSortMode.None).Any(model => model != prefab);
+            bool get_Arrived() => Object.FindObjectsByType<CharacterModel>(FindObjectsSortMode.None).Any();
 
             ScheduleManager_Mail mail = Singleton<ScheduleManager_Mail>.Instance;
             mail.Do_ScheduleVisit(new Letter(2, "Bank", new LocString("Localization_Events", "[MAIL_TODELIVER]")));

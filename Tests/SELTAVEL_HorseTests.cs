@@ -10,9 +10,6 @@ namespace Tests
     /// <summary> Horses: one bought and placed in a stable box, its care run by game time, its data saved and read back. </summary>
     public class SELTAVEL_HorseTests : EngineTest
     {
-        // A time bar of an earlier test's world stays on this static event (TimeUI never leaves it): not this world's.
-        public SELTAVEL_HorseTests() => TimeManager.onTimePauseChange.RemoveAllListeners();
-
         static void set_Field(object target, string name, object value)
         {
             for (System.Type t = target.GetType(); t != null; t = t.BaseType)
@@ -24,18 +21,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// As the game scene holds them: one horse prefab per variant on the manager, and a stable with one box where
-        /// the camera looks, then the player buys a horse from the board and places it in the box.
+        /// As the game scene holds it: a stable with one box where the camera looks; then the player buys a horse from
+        /// the board and places it in the box.
         /// </summary>
         static HorseData_Stabled do_BuyAndPlaceHorse()
         {
             HorseManager manager = Singleton<HorseManager>.Instance;
-            set_Field(manager, "prefabs", Enumerable.Range(0, HorseManager.horseVariants).Select(variant =>
-            {
-                Instance_Horse prefab = new GameObject("horse_" + variant).AddComponent<Instance_Horse>();
-                set_Field(prefab, "prefabKey", "horse_" + variant);
-                return prefab;
-            }).ToArray());
 
             Instance_Stable stable = new GameObject("Stable").AddComponent<Instance_Stable>();
             HorseArea_Stable box = new GameObject("Box").AddComponent<HorseArea_Stable>();
@@ -47,7 +38,6 @@ namespace Tests
             stable.Do_ReadData(new SaveFileData("building"));
 
             HorsePlacer placer = Singleton<HorsePlacer>.Instance;
-            foreach (MH_Button button in placer.GetComponentsInChildren<MH_Button>(true)) button.gameObject.AddComponent<UnityEngine.UI.Image>();
             EditorSaveFile newGame = (EditorSaveFile)SerializedFields.Do_LoadAsset(typeof(EditorSaveFile), nameof(EditorSaveFile));
             Singleton<FinanceManager>.Instance.Do_ReadData(newGame.Get());
             manager.On_EndOfDay(0);

@@ -7,10 +7,8 @@ using SELTAVEL;
 using Telrevia.DataCraft.Lib;
 using Telrevia.DataCraft.Unity.Api;
 using TMPro;
-using Window = SELTAVEL.Window;
 using WindowManager = SELTAVEL.WindowManager;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -25,25 +23,6 @@ namespace Tests
                 if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
                     return f.GetValue(target);
             throw new ArgumentException(name);
-        }
-
-        static void set_Field(object target, Type owner, string name, object value)
-            => owner.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
-        /// <summary> The menu scene's window manager, its window prefabs loaded by their keys (the class names). </summary>
-        static void do_AddWindowManager(params Type[] windowTypes)
-        {
-            Window[] prefabs = windowTypes.Select(type =>
-            {
-                Window prefab = (Window)Addressables.LoadAssetAsync<GameObject>(type.Name).WaitForCompletion().GetComponent(type);
-                set_Field(prefab, typeof(Window), "prefabKey", type.Name);
-                // A button prefab carries its image, which takes the clicks.
-                foreach (MH_Button button in prefab.GetComponentsInChildren<MH_Button>(true).Where(b => b.GetComponent<UnityEngine.UI.Graphic>() == null))
-                    button.gameObject.AddComponent<UnityEngine.UI.Image>();
-                return prefab;
-            }).ToArray();
-            WindowManager manager = new GameObject("WindowManager").AddComponent<WindowManager>();
-            set_Field(manager, typeof(WindowManager), "prefabs", prefabs);
         }
 
         static Window_Menu_Login_PasswordFlow get_PasswordWindow()
@@ -63,7 +42,6 @@ namespace Tests
         public void A_wrong_password_is_refused_and_the_password_window_shows_again_for_a_retry()
         {
             Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
-            do_AddWindowManager(typeof(Window_Menu_Login_Choose), typeof(Window_Menu_Login_Loading), typeof(Window_Menu_Login_PasswordFlow));
             DCLib.Instance.SignOut();
             LoginStarter login = Singleton<LoginStarter>.Instance;
             bool loggedIn = false;
