@@ -63,6 +63,7 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine(this, routine);
             coroutines.Add(c);
+            EngineLoop.running.Add(c);
             c.Do_Step();
             return c;
         }

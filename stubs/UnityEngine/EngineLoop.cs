@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop, headless and deterministic: each frame advances Time by a fixed step,
-// runs posted continuations, Start, Update, coroutines and awaitables, LateUpdate, then the queued destroys and
+// runs posted continuations, Start, Update, coroutines (in the order they were started) and awaitables, LateUpdate, then the queued destroys and
 // scene loads. Messages (Awake, Start, Update...) are found by name on the component's class, as the engine does.
 using System;
 using System.Collections;
@@ -17,6 +17,8 @@ namespace UnityEngine
         public const float FrameStep = 1f / 64f;
 
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
+        /// <summary> The running coroutines in the order they were started, the order the engine resumes them in. </summary>
+        internal static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
         static readonly List<(float time, Action action)> timers = new List<(float, Action)>();
         static List<Action> nextFrame = new List<Action>();
@@ -54,9 +56,8 @@ namespace UnityEngine
                 if (r is IEnumerator routine && b is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             foreach (Behaviour b in behaviours.ToArray()) if (b.isActiveAndEnabled && b.started) call(b, "Update");
-            foreach (Behaviour b in behaviours.ToArray())
-                if (b is MonoBehaviour mb && mb.isActiveAndEnabled)
-                    foreach (Coroutine c in mb.coroutines.ToArray()) if (!c.isDone && c.Get_IsReady()) c.Do_Step();
+            running.RemoveAll(c => c.isDone);
+            foreach (Coroutine c in running.ToArray()) if (!c.isDone && c.owner.isActiveAndEnabled && c.Get_IsReady()) c.Do_Step();
             List<Action> due = nextFrame; nextFrame = new List<Action>();
             foreach (var t in timers.Where(t => t.time <= Time.time).ToList()) { timers.Remove(t); due.Add(t.action); }
             foreach (Action a in due) safe(a);
@@ -80,7 +81,7 @@ namespace UnityEngine
         public static void Do_Reset()
         {
             foreach (GameObject go in GameObject.all.ToList()) if (go != null && go.transform.parent == null) Do_DestroyNow(go);
-            destroyQueue.Clear(); timers.Clear(); nextFrame.Clear(); pendingSceneLoad = null;
+            destroyQueue.Clear(); timers.Clear(); nextFrame.Clear(); running.Clear(); pendingSceneLoad = null;
             while (context.posted.TryDequeue(out _)) { }
             Input.Do_Reset();
             SceneManagement.SceneManager.on_reset();
@@ -255,7 +256,7 @@ namespace UnityEngine
     /// <summary> A running coroutine: a stack of nested enumerators and what the top one waits for. </summary>
     public sealed class Coroutine : YieldInstruction
     {
-        readonly MonoBehaviour owner;
+        internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly IEnumerator root;
         object waitingFor;

@@ -1,8 +1,9 @@
 // Stand-in for the engine's UnityEngine.EventSystems: the pointer handler interfaces, BaseEventData and
 // PointerEventData, RaycastResult, and EventSystem. Nothing reads a device, so the EventSystem's static Do_ methods
-// are how a program or test sends pointer events to an object: the event goes to the first object, from the target
-// up through its parents, that handles it (as the engine's ExecuteEvents.ExecuteHierarchy does), and the mouse
-// button state in Input follows, so that handlers reading Input see what they would in the engine.
+// are how a program or test sends pointer events to an object: only to an object that a raycast could hit (see
+// Get_CanBeHit), where the event goes to the first object, from the target up through its parents, that handles it
+// (as the engine's ExecuteEvents.ExecuteHierarchy does), and the mouse button state in Input follows, so that
+// handlers reading Input see what they would in the engine.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -142,12 +143,28 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        /// <summary> Presses the left mouse button on the object (at its centre unless a position is given). </summary>
+        /// <summary>
+        /// Whether a raycast could hit the object: its own graphic decides where it has one (a raycast target, under no
+        /// CanvasGroup that blocks raycasts), else any graphic below it; an object with no graphic at all is let through.
+        /// </summary>
+        public static bool Get_CanBeHit(GameObject target)
+        {
+            UI.Graphic own = target.GetComponent<UI.Graphic>();
+            if (own != null) return own.is_raycast_target();
+            UI.Graphic[] graphics = target.GetComponentsInChildren<UI.Graphic>();
+            return graphics.Length == 0 || System.Array.Exists(graphics, g => g.is_raycast_target());
+        }
+
+        /// <summary>
+        /// Presses the left mouse button on the object (at its centre unless a position is given). A press on an object
+        /// that a raycast can't hit reaches nothing: the data's pointerPress is then null.
+        /// </summary>
         public static PointerEventData Do_PointerDown(GameObject target, Vector2? position = null)
         {
             PointerEventData data = new_data(target, position);
             Input.Do_SetMouse(data.position);
             Input.Do_MouseDown(0);
+            if (!Get_CanBeHit(target)) { data.pointerPress = data.pointerEnter = null; return data; }
             Do_Execute<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter(d));
             Do_Execute<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
             return data;
@@ -160,13 +177,14 @@ namespace UnityEngine.EventSystems
             data.position = position;
             data.dragging = true;
             Input.Do_SetMouse(position);
-            Do_Execute<IDragHandler>(target, data, (h, d) => h.OnDrag(d));
+            if (data.pointerPress != null) Do_Execute<IDragHandler>(target, data, (h, d) => h.OnDrag(d));
         }
 
         /// <summary> Releases the left mouse button over the object: OnPointerUp, then OnPointerClick when released over it. </summary>
         public static void Do_PointerUp(GameObject target, PointerEventData data, bool overTarget = true)
         {
             Input.Do_MouseUp(0);
+            if (data.pointerPress == null) return;
             Do_Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
             if (overTarget)
             {
@@ -176,7 +194,12 @@ namespace UnityEngine.EventSystems
             Do_Execute<IPointerExitHandler>(target, data, (h, d) => h.OnPointerExit(d));
         }
 
-        /// <summary> A full click on the object: pointer down, then up and click over it. </summary>
-        public static void Do_Click(GameObject target, Vector2? position = null) => Do_PointerUp(target, Do_PointerDown(target, position));
+        /// <summary> A full click on the object: pointer down, then up and click over it; false when a raycast can't hit it. </summary>
+        public static bool Do_Click(GameObject target, Vector2? position = null)
+        {
+            PointerEventData data = Do_PointerDown(target, position);
+            Do_PointerUp(target, data);
+            return data.pointerPress != null;
+        }
     }
 }

@@ -3,9 +3,11 @@
 // - Do_Fill, when a component is created, since there are no scene files: a null list or array becomes empty, a null
 //   string "", a null [Serializable] class a new instance; a null field of a Component type gets a child object named
 //   after the field with that component (or the nearest ancestor's component of that type), a GameObject field an
-//   empty child, a ScriptableObject type its JSON asset (Assets/<Type>.json in a part's folder) or a blank instance,
-//   any other engine asset type (Sprite, Texture2D, AudioClip, Material...) a blank placeholder. A child made for a
-//   field of a type that takes pointer events also gets an Image, the raycast target such a UI object has.
+//   empty child (a field whose name says "prefab" gets the object as a prefab instead: outside the scene, under an
+//   inactive holder, so that it never runs nor is found; Instantiate makes the live copies), a ScriptableObject type
+//   its JSON asset (Assets/<Type>.json in a part's folder) or a blank instance, any other engine asset type (Sprite,
+//   Texture2D, AudioClip, Material...) a blank placeholder. A child made for a field of a type that takes pointer
+//   events also gets an Image, the raycast target such a UI object has.
 //   Before that, the values a scene or prefab would give are read from the component data file
 //   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData).
 // - CloneTree, for Instantiate: a deep copy of the object tree, serialized values copied and references inside the
@@ -62,11 +64,12 @@ namespace UnityEngine
             if (t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract))
             {
                 if (fill_depth(owner.transform) > MaxFillDepth) return null;
-                if (t != typeof(GameObject))
+                bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                if (t != typeof(GameObject) && !prefab)
                     for (Transform a = owner.transform.parent; a != null; a = a.parent)
                         if (a.gameObject.GetComponent(t) is Component c && !(c is Transform)) return c;
-                GameObject child = new GameObject(f.Name);
-                child.transform.SetParent(owner.transform, false);
+                GameObject child = prefab ? new_prefab_object(f.Name) : new GameObject(f.Name);
+                if (!prefab) child.transform.SetParent(owner.transform, false);
                 if (t == typeof(GameObject)) return child;
                 if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(t) && !typeof(UI.Graphic).IsAssignableFrom(t)) child.AddComponent<UI.Image>();
                 return child.AddComponent(t);
@@ -133,21 +136,28 @@ namespace UnityEngine
         {
             string cacheKey = entry.ToString(Formatting.None);
             if (prefabCache.TryGetValue(cacheKey, out Object prefab) && prefab != null) return prefab;
+            string typeName = (string)entry["type"];
+            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
+                ?? throw new ArgumentException($"Prefab entry: no type {typeName}");
+            GameObject go = new_prefab_object(type.Name);
+            if ((bool?)entry["rectTransform"] == true) go.ensure_rect_transform();
+            Component c = go.AddComponent(type);
+            if (entry["fields"] is JObject fields) do_ApplyData(c, fields);
+            return prefabCache[cacheKey] = c;
+        }
+
+        /// <summary> A prefab's object: kept under an inactive holder outside the scenes, so that it never runs nor is found. </summary>
+        static GameObject new_prefab_object(string name)
+        {
             if (prefabHolder == null)
             {
                 prefabHolder = new GameObject("Prefabs");
                 prefabHolder.SetActive(false);
                 Object.DontDestroyOnLoad(prefabHolder);
             }
-            string typeName = (string)entry["type"];
-            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
-                ?? throw new ArgumentException($"Prefab entry: no type {typeName}");
-            GameObject go = new GameObject(type.Name);
-            if ((bool?)entry["rectTransform"] == true) go.ensure_rect_transform();
+            GameObject go = new GameObject(name);
             go.transform.SetParent(prefabHolder.transform, false);
-            Component c = go.AddComponent(type);
-            if (entry["fields"] is JObject fields) do_ApplyData(c, fields);
-            return prefabCache[cacheKey] = c;
+            return go;
         }
 
         /// <summary> The value the serializer gives a missing string, list, array or plain serializable class. </summary>

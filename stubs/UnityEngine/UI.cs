@@ -153,8 +153,12 @@ namespace UnityEngine.UI
 
         /// <summary> Whether a pointer at the screen point hits this graphic: active, a raycast target, inside its rect, under no non-blocking CanvasGroup. </summary>
         public virtual bool Raycast(Vector2 screenPoint, Camera eventCamera)
+            => is_raycast_target() && RectTransformUtility.RectangleContainsScreenPoint(rectTransform, screenPoint, eventCamera);
+
+        /// <summary> Active, a raycast target, and under no CanvasGroup that blocks raycasts. </summary>
+        internal bool is_raycast_target()
         {
-            if (!isActiveAndEnabled || !raycastTarget || !RectTransformUtility.RectangleContainsScreenPoint(rectTransform, screenPoint, eventCamera)) return false;
+            if (!isActiveAndEnabled || !raycastTarget) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
