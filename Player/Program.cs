@@ -1,17 +1,20 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The program's start, as the engine would start the game: registers the scenes, loads the first one and runs the
-/// engine loop on typed commands, one a line: wait SECONDS, click NAME, type NAME TEXT, key KEYCODE, screen, quit.
+/// engine loop on typed commands, one a line: wait SECONDS, click NAME [FRACTION], hold NAME SECONDS, type NAME TEXT,
+/// key KEYCODE [SECONDS], scroll AMOUNT, tap X Z, screen, quit.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
         using IDisposable standIns = GameScenes.Do_StartStandIns();
+        Console.WriteLine($"[Player] web stand-in at {Environment.GetEnvironmentVariable("ENGINE_WEB_SERVER")}");
         GameScenes.Do_Register();
         SceneManager.LoadScene(args.Length > 0 ? args[0] : SELTAVEL.SceneLoader.menuScene);
         EngineLoop.Do_Frame();
@@ -22,41 +25,51 @@ public static class Program
         return 0;
     }
 
-    /// <summary> Carries out one typed command; false when it names no active object or is unknown. </summary>
+    /// <summary> Carries out one typed command; false when it names no active object, reaches nothing or is unknown. </summary>
     public static bool Do_Command(string line)
     {
-        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
         switch (words[0])
         {
-            case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); return true;
-            case "click": return Do_WithObject(words, Do_Click);
-            case "type": return Do_Type(words.Length > 1 ? words[1] : "");
-            case "key": Input.Do_PressKey(Enum.Parse<KeyCode>(words.Length > 1 ? words[1] : "None", true)); EngineLoop.Do_Frame(); return true;
+            case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? get_Float(words[1]) : 1f); return true;
+            case "click": return Do_WithObject(words, go => Do_Click(go, words.Length > 2 ? get_Float(words[2]) : (float?)null));
+            case "hold": return Do_WithObject(words, go => Do_Hold(go, get_Float(words[2])));
+            case "type": return Do_Type(line.Trim().Split(' ', 3));
+            case "key": Do_Key(Enum.Parse<KeyCode>(words[1], true), words.Length > 2 ? get_Float(words[2]) : 0f); return true;
+            case "scroll": Do_Scroll(get_Float(words[1])); return true;
+            case "tap": return Do_TapGround(new Vector2Int(int.Parse(words[1]), int.Parse(words[2])));
             case "screen": Do_PrintScreen(); return true;
             case "quit": Application.Quit(); return true;
             default: Console.WriteLine($"[Player] unknown command: {words[0]}"); return false;
         }
     }
 
-    /// <summary> Runs the action on the active object of that name, then one frame. </summary>
-    static bool Do_WithObject(string[] words, Action<GameObject> action)
+    static float get_Float(string word) => float.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary> Runs the action on the active object of that name, then one frame; the action says whether it reached something. </summary>
+    static bool Do_WithObject(string[] words, Func<GameObject, bool> action)
     {
-        string name = words.Length > 1 ? words[1].Trim() : "";
+        string name = words.Length > 1 ? words[1] : "";
         GameObject go = Do_Find(name);
         if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return false; }
-        action(go);
+        bool reached = action(go);
         EngineLoop.Do_Frame();
-        return true;
+        if (!reached) Console.WriteLine($"[Player] {name} takes no input now");
+        return reached;
     }
 
-    /// <summary> The active object of that name; PARENT/NAME picks the one under a parent of that name. </summary>
+    /// <summary>
+    /// The active object of that name; PARENT/NAME picks the one under a parent of that name, NAME#N the Nth of the
+    /// objects that fit (from 1, in the order they were made).
+    /// </summary>
     static GameObject Do_Find(string path)
     {
-        string[] names = path.Split('/');
-        foreach (Transform t in UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.InstanceID))
-            if (t.name == names[^1] && Get_HasAncestors(t.parent, names, names.Length - 2)) return t.gameObject;
-        return null;
+        string[] nth = path.Split('#');
+        string[] names = nth[0].Split('/');
+        return UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.InstanceID)
+            .Where(t => t.name == names[^1] && Get_HasAncestors(t.parent, names, names.Length - 2))
+            .Select(t => t.gameObject).ElementAtOrDefault(nth.Length > 1 ? int.Parse(nth[1]) - 1 : 0);
     }
 
     static bool Get_HasAncestors(Transform at, string[] names, int i)
@@ -70,34 +83,106 @@ public static class Program
     }
 
     /// <summary>
-    /// A UI object gets pointer down, up and click; an object of the world (a building, a horse) gets the tap that the
-    /// InputManager's raycast hands its touchables: start, end and pressed.
+    /// A UI object gets pointer down, up and click (at that fraction across it, else at its centre) where a raycast
+    /// can hit it; an object of the world (a building, a horse) gets the tap that a ray at it would give.
     /// </summary>
-    static void Do_Click(GameObject go)
+    static bool Do_Click(GameObject go, float? fraction)
     {
-        if (go.GetComponentInParent<UnityEngine.EventSystems.IEventSystemHandler>() != null)
+        if (go.GetComponentInParent<IEventSystemHandler>() == null) return Do_Tap(go, go.transform.position);
+        return EventSystem.Do_Click(go, fraction.HasValue ? get_PointAcross(go, fraction.Value) : (Vector2?)null);
+    }
+
+    /// <summary> The screen point at that fraction across the object's rect, halfway up. </summary>
+    static Vector2 get_PointAcross(GameObject go, float fraction)
+    {
+        Vector3[] corners = new Vector3[4];
+        ((RectTransform)go.transform).GetWorldCorners(corners);
+        float y = (corners[0].y + corners[1].y) / 2f;
+        return new Vector2(Mathf.Lerp(corners[0].x, corners[2].x, fraction), y);
+    }
+
+    /// <summary> A UI object pressed, held that many seconds of game time, and released over it. </summary>
+    static bool Do_Hold(GameObject go, float seconds)
+    {
+        PointerEventData press = EventSystem.Do_PointerDown(go);
+        if (ReferenceEquals(press.pointerPress, null)) return false;
+        EngineLoop.Do_RunSeconds(seconds);
+        EventSystem.Do_PointerUp(go, press);
+        return true;
+    }
+
+    /// <summary> A key pressed for one frame, or held that many seconds of game time. </summary>
+    static void Do_Key(KeyCode key, float seconds)
+    {
+        if (seconds <= 0f) { Input.Do_PressKey(key); EngineLoop.Do_Frame(); return; }
+        Input.Do_HoldKey(key);
+        EngineLoop.Do_RunSeconds(seconds);
+        Input.Do_ReleaseKey(key);
+        EngineLoop.Do_Frame();
+    }
+
+    /// <summary> The mouse wheel turned by that many notches, over the middle of the screen. </summary>
+    static void Do_Scroll(float amount)
+    {
+        Input.Do_SetMouse(new Vector2(Screen.width / 2f, Screen.height / 2f));
+        Input.Do_Scroll(amount);
+        EngineLoop.Do_Frame();
+    }
+
+    /// <summary>
+    /// A tap on a world object, as the InputManager hands it on: a ray at the object hits its own collider, so the
+    /// object's TouchableEvents (or, where it has none, its own touchables) take it, else the nearest parent's: start,
+    /// end, then pressed.
+    /// </summary>
+    static bool Do_Tap(GameObject go, Vector3 worldPosition)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
         {
-            UnityEngine.EventSystems.EventSystem.Do_Click(go);
-            return;
+            if (t.GetComponent<SELTAVEL.TouchableEvents>() is SELTAVEL.TouchableEvents events && events.isActiveAndEnabled)
+            {
+                events.OnStartTouch(worldPosition);
+                events.OnEndTouch();
+                events.OnPressed();
+                return true;
+            }
+            SELTAVEL.ITouchable[] own = t.GetComponents<SELTAVEL.ITouchable>();
+            foreach (SELTAVEL.ITouchable touchable in own)
+            {
+                touchable.Input_OnStartTouch(worldPosition);
+                touchable.Input_OnEndTouch();
+                touchable.Input_OnPressed();
+            }
+            if (own.Length > 0) return true;
         }
-        foreach (SELTAVEL.ITouchable touchable in go.GetComponentsInChildren<SELTAVEL.ITouchable>())
-        {
-            touchable.Input_OnStartTouch(go.transform.position);
-            touchable.Input_OnEndTouch();
-            touchable.Input_OnPressed();
-        }
+        return false;
+    }
+
+    /// <summary>
+    /// tap X Z: a tap on the ground at that grid square. The open tile brush's input surface lies over the ground and
+    /// takes it; else the building standing on the square does; else it falls on bare ground.
+    /// </summary>
+    static bool Do_TapGround(Vector2Int square)
+    {
+        Vector3 point = SELTAVEL.GridManager.Instance.Get_GridPositionToWorldPosition(square, true);
+        SELTAVEL.GridTilePlacer placer = UnityEngine.Object.FindFirstObjectByType<SELTAVEL.GridTilePlacer>();
+        bool reached = placer != null
+            ? Do_Tap(placer.GetComponentInChildren<SELTAVEL.TouchableEvents>().gameObject, point)
+            : SELTAVEL.GridObject.Get_GridObjectAtPosition(square, out SELTAVEL.GridObject gridObject) && Do_Tap(gridObject.gameObject, point);
+        EngineLoop.Do_Frame();
+        if (!reached) Console.WriteLine($"[Player] the tap at {square.x} {square.y} falls on bare ground");
+        return reached;
     }
 
     /// <summary> type NAME TEXT: selects the named input field and sets its text, as typing would. </summary>
-    static bool Do_Type(string rest)
+    static bool Do_Type(string[] words)
     {
-        string[] parts = rest.Split(' ', 2);
-        return Do_WithObject(new[] { "type", parts[0] }, go =>
+        return Do_WithObject(words, go =>
         {
             TMPro.TMP_InputField field = go.GetComponent<TMPro.TMP_InputField>();
-            if (field == null) { Console.WriteLine($"[Player] {go.name} has no input field"); return; }
+            if (field == null) { Console.WriteLine($"[Player] {go.name} has no input field"); return false; }
             field.Select();
-            field.text = parts.Length > 1 ? parts[1] : "";
+            field.text = words.Length > 2 ? words[2] : "";
+            return true;
         });
     }
 

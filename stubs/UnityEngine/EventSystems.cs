@@ -177,14 +177,14 @@ namespace UnityEngine.EventSystems
             data.position = position;
             data.dragging = true;
             Input.Do_SetMouse(position);
-            if (data.pointerPress != null) Do_Execute<IDragHandler>(target, data, (h, d) => h.OnDrag(d));
+            if (!ReferenceEquals(data.pointerPress, null)) Do_Execute<IDragHandler>(target, data, (h, d) => h.OnDrag(d));
         }
 
         /// <summary> Releases the left mouse button over the object: OnPointerUp, then OnPointerClick when released over it. </summary>
         public static void Do_PointerUp(GameObject target, PointerEventData data, bool overTarget = true)
         {
             Input.Do_MouseUp(0);
-            if (data.pointerPress == null) return;
+            if (ReferenceEquals(data.pointerPress, null)) return;
             Do_Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
             if (overTarget)
             {
@@ -198,8 +198,9 @@ namespace UnityEngine.EventSystems
         public static bool Do_Click(GameObject target, Vector2? position = null)
         {
             PointerEventData data = Do_PointerDown(target, position);
+            bool hit = !ReferenceEquals(data.pointerPress, null);
             Do_PointerUp(target, data);
-            return data.pointerPress != null;
+            return hit;
         }
     }
 }

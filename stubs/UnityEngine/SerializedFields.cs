@@ -102,8 +102,11 @@ namespace UnityEngine
         /// for a Component or GameObject field "." means the object's own one, and an object gives the field its filled
         /// child with these values in turn; an array or list of a Component type takes prefab entries
         /// { "type": component class, "fields": { ... }, "rectTransform": true for a UI prefab }, each built once as a
-        /// prefab: an object with that component and
-        /// those values, kept under an inactive holder so that it never runs.
+        /// prefab: an object with that component and those values, kept under an inactive holder so that it never runs.
+        /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
+        /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
+        /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag" }
+        /// it also sets the component's class and values, and the object's place, turn and tag.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -113,16 +116,15 @@ namespace UnityEngine
                     ?? throw new ArgumentException($"{component.GetType().Name} has no serialized field {pair.Key}");
                 Type t = f.FieldType;
                 Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-                if (element != null && typeof(Component).IsAssignableFrom(element))
+                if (element != null && (typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject)))
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                    foreach (JObject entry in pair.Value) list.Add(get_prefab(entry));
+                    foreach (JToken entry in pair.Value) list.Add(is_path(entry) ? get_at_path(component, entry, element) : get_prefab((JObject)entry));
                     if (t.IsArray) { Array arr = Array.CreateInstance(element, list.Count); list.CopyTo(arr, 0); f.SetValue(component, arr); }
                     else f.SetValue(component, list);
                 }
-                else if (t == typeof(GameObject) && pair.Value.Type == JTokenType.String) f.SetValue(component, component.gameObject);
-                else if (typeof(Component).IsAssignableFrom(t) && pair.Value.Type == JTokenType.String)
-                    f.SetValue(component, component.GetComponent(t) ?? component.gameObject.AddComponent(t));
+                else if ((typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)) && is_path(pair.Value))
+                    f.SetValue(component, get_at_path(component, pair.Value, t));
                 else if (typeof(Component).IsAssignableFrom(t) && pair.Value is JObject inner)
                 {
                     if (!(f.GetValue(component) is Component c) || c == null) f.SetValue(component, c = (Component)reference_value(component, f));
@@ -132,13 +134,39 @@ namespace UnityEngine
             }
         }
 
+        static bool is_path(JToken value) => value.Type == JTokenType.String || (value is JObject o && o["path"] != null);
+
+        /// <summary> The object or component of the type at a path from the component's object (see do_ApplyData). </summary>
+        static Object get_at_path(Component owner, JToken spec, Type type)
+        {
+            Transform at = owner.transform;
+            foreach (string name in ((string)(spec.Type == JTokenType.String ? spec : spec["path"])).Split('/'))
+            {
+                if (name == "." || name == "") continue;
+                if (name == "..") { at = at.parent; continue; }
+                Transform child = at.Find(name);
+                if (child == null) { child = new GameObject(name).transform; child.SetParent(at, false); }
+                at = child;
+            }
+            JObject o = spec as JObject;
+            if (o?["localPosition"] is JToken position) at.localPosition = position.ToObject<Vector3>(serializer);
+            if (o?["localEulerAngles"] is JToken angles) at.localEulerAngles = angles.ToObject<Vector3>(serializer);
+            if (o?["tag"] is JToken tag) at.gameObject.tag = (string)tag;
+            if (o?["type"] is JToken typeName) type = find_type((string)typeName);
+            if (type == typeof(GameObject)) return at.gameObject;
+            Component c = at.gameObject.GetComponent(type) ?? at.gameObject.AddComponent(type);
+            if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
+            return c;
+        }
+
+        static Type find_type(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
+            ?? throw new ArgumentException($"Component data: no type {typeName}");
+
         static Object get_prefab(JObject entry)
         {
             string cacheKey = entry.ToString(Formatting.None);
             if (prefabCache.TryGetValue(cacheKey, out Object prefab) && prefab != null) return prefab;
-            string typeName = (string)entry["type"];
-            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
-                ?? throw new ArgumentException($"Prefab entry: no type {typeName}");
+            Type type = find_type((string)entry["type"]);
             GameObject go = new_prefab_object(type.Name);
             if ((bool?)entry["rectTransform"] == true) go.ensure_rect_transform();
             Component c = go.AddComponent(type);
