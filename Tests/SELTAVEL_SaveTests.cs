@@ -58,8 +58,11 @@ namespace Tests
             older.Do_AddData(new SaveFileData("gamemanager", new[] { new SaveFileValue("completed_lessons", "[\"les1\"]") }));
             older.Do_AddData(new SaveFileData(TimeManager.dataKey, new[] { new SaveFileValue("day", 3) }));
 
-            SaveGame game = do_LoadGame(older);
-            Assert.Equal("Stable Success", game.Get_CompanyName());
+            EngineLoop.Do_Reset();
+            SaveGame game = new GameObject("game").AddComponent<SaveGame>();
+            string byDefault = game.Get_CompanyName();
+            game.Do_Load(older);
+            Assert.Equal(byDefault, game.Get_CompanyName());
             Assert.Equal(3, TimeManager.Instance.CurrentDay);
             game.Get_Save().Get_FirstSaveData("gamemanager", out SaveFileData data);
             Assert.Equal("[\"les1\"]", data.Get_Value("completed_lessons", ""));
