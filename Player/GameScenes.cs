@@ -23,6 +23,7 @@ public static class GameScenes
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("MoneyUI").AddComponent<MoneyUI>();
             new GameObject("MainMenuButton").AddComponent<MainMenuButton>();
+            new GameObject("Env_CheatTree", typeof(BoxCollider), typeof(TouchableEvents)) { transform = { position = new Vector3(15.5f, 0f, 15.5f) } }.AddComponent<Env_CheatTree>();
             new GameObject("GameManager").AddComponent<GameManager>();
         });
     }

@@ -33,6 +33,7 @@ namespace SELTAVEL
 			// Subscribe
 			deleteKey.onButtonPressed.AddListener(on_DeleteKey);
 			enterKey.onButtonPressed.AddListener(on_EnterKey);
+			closeButton.onButtonPressed.AddListener(on_CloseButton);
 			foreach (Keypad_Button button in characterButtons)
 				button.Do_Subscribe(on_Input);
 
@@ -132,7 +133,7 @@ namespace SELTAVEL
 				do_InputFeedback(Color.green, onUnlocked);
 			else
 			{
-				do_InputFeedback(Color.red, null);
+				do_InputFeedback(Color.red, onCancelled);
 			}
 		}
 		/// <summary>
