@@ -201,15 +201,38 @@ namespace UnityEngine
             return instance;
         }
 
-        /// <summary> Loads a ScriptableObject of the type from the JSON asset of that name in a part's Assets folder, or null. </summary>
+        static readonly Dictionary<string, (ScriptableObject asset, string loaded)> assetCache = new Dictionary<string, (ScriptableObject, string)>();
+
+        /// <summary>
+        /// The ScriptableObject of the type from the JSON asset of that name in a part's Assets folder, or null: one object
+        /// per asset, as the engine holds it. As in the editor, where an asset changed while playing stays changed, the
+        /// assets changed by then are written on quitting to Assets/ in the data folder, and read from there first.
+        /// </summary>
         public static ScriptableObject Do_LoadAsset(Type type, string key)
         {
-            string file = Do_FindAssetFile(key + ".json");
+            if (assetCache.TryGetValue(type.FullName + ":" + key, out var cached) && cached.asset != null) return cached.asset;
+            string file = File.Exists(saved_asset_file(key)) ? saved_asset_file(key) : Do_FindAssetFile(key + ".json");
             if (file == null) return null;
             ScriptableObject asset = ScriptableObject.CreateInstance(type);
             JsonConvert.PopulateObject(File.ReadAllText(file), asset, new JsonSerializerSettings { ContractResolver = new SerializedFieldsResolver() });
             asset.name = key;
+            if (assetCache.Count == 0) Application.quitting += do_SaveChangedAssets;
+            assetCache[type.FullName + ":" + key] = (asset, JsonConvert.SerializeObject(asset, assetSettings));
             return asset;
+        }
+
+        static readonly JsonSerializerSettings assetSettings = new JsonSerializerSettings { ContractResolver = new SerializedFieldsResolver(), Formatting = Formatting.Indented };
+        static string saved_asset_file(string key) => Path.Combine(Application.persistentDataPath, "Assets", key + ".json");
+
+        static void do_SaveChangedAssets()
+        {
+            foreach (var (asset, loaded) in assetCache.Values)
+            {
+                string json = asset != null ? JsonConvert.SerializeObject(asset, assetSettings) : loaded;
+                if (json == loaded) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(saved_asset_file(asset.name)));
+                File.WriteAllText(saved_asset_file(asset.name), json);
+            }
         }
 
         /// <summary> Finds a file by its path relative to a part's Assets folder. </summary>
