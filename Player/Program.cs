@@ -191,6 +191,7 @@ public static class Program
     {
         foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.activeInHierarchy))
             Do_PrintObject(root.transform, 0);
+        foreach (var global in Shader.Get_GlobalVectors()) Console.WriteLine($"shader global {global.Key}: {global.Value}");
     }
 
     static void Do_PrintObject(Transform t, int depth)

@@ -10,5 +10,7 @@ namespace UnityEngine
 
         public static void SetGlobalVector(string name, Vector4 value) => globalVectors[name] = value;
         public static Vector4 GetGlobalVector(string name) => globalVectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
+        /// <summary> The global vectors set so far (stand-in helper: the Player's screen prints them). </summary>
+        public static IEnumerable<KeyValuePair<string, Vector4>> Get_GlobalVectors() => globalVectors;
     }
 }
