@@ -41,6 +41,10 @@ namespace Examples
             do_Slide(musicListing.VolumeSlider, 0.4f);
             soundListing.MutedToggle.Do_SetSelected(false);
             Console.WriteLine($"settings: master 0.5, music 0.4, sound muted -> music player volume {music.Source.volume:0.00}, sound player volume {sound.Source.volume:0.00}");
+            // The muted channel's slider is locked: a press at an eighth of its rail leaves the saved volume as it was.
+            do_Press(soundListing.VolumeSlider, 0.125f);
+            EngineLoop.Do_Frame();
+            Console.WriteLine($"press on the muted sound slider at 0.125: sound volume {AudioManager.Get_ChannelVolumeRaw(AudioChannelType.Sound):0.00}");
 
             // A second start: the game assembly is loaded afresh and reads what was saved to PlayerPrefs.
             PlayerPrefs.Do_Reload();
@@ -53,7 +57,7 @@ namespace Examples
             float musicEffective = (float)manager.GetMethod("Get_ChannelVolume").Invoke(null, new[] { Enum.Parse(channelType, "Music") });
             Console.WriteLine($"second start reads: master {master}, music {musicVolume}, sound muted {soundMuted}, music plays at {musicEffective:0.00}");
 
-            bool ok = Mathf.Approximately(music.Source.volume, 0.2f) && sound.Source.volume == 0f
+            bool ok = Mathf.Approximately(music.Source.volume, 0.2f) && sound.Source.volume == 0f && AudioManager.Get_ChannelVolumeRaw(AudioChannelType.Sound) == 1f
                 && Mathf.Approximately(master, 0.5f) && Mathf.Approximately(musicVolume, 0.4f) && soundMuted;
             Console.WriteLine(ok ? "audio example: OK" : "audio example: FAILED");
             Directory.Delete(dataPath, true);
@@ -91,6 +95,14 @@ namespace Examples
             slider.onSlideValue.Invoke(value);
             slider.Do_SetNormalizedValue(value);
             slider.onStoppedSliding.Invoke(value);
+        }
+
+        /// <summary> A press on the slider's rail at that fraction across it. </summary>
+        static void do_Press(MH_Slider slider, float fraction)
+        {
+            Vector3[] corners = new Vector3[4];
+            get_Field<RectTransform>(slider, "railRectT").GetWorldCorners(corners);
+            UnityEngine.EventSystems.EventSystem.Do_Click(slider.gameObject, Vector3.Lerp(corners[0], corners[2], fraction));
         }
 
         // The inspector's part: serialized fields set as a prefab would hold them.

@@ -83,6 +83,10 @@ namespace Tests
             Assert.False(sound.MutedToggle.IsSelected);
             Assert.True(musicRow.MutedToggle.IsSelected);
 
+            // The muted channel's slider is locked: a press on it changes nothing.
+            UnityEngine.EventSystems.EventSystem.Do_Click(sound.VolumeSlider.gameObject);
+            Assert.Equal(1f, AudioManager.Get_ChannelVolumeRaw(AudioChannelType.Sound));
+
             musicRow.VolumeSlider.onStartedSliding.Invoke(0.3f);
             EngineLoop.Do_Frames(4);
             Assert.True(get_Field<AudioPlayer>(settings, "audioPlayer").Source.isPlaying);

@@ -68,6 +68,9 @@ namespace MHUtils
         /// </summary>
         public void On_SliderDown(PointerEventData eventData)
         {
+            if (!isInputEnabled)
+                return;
+
             isDown = true;
 
             do_CalculateNormalizedValue();
@@ -80,6 +83,9 @@ namespace MHUtils
         /// </summary>
         public void OnPointerDown(PointerEventData eventData)
         {
+            if (!isInputEnabled)
+                return;
+
             isDown = true;
 
             do_CalculateNormalizedValue();
