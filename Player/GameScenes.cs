@@ -23,8 +23,12 @@ public static class GameScenes
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("MoneyUI").AddComponent<MoneyUI>();
             new GameObject("MainMenuButton").AddComponent<MainMenuButton>();
+            new GameObject("FastForwardButtons").AddComponent<FastForwardButtons>();
+            new GameObject("MuteButton").AddComponent<MuteButton>();
+            new GameObject("CameraFocusListener") { transform = { position = new Vector3(-7f, 0f, -18f) } }.AddComponent<CameraFocusListener>();
             new GameObject("Env_CheatTree", typeof(BoxCollider), typeof(TouchableEvents)) { transform = { position = new Vector3(15.5f, 0f, 15.5f) } }.AddComponent<Env_CheatTree>();
             new GameObject("GameManager").AddComponent<GameManager>();
+            MHUtils.Singleton<TimeManager>.Instance.GetComponentInChildren<Light>().gameObject.AddComponent<SetShadowDirection>();
         });
     }
 
