@@ -21,6 +21,8 @@ namespace SELTAVEL
         [UnityEngine.SerializeField]
         private MH_Button bugReportButton = default;
         [UnityEngine.SerializeField]
+        private MH_Button graphicsSettingsButton = default;
+        [UnityEngine.SerializeField]
         private VolumeControl volumeControl = default;
 
 
@@ -32,6 +34,7 @@ namespace SELTAVEL
             quitButton.onButtonPressed.AddListener(on_QuitButton);
             mainMenuButton.onButtonPressed.AddListener(on_MainMenuButton);
             bugReportButton.onButtonPressed.AddListener(on_BugReportButton);
+            graphicsSettingsButton.onButtonPressed.AddListener(on_GraphicsSettingsButton);
         }
 
         public override void Do_ShowWindow(bool delay, bool animateFromUp)
@@ -81,6 +84,10 @@ namespace SELTAVEL
         private void on_BugReportButton()
         {
             MHUtils.Singleton<WindowManager>.Instance.Do_AddWindow<Window_BugReporter>();
+        }
+        private void on_GraphicsSettingsButton()
+        {
+            MHUtils.Singleton<WindowManager>.Instance.Do_AddWindow<Window_Settings_Graphics>();
         }
     }
 }
