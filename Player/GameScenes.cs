@@ -5,11 +5,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The game's two scenes, as the program registers them: each a short list of root objects with the start classes. The
+/// The game's scenes, as the program registers them: each a short list of root objects with the start classes. The
 /// managers that the code reaches through Singleton&lt;T&gt;.Instance come by themselves.
 /// </summary>
 public static class GameScenes
 {
+    public const string bugReportViewerScene = "BugReportViewer";
+
     public static void Do_Register()
     {
         SceneManager.Do_RegisterScene(SceneLoader.menuScene, () =>
@@ -29,6 +31,13 @@ public static class GameScenes
             new GameObject("Env_CheatTree", typeof(BoxCollider), typeof(TouchableEvents)) { transform = { position = new Vector3(15.5f, 0f, 15.5f) } }.AddComponent<Env_CheatTree>();
             new GameObject("GameManager").AddComponent<GameManager>();
             MHUtils.Singleton<TimeManager>.Instance.GetComponentInChildren<Light>().gameObject.AddComponent<SetShadowDirection>();
+        });
+        // The staff's viewer of the reports sent from the game: it browses every user's reports, so it starts once a
+        // global admin has logged in, through the menu's login windows.
+        SceneManager.Do_RegisterScene(bugReportViewerScene, () =>
+        {
+            new GameObject("InputManager").AddComponent<InputManager>();
+            MHUtils.Singleton<LoginStarter>.Instance.Do_LogIn(() => new GameObject("GameManager_BugReportViewer").AddComponent<GameManager_BugReportViewer>());
         });
     }
 
