@@ -49,7 +49,7 @@ namespace Tests
         /// and starts a new game, then runs the check; the session lives for the whole run, as in the game, so each
         /// test starts and ends logged out.
         /// </summary>
-        static void do_Play(Action check, params string[] beforeLogin)
+        internal static void do_Play(Action check, params string[] beforeLogin)
         {
             do_LogOut();
             using IDisposable standIns = GameScenes.Do_StartStandIns();
@@ -71,7 +71,7 @@ namespace Tests
             }
         }
 
-        static void do_Commands(params string[] lines)
+        internal static void do_Commands(params string[] lines)
         {
             foreach (string line in lines) Assert.True(Program.Do_Command(line), line);
         }
