@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using SELTAVEL;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,12 +28,10 @@ public static class GameScenes
 
     /// <summary>
     /// Points the code's servers at the stand-ins on this machine, unless a setting already does: the web stand-in in
-    /// this process on a free 127.0.0.1 port, and the DataCraft stand-in's data folder seeded from Tests/Data/DataCraft.
+    /// this process on a free 127.0.0.1 port (the DataCraft stand-in seeds its data folder from its own seed).
     /// </summary>
     public static IDisposable Do_StartStandIns()
     {
-        if (Environment.GetEnvironmentVariable("DATACRAFT_SEED_PATH") == null)
-            Environment.SetEnvironmentVariable("DATACRAFT_SEED_PATH", Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
         if (Environment.GetEnvironmentVariable("ENGINE_WEB_SERVER") != null) return null;
         WebStandIn.WebServer server = WebStandIn.WebServer.Start(port: 0);
         Environment.SetEnvironmentVariable("ENGINE_WEB_SERVER", server.url);

@@ -13,12 +13,12 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> Lesson locks and completion, on the lessons of the DataCraft stand-in's seed (L2 requires L1). </summary>
+    /// <summary> Lesson locks and completion, on the lessons of the DataCraft stand-in's seed (Kostprijsberekening requires SWOT). </summary>
     public class SELTAVEL_LessonTests : EngineTest
     {
         public SELTAVEL_LessonTests()
         {
-            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
+            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "stubs", "DataCraft", "Seed"));
             do_SignIn("student", "hooi-en-stro");
         }
 
@@ -34,7 +34,7 @@ namespace Tests
         public void A_lesson_stays_locked_until_its_required_lesson_is_completed()
         {
             List<LesNode> lessons = get_Result(LessonUtility.FetchAllLessonNodesAsync());
-            Assert.Equal(new[] { "L1", "L2", "L3" }, lessons.Select(l => l.AppIdentifier));
+            Assert.Equal(new[] { "SWOT, ondernemerschap", "Kostprijsberekening", "I&R", "Inkopen" }, lessons.Select(l => l.Title));
             LesNode first = lessons[0], second = lessons[1];
 
             Assert.True(second.IsLocked(null, new List<LesNode>()));
@@ -44,9 +44,10 @@ namespace Tests
         [Fact]
         public void A_lesson_counts_as_completed_once_its_judgement_reaches_the_games_threshold()
         {
-            // The student hands in a round of L1; the teacher judges it just below the threshold GameManager passes.
+            // The student hands in a round of Inkopen; the teacher judges it just below the threshold GameManager passes.
+            const string inkopen = "7b2408479c0a4e459b9f5f2b632bf72d";
             PortfolioItemNode round = DataCraft.CreateUserNode<PortfolioItemNode>();
-            round.Les = NodeReference<LesNode>.Create("L1");
+            round.Les = NodeReference<LesNode>.Create(inkopen);
             round.Sent = true;
             get_Result(do_Save(round));
 
@@ -65,7 +66,7 @@ namespace Tests
             get_Result(do_Save(judgement));
 
             do_SignIn("student", "hooi-en-stro");
-            Assert.Equal(new[] { "L1" }, get_Result(LessonUtility.GetCompletedLessonsAsync(50f)).Select(l => l.AppIdentifier));
+            Assert.Equal(new[] { inkopen }, get_Result(LessonUtility.GetCompletedLessonsAsync(50f)).Select(l => l.AppIdentifier));
         }
 
         static async Awaitable<bool> do_Save(NodeModel node)

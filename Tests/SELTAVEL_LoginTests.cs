@@ -41,7 +41,7 @@ namespace Tests
         [Fact]
         public void A_wrong_password_is_refused_and_the_password_window_shows_again_for_a_retry()
         {
-            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
+            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "stubs", "DataCraft", "Seed"));
             DCLib.Instance.SignOut();
             LoginStarter login = Singleton<LoginStarter>.Instance;
             bool loggedIn = false;

@@ -71,7 +71,7 @@ namespace Tests
         [Fact]
         public void The_session_save_goes_to_the_users_node_and_comes_back_at_the_next_login()
         {
-            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "Tests", "Data", "DataCraft"));
+            Environment.SetEnvironmentVariable(DataCraftServer.seedPathSetting, Path.Combine(Application.projectRoot, "stubs", "DataCraft", "Seed"));
             try
             {
                 do_Login("student", "hooi-en-stro");

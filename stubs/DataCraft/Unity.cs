@@ -2,8 +2,11 @@
 // for the DataCraft server (Telrevia.DataCraft.Unity.Api.DataCraftServer), which runs in-process on a folder:
 //   DATACRAFT_DATA_PATH  the server's folder (default: <persistentDataPath>/DataCraft). A folder that is named but
 //                        missing counts as an unreachable server (DataCraftConnectionException).
-//   DATACRAFT_SEED_PATH  optional: a folder copied into the data folder when that holds no users.json yet
-//                        (Tests/Data/DataCraft holds a seed: a user and a few lessons).
+//   DATACRAFT_SEED_PATH  a folder copied into the data folder when that holds no users.json yet (default: the
+//                        stand-in's own seed, stubs/DataCraft/Seed: a student and a docent, lessons named as the
+//                        game's lesson unlocks, and two rounds the student handed in, not judged yet).
+// A teacher's judgement is the server's part: Do_JudgeLatestRound, run as `dotnet run --project stubs/DataCraft --
+// judge USER SCORE [LESSON]` (see Judge.cs).
 // Layout: users.json ([{UserName, Password, DisplayName, ScopeId, IsGlobalAdmin}]), nodes/<TypeName>/<Id>.json,
 // files/<FileId> (uploaded bytes), device/<code>.txt (device-flow codes: empty until approved, then the user name).
 #pragma warning disable CS1998
@@ -12,6 +15,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Telrevia.DataCraft.Lib;
 using Telrevia.DataCraft.Lib.Interfaces;
 using Telrevia.DataCraft.Lib.Models;
@@ -101,7 +105,7 @@ namespace Telrevia.DataCraft.Unity.Api
             }
             if (!Directory.Exists(path)) throw new DataCraftConnectionException("DataCraft server not reachable: " + path);
 
-            string seed = Environment.GetEnvironmentVariable(seedPathSetting);
+            string seed = Environment.GetEnvironmentVariable(seedPathSetting) ?? Path.Combine(Application.projectRoot, "stubs", "DataCraft", "Seed");
             if (!string.IsNullOrEmpty(seed) && Directory.Exists(seed) && !File.Exists(Path.Combine(path, "users.json")))
                 do_Copy(seed, path);
             return path;
@@ -186,6 +190,36 @@ namespace Telrevia.DataCraft.Unity.Api
                 }
                 Directory.CreateDirectory(folder);
                 File.WriteAllText(file, JsonConvert.SerializeObject(node, Formatting.Indented));
+            }
+        }
+
+        /// <summary>
+        /// A teacher's judgement of the user's latest round (of that lesson when one is named; the latest is the last
+        /// one written): the round's judgement node, in the user's scope, gets the score, so a round judged again
+        /// keeps one judgement. Returns the round's AppIdentifier; refused for an unknown user or one with no round.
+        /// </summary>
+        public static string Do_JudgeLatestRound(string userName, int score, string lessonIdentifier = null)
+        {
+            UserRecord user = get_Users().FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase))
+                ?? throw new DataCraftRefusedException("Unknown user: " + userName);
+            lock (fileLock)
+            {
+                string rounds = Path.Combine(Get_DataPath(), "nodes", "PortfolioItemNode");
+                JObject round = (Directory.Exists(rounds) ? Directory.GetFiles(rounds, "*.json") : new string[0])
+                    .OrderBy(File.GetLastWriteTimeUtc).Select(f => JObject.Parse(File.ReadAllText(f)))
+                    .Where(n => (string)n["ScopeId"] == user.ScopeId && (lessonIdentifier == null || (string)n["Les"]?["AppIdentifier"] == lessonIdentifier))
+                    .LastOrDefault() ?? throw new DataCraftRefusedException($"{user.UserName} has no round" + (lessonIdentifier == null ? "" : " of lesson " + lessonIdentifier));
+                string roundId = (string)round["AppIdentifier"];
+
+                string folder = Path.Combine(Get_DataPath(), "nodes", "PortfolioItemJudgementNode");
+                Directory.CreateDirectory(folder);
+                JObject judgement = Directory.GetFiles(folder, "*.json").Select(f => JObject.Parse(File.ReadAllText(f)))
+                    .FirstOrDefault(n => (string)n["PortfolioItem"]?["AppIdentifier"] == roundId)
+                    ?? new JObject { ["Id"] = Guid.NewGuid().ToString("N"), ["AppIdentifier"] = Guid.NewGuid().ToString("N"), ["ScopeId"] = user.ScopeId,
+                        ["PortfolioItem"] = new JObject { ["AppIdentifier"] = roundId }, ["Justification"] = "", ["StartNewRound"] = false };
+                judgement["OverallScore"] = score;
+                File.WriteAllText(Path.Combine(folder, (string)judgement["Id"] + ".json"), judgement.ToString(Formatting.Indented));
+                return roundId;
             }
         }
 
