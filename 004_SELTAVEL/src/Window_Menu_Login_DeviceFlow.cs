@@ -33,6 +33,7 @@ namespace SELTAVEL
 
             FrankUtility.Do_Copy(url);
 
+            urlText.text = url;
             codeText.text = code;
 
             Application.OpenURL($"{url}?code={code}");
