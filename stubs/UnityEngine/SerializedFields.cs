@@ -106,7 +106,8 @@ namespace UnityEngine
         /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag" }
-        /// it also sets the component's class and values, and the object's place, turn and tag.
+        /// it also sets the component's class and values (for a GameObject field: the object gets that component), and
+        /// the object's place, turn and tag.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -152,11 +153,12 @@ namespace UnityEngine
             if (o?["localPosition"] is JToken position) at.localPosition = position.ToObject<Vector3>(serializer);
             if (o?["localEulerAngles"] is JToken angles) at.localEulerAngles = angles.ToObject<Vector3>(serializer);
             if (o?["tag"] is JToken tag) at.gameObject.tag = (string)tag;
+            Type fieldType = type;
             if (o?["type"] is JToken typeName) type = find_type((string)typeName);
             if (type == typeof(GameObject)) return at.gameObject;
             Component c = at.gameObject.GetComponent(type) ?? at.gameObject.AddComponent(type);
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
-            return c;
+            return fieldType == typeof(GameObject) ? at.gameObject : c;
         }
 
         static Type find_type(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
