@@ -186,9 +186,10 @@ public static class Program
         });
     }
 
-    /// <summary> Prints the active objects as a tree with their texts: the renderer's stand-in. </summary>
+    /// <summary> Prints where the main camera is, then the active objects as a tree with their texts: the renderer's stand-in. </summary>
     static void Do_PrintScreen()
     {
+        if (Camera.main != null) Console.WriteLine($"(main camera at {Camera.main.transform.position})");
         foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.activeInHierarchy))
             Do_PrintObject(root.transform, 0);
     }
