@@ -45,7 +45,7 @@ namespace Tests
                 do_Commands("key D 1");
                 Assert.Null(GameObject.Find("focusObject"));
 
-                do_Commands("click MainMenuButton/button", "wait 1", "click graphicsSettingsButton", "wait 1", "click windowedSlider 1");
+                do_Commands("click MainMenuButton", "wait 1", "click graphicsSettingsButton", "wait 1", "click windowedSlider 1");
                 Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
                 do_Commands("click windowedSlider 0.33");
                 Assert.Equal(FullScreenMode.FullScreenWindow, Screen.fullScreenMode);
@@ -76,7 +76,7 @@ namespace Tests
         {
             do_Play(() =>
             {
-                do_Commands("click MainMenuButton/button", "wait 1");
+                do_Commands("click MainMenuButton", "wait 1");
                 foreach (string report in new[] { "first", "second" })
                     do_Commands("click bugReportButton", "wait 1", "type inputField " + report, "click submitButton", "wait 2", "click okayButton", "wait 1");
             });
