@@ -17,6 +17,8 @@ namespace UnityEngine
         public const float FrameStep = 1f / 64f;
 
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
+        /// <summary> The behaviours whose class has an Update or LateUpdate: the only ones a frame visits after Start, as in the engine. </summary>
+        static readonly List<Behaviour> updaters = new List<Behaviour>();
         /// <summary> The running coroutines in the order they were started, the order the engine resumes them in. </summary>
         internal static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
@@ -50,18 +52,18 @@ namespace UnityEngine
             while (context.posted.TryDequeue(out var p)) safe(() => p.Item1(p.Item2));
             foreach (Behaviour b in behaviours.ToArray())
             {
-                if (!b.isActiveAndEnabled || b.started) continue;
+                if (b.started || !b.isActiveAndEnabled) continue;
                 b.started = true;
                 object r = call(b, "Start");
                 if (r is IEnumerator routine && b is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
-            foreach (Behaviour b in behaviours.ToArray()) if (b.isActiveAndEnabled && b.started) call(b, "Update");
+            foreach (Behaviour b in updaters.ToArray()) if (b.started && b.isActiveAndEnabled) call(b, "Update");
             running.RemoveAll(c => c.isDone);
             foreach (Coroutine c in running.ToArray()) if (!c.isDone && c.owner.isActiveAndEnabled && c.Get_IsReady()) c.Do_Step();
             List<Action> due = nextFrame; nextFrame = new List<Action>();
             foreach (var t in timers.Where(t => t.time <= Time.time).ToList()) { timers.Remove(t); due.Add(t.action); }
             foreach (Action a in due) safe(a);
-            foreach (Behaviour b in behaviours.ToArray()) if (b.isActiveAndEnabled && b.started) call(b, "LateUpdate");
+            foreach (Behaviour b in updaters.ToArray()) if (b.started && b.isActiveAndEnabled) call(b, "LateUpdate");
             foreach (var d in destroyQueue.Where(d => d.time <= Time.time).ToList()) { destroyQueue.Remove(d); Do_DestroyNow(d.obj); }
             inFrame = false;
             Action load = pendingSceneLoad; pendingSceneLoad = null;
@@ -123,6 +125,7 @@ namespace UnityEngine
                 if (b.enabledCalled) { b.enabledCalled = false; call(b, "OnDisable"); }
                 if (b.awoken) call(b, "OnDestroy");
                 behaviours.Remove(b);
+                updaters.Remove(b);
             }
             c.on_destroy();
         }
@@ -141,6 +144,7 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 behaviours.Add(b);
+                if (find_message(b.GetType(), "Update") != null || find_message(b.GetType(), "LateUpdate") != null) updaters.Add(b);
                 call(b, "Awake");
             }
             if (b.enabled && !b.enabledCalled && b.isActiveAndEnabled) { b.enabledCalled = true; call(b, "OnEnable"); }
