@@ -65,5 +65,21 @@ namespace Tests
             Assert.Equal(150, expenses);
             Assert.Equal(-150, Singleton<FinanceManager>.Instance.Money);
         }
+
+        [Fact]
+        public void Characters_left_in_their_slots_at_the_days_end_free_them_and_with_none_free_one_stops_at_the_entrance()
+        {
+            TimeManager time = get_Clock();
+            CharacterManager characters = Singleton<CharacterManager>.Instance;
+            CharacterSpawner spawner = Singleton<CharacterSpawner>.Instance;
+            CharacterInstance last = null;
+            for (int i = 0; i < 17; i++) (last = characters.Get_Character<CharacterInstance_Human>(CharacterIdentity.Salesman)).Do_Spawn(true);
+
+            EngineLoop.Do_RunSeconds(10);
+            Assert.Contains(last.CharacterModel.Get_GridPosition(), spawner.Get_EntrancePoints());
+
+            characters.On_EndOfDay(time.CurrentDay);
+            Assert.True(spawner.Do_RequestCharacterSlot(last, out _));
+        }
     }
 }

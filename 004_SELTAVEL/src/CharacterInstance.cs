@@ -55,6 +55,8 @@ namespace SELTAVEL
             // Cancel the pending timed action first, so a timeout cannot fire against a destroyed
             // model.
             TimedActionToken.Do_Cancel(ref timedActionToken);
+            // A character destroyed in its slot, as at the end of the day, frees it for the next.
+            Singleton<CharacterSpawner>.Instance.Do_ReturnCharacterSlot(this);
             characterModel?.Do_SelfDestruct();
             characterModel = null;
             characterIdentity = null;
@@ -191,11 +193,8 @@ namespace SELTAVEL
         {
             isLeaving = false;
             IEnumerable<Vector2Int> path;
-            if (occupyCharacterSlot)
-            {
-                Singleton<CharacterSpawner>.Instance.Do_RequestCharacterSlot(this, out path);
-            }
-            else
+            // With every slot taken, the character stops at the entrance instead.
+            if (!occupyCharacterSlot || !Singleton<CharacterSpawner>.Instance.Do_RequestCharacterSlot(this, out path))
             {
                 Singleton<CharacterSpawner>.Instance.Get_EntrancePath(out path);
             }
