@@ -81,5 +81,32 @@ namespace Tests
             characters.On_EndOfDay(time.CurrentDay);
             Assert.True(spawner.Do_RequestCharacterSlot(last, out _));
         }
+
+        [Fact]
+        public void Once_placed_the_doghouse_keeps_its_dog_and_the_lawnmower_mows_the_weeds_day_after_day()
+        {
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                void do_Days(int count) { for (int i = 0; i < count; i++) SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton"); }
+                void do_SayYes(string moveKey) => SELTAVEL_GameTests.do_Commands("click CharacterModel_Human(Clone)#2", "wait 3", "click optionButton0",
+                    "wait 1", "click continueButton", "wait 3", moveKey, "click placeButton", "wait 2");
+
+                do_Days(5);
+                SELTAVEL_GameTests.do_Commands("wait 30");
+                do_SayYes("key A 0.3");
+                Assert.Single(Singleton<BuildingManager>.Instance.Get_Buildings<Instance_Doghouse>());
+                do_Days(3);
+                SELTAVEL_GameTests.do_Commands("wait 40");
+                do_SayYes("key D 0.6");
+                SELTAVEL_GameTests.do_Commands("click slider 0", "click acceptButton", "wait 1");
+                Assert.Single(Singleton<BuildingManager>.Instance.Get_Buildings<Instance_LawnmowerBase>());
+
+                do_Days(1);
+                int weeds = Singleton<GrassManager>.Instance.GrassCount;
+                SELTAVEL_GameTests.do_Commands("wait 60");
+                Assert.True(Singleton<GrassManager>.Instance.GrassCount < weeds);
+                Assert.NotNull(Object.FindFirstObjectByType<CharacterModel_Dog>());
+            });
+        }
     }
 }
