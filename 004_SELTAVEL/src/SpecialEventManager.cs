@@ -85,7 +85,7 @@ namespace SELTAVEL
 							}, true);
 						}, true);
 					}
-				}, option => willTakeDog = (option == yesOption));
+				}, option => willTakeDog = (option == yesOption), autoLeaveAfterDialogue: false);
 			});
 		}
 
@@ -153,7 +153,7 @@ namespace SELTAVEL
 						salesman.Do_Despawn();
 					}
 
-				}, option => willBuyLawnmower = (option == yesOption));
+				}, option => willBuyLawnmower = (option == yesOption), autoLeaveAfterDialogue: false);
 			});
 
 			// This local function hides the static Get_Dialogue and reads costs from the enclosing
