@@ -64,12 +64,13 @@ namespace SELTAVEL {
         }
 
         /// <summary>
-        /// The form Quests builds its quests with: on_success, then on_done, run when the quest is
-        /// finished and triggerableQuestDone names the quest that follows.
+        /// The form Quests builds its quests with: on_success runs when the quest is accepted (it
+        /// grants what the objectives need), on_done when it is finished, and triggerableQuestDone
+        /// names the quest that follows.
         /// </summary>
         public Quest(string identifier, LocString title, Dialogue dialogue, QuestReward reward, Action on_success,
             string triggerableQuestDone = null, Action on_done = null, params QuestObjective[] objectives)
-            : this(identifier, title, dialogue, reward, null, on_success + on_done, triggerableQuestDone, objectives) {
+            : this(identifier, title, dialogue, reward, on_success, on_done, triggerableQuestDone, objectives) {
         }
 
         /// <summary>

@@ -240,8 +240,6 @@ namespace SELTAVEL {
 			LevelManager.Instance.Do_AddExperience(exp);
 			// Analytics upload
 			Analytics.Do_LogQuestFinished(quest);
-			// Hitch onto quest finished action, if any
-			quest.onQuestFinished?.Invoke();
 			// Does quest chain onto another quest?
 			if(!string.IsNullOrEmpty(quest.nextQuest)) {
 				// Chained quests go through the same path as lesson quests, so the quest giver is
