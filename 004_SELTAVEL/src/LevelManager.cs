@@ -64,12 +64,15 @@ namespace SELTAVEL
         public void Do_ReadData(SaveFile saveFile)
         {
             // Get data
-            if (!saveFile.Get_FirstSaveData(dataKey, out SaveFileData data))
+            if (saveFile.Get_FirstSaveData(dataKey, out SaveFileData data))
             {
-                return;
+                experience.Do_Load(data);
             }
 
-            experience.Do_Load(data);
+            // Show level
+            Get_Level(out int level, out float levelProgress);
+            levelText.text = level.ToString();
+            barFillImage.fillAmount = levelProgress;
         }
 
         public void Do_WriteData(SaveFile saveFile)
