@@ -73,8 +73,9 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
-        public Vector3 size { get; set; } = Vector3.one;
+        // Serialized, as the engine keeps them: a prefab's values reach its copies.
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
 
         public override Bounds bounds
         {
