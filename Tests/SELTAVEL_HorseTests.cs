@@ -10,32 +10,17 @@ namespace Tests
     /// <summary> Horses: one bought and placed in a stable box, its care run by game time, its data saved and read back. </summary>
     public class SELTAVEL_HorseTests : EngineTest
     {
-        static void set_Field(object target, string name, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-        }
-
         /// <summary>
-        /// As the game scene holds it: a stable with one box where the camera looks; then the player buys a horse from
-        /// the board and places it in the box.
+        /// A stable as its prefab holds it, the camera on its first box; then the player buys a horse from the board and
+        /// places it in the box.
         /// </summary>
         static HorseData_Stabled do_BuyAndPlaceHorse()
         {
             HorseManager manager = Singleton<HorseManager>.Instance;
 
-            Instance_Stable stable = new GameObject("Stable").AddComponent<Instance_Stable>();
-            HorseArea_Stable box = new GameObject("Box").AddComponent<HorseArea_Stable>();
-            box.transform.SetParent(stable.transform, false);
-            BoxCollider collider = box.gameObject.AddComponent<BoxCollider>();
-            collider.size = new Vector3(1000, 1000, 1000);
-            set_Field(box, "collider", collider);
-            set_Field(stable, "horseAreas", new[] { box });
-            stable.Do_ReadData(new SaveFileData("building"));
+            Instance_Building stable = Singleton<BuildingManager>.Instance.Get_NewBuilding("stable_small", -1, "");
+            Vector3 box = stable.GetComponentInChildren<HorseArea_Stable>().GetComponent<Collider>().bounds.center;
+            Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(box.x, box.z), 0.5f, 0);
 
             HorsePlacer placer = Singleton<HorsePlacer>.Instance;
             EditorSaveFile newGame = (EditorSaveFile)SerializedFields.Do_LoadAsset(typeof(EditorSaveFile), nameof(EditorSaveFile));

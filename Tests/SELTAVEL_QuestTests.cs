@@ -1,0 +1,57 @@
+using System.Linq;
+using MHUtils;
+using SELTAVEL;
+using UnityEngine;
+using Xunit;
+using static Tests.SELTAVEL_GameTests;
+
+namespace Tests
+{
+    /// <summary> Quests from a new game, through the Player's commands: the boss's first quest and what follows it. </summary>
+    public class SELTAVEL_QuestTests : EngineTest
+    {
+        [Fact]
+        public void The_boss_stables_his_two_horses_quest_start_finishes_once_with_its_reward_and_quest_manure_unlocks_the_manure_service()
+        {
+            do_Play(() =>
+            {
+                QuestManager quests = Singleton<QuestManager>.Instance;
+                do_Commands("wait 25");
+                Assert.Equal("1", GameObject.Find("levelText").GetComponent<TMPro.TMP_Text>().text);
+
+                do_Commands("click CharacterModel_Human(Clone)", "wait 3", "click optionButton0", "wait 3", "click AvatarSpeech/continueButton", "wait 3");
+                Assert.True(quests.Get_IsQuestActive("quest_start"));
+                foreach (HorseArea_Stable box in Object.FindFirstObjectByType<Instance_Stable>().GetComponentsInChildren<HorseArea_Stable>().Take(2))
+                {
+                    Vector3 middle = box.GetComponent<Collider>().bounds.center;
+                    Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(middle.x, middle.z), 0.5f, 0);
+                    do_Commands("wait 3", "click placeButton", "wait 1");
+                    Assert.NotNull(box.Get_Horse());
+                }
+                do_Commands("wait 10");
+
+                Assert.True(quests.Get_IsQuestFinished("quest_start"));
+                Assert.Equal(1, Singleton<CustomerManager>.Instance.Get_CustomerCount(CustomerType.Pension));
+                Assert.Equal(2, Singleton<HorseManager>.Instance.Get_HorseCount());
+                Assert.Equal(20, Singleton<LevelManager>.Instance.Get_TotalExperience());
+                Assert.False(quests.Get_HasUnlock(UnlockType.Service_Manure));
+
+                do_Commands("click CharacterModel_Human(Clone)", "wait 3", "click AvatarSpeech/continueButton", "wait 3");
+                Assert.True(quests.Get_IsQuestActive("quest_manure"));
+                Assert.True(quests.Get_HasUnlock(UnlockType.Service_Manure));
+                Assert.True(quests.Get_IsQuestTriggerable("quest_haystraw"));
+            });
+        }
+
+        [Fact]
+        public void A_quest_without_objectives_runs_on_success_when_accepted_and_on_done_once_when_finished()
+        {
+            int successes = 0, dones = 0;
+            Quest quest = new Quest("quest_test", LocString.Null, null, QuestReward.Tiny, () => successes++, on_done: () => dones++);
+            Singleton<QuestManager>.Instance.Do_AcceptQuest(quest);
+            Assert.Equal((1, 1), (successes, dones));
+            Assert.True(Singleton<QuestManager>.Instance.Get_IsQuestFinished("quest_test"));
+            Assert.Equal(10, Singleton<LevelManager>.Instance.Get_TotalExperience());
+        }
+    }
+}
