@@ -186,7 +186,7 @@ public static class Program
         });
     }
 
-    /// <summary> Prints where the main camera is, then the active objects as a tree with their texts: the renderer's stand-in. </summary>
+    /// <summary> Prints where the main camera is, then the active objects as a tree with their texts and partly filled images (bars): the renderer's stand-in. </summary>
     static void Do_PrintScreen()
     {
         if (Camera.main != null) Console.WriteLine($"(main camera at {Camera.main.transform.position})");
@@ -198,7 +198,9 @@ public static class Program
     static void Do_PrintObject(Transform t, int depth)
     {
         TMPro.TMP_Text text = t.GetComponent<TMPro.TMP_Text>();
-        Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null && text.text != "" ? $": \"{text.text}\"" : ""));
+        UnityEngine.UI.Image image = t.GetComponent<UnityEngine.UI.Image>();
+        Console.WriteLine(new string(' ', depth * 2) + t.name + (text != null && text.text != "" ? $": \"{text.text}\"" : "")
+            + (image != null && image.fillAmount < 1f ? FormattableString.Invariant($" [fill {image.fillAmount:0.##}]") : ""));
         foreach (Transform child in t) if (child.gameObject.activeSelf) Do_PrintObject(child, depth + 1);
     }
 }
