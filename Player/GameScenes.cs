@@ -28,6 +28,7 @@ public static class GameScenes
             new GameObject("MuteButton").AddComponent<MuteButton>();
             new GameObject("CameraFocusListener") { transform = { position = new Vector3(-7f, 0f, -18f) } }.AddComponent<CameraFocusListener>();
             new GameObject("Env_CheatTree", typeof(BoxCollider), typeof(TouchableEvents)) { transform = { position = new Vector3(15.5f, 0f, 15.5f) } }.AddComponent<Env_CheatTree>();
+            new GameObject("HorseFocus").AddComponent<HorseFocus>();
             new GameObject("GameManager").AddComponent<GameManager>();
             MHUtils.Singleton<TimeManager>.Instance.GetComponentInChildren<Light>().gameObject.AddComponent<SetShadowDirection>();
         });
