@@ -1,43 +1,81 @@
 using MHUtils;
 using SELTAVEL;
 using UnityEngine;
-using UnityEngine.EventSystems;
+using System.Linq;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary> Buildings on the grid: placing through the placer, and the buildings in the save. </summary>
+    /// <summary> Buildings on the grid: bought, placed, moved, upgraded and demolished from the Player, and the buildings in the save. </summary>
     public class SELTAVEL_BuildingTests : EngineTest
     {
-        /// <summary> Moves the camera over the point and lets the placer follow it. </summary>
-        static void do_LookAt(Vector3 position)
+        static Instance_Building get_BuildingAt(int x, int y) =>
+            GridObject.Get_GridObjectAtPosition(new Vector2Int(x, y), out GridObject found) ? found as Instance_Building : null;
+
+        [Fact]
+        public void From_the_shed_a_storage_is_placed_paid_and_built_the_shed_moves_and_upgrades_and_the_storage_is_demolished()
         {
-            Transform target = new GameObject("target").transform;
-            target.position = position;
-            Singleton<CameraControls>.Instance.Do_LookAtTransform(target, null);
-            EngineLoop.Do_RunSeconds(2f);
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                foreach (UnlockType unlock in new[] { UnlockType.Buildings_Shed, UnlockType.Buildings_Stage1, UnlockType.Buildings_Storage })
+                    Singleton<QuestManager>.Instance.Do_AddUnlock(unlock);
+                int money = Singleton<FinanceManager>.Instance.Money;
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click listingPrefab(Clone)/button#2", "wait 1",
+                    "click buildView/buildButton", "wait 3", "key D 0.1");
+                Assert.False(Program.Do_Command("click placeButton"));
+                SELTAVEL_GameTests.do_Commands("key S 0.4", "wait 1", "click placeButton", "wait 1", "click slider 0", "click acceptButton");
+                Assert.Equal(money - 1500, Singleton<FinanceManager>.Instance.Money);
+                Assert.IsType<Instance_UnderConstruction>(get_BuildingAt(7, -3));
+                SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 10");
+                Assert.IsType<Instance_Storage>(get_BuildingAt(7, -3));
+
+                Instance_Building shed = get_BuildingAt(3, 2);
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click moveButton", "wait 3", "key A 0.5", "wait 1",
+                    "scroll 20", "click WallStateButton/button");
+                Assert.Equal(new[] { true, true, true, true }, new[] { "North", "East", "South", "West" }.Select(side => shed.GridBuilding.transform.Find("wall" + side).gameObject.activeSelf));
+                SELTAVEL_GameTests.do_Commands("click WallStateButton/button");
+                Assert.False(shed.GridBuilding.transform.Find("wallNorth").gameObject.activeSelf);
+                SELTAVEL_GameTests.do_Commands("click placeButton", "wait 1");
+                Assert.Same(shed, get_BuildingAt(-6, -6));
+                Assert.Null(get_BuildingAt(3, 2));
+
+                money = Singleton<FinanceManager>.Instance.Money;
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click buildView/buildButton", "wait 2", "click Instance_Shed(Clone)",
+                    "wait 1", "click slider 0", "click acceptButton");
+                Assert.Equal(money - 4000, Singleton<FinanceManager>.Instance.Money);
+                Assert.Equal(("shed", "shed_stage1", 2), (shed.TypeID, shed.Get_BuildType(), shed.BuildTimeLeft));
+
+                SELTAVEL_GameTests.do_Commands("tap 7 -3", "wait 1", "click yesButton", "click destroyButton", "wait 1", "click okayButton", "wait 1");
+                Assert.Null(get_BuildingAt(7, -3));
+            });
         }
 
         [Fact]
-        public void Placing_on_an_occupied_square_is_refused()
+        public void Path_tiles_are_painted_and_erased_for_their_price_unless_the_money_falls_short_and_the_gate_is_renamed_but_not_blank()
         {
-            Instance_Building standing = BuildingManager.Instance.Get_NewBuilding("storage", -1, "");
-            standing.Movement.Do_SetGridPosition(new Vector2Int(0, 0));
-            Instance_Building moving = BuildingManager.Instance.Get_NewBuilding("storage", -1, "");
-            bool placed = false;
-            GridObjectPlacer.Instance.Do_MoveGridObject(moving, null, () => placed = true);
-            EngineLoop.Do_RunSeconds(2f);
-            GameObject placeButton = GridObjectPlacer.Instance.transform.Find("placeButton").gameObject;
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                FinanceManager finance = Singleton<FinanceManager>.Instance;
+                int money = finance.Money;
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click tileButton", "wait 1", "tap 1 -2", "tap 2 -2",
+                    "click GridTilePlacer/buildButton", "click Instance_Shed(Clone)", "wait 1", "click tileButton", "wait 1",
+                    "click eraserButton/button", "tap 2 -2", "click GridTilePlacer/buildButton");
+                Assert.Equal(money - 2 * 10 - 5, finance.Money);
+                Assert.True(Singleton<TileManager>.Instance.Get_TileAtPosition(new Vector2Int(1, -2), out _));
+                Assert.False(Singleton<TileManager>.Instance.Get_TileAtPosition(new Vector2Int(2, -2), out _));
 
-            do_LookAt(standing.Movement.Get_MiddlePoint().position);
-            EventSystem.Do_Click(placeButton);
-            Assert.False(placed);
-            Assert.True(moving.Movement.Get_GridArea().Get_DoesAreaOverlap(standing.Movement.Get_GridArea()));
+                finance.Do_SubtractMoney(finance.Money - 5, FinancialHistoryType.CHEAT);
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click tileButton", "wait 1", "click pathButton/button",
+                    "tap 3 -2", "click GridTilePlacer/buildButton", "wait 1");
+                Assert.Equal("Je hebt niet genoeg geld.", GameObject.Find("messageText").GetComponent<TMPro.TMP_Text>().text);
+                Assert.Equal(5, finance.Money);
 
-            do_LookAt(new Vector3(6.5f, 0, 6.5f));
-            EventSystem.Do_Click(placeButton);
-            Assert.True(placed);
-            Assert.False(moving.Movement.Get_GridArea().Get_DoesAreaOverlap(standing.Movement.Get_GridArea()));
+                SELTAVEL_GameTests.do_Commands("click okayButton", "click GridTilePlacer/cancelButton", "click gate", "wait 1", "type nameField");
+                Assert.False(Program.Do_Command("click saveButton"));
+                SELTAVEL_GameTests.do_Commands("type nameField Hoefslag", "click saveButton", "wait 1");
+                Assert.Equal("Hoefslag", Singleton<GameManagerBase>.Instance.Get_CompanyName());
+                Assert.Equal("Hoefslag", GameObject.Find("gate").GetComponentInChildren<TMPro.TMP_Text>().text);
+            });
         }
 
         [Fact]
