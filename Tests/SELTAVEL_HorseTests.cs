@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> Horses: one bought and placed in a stable box, its care run by game time, its data saved and read back. </summary>
+    /// <summary> Horses: one bought and placed in a stable box, cared for, put in the paddock and sold, its care run by game time, its data saved and read back. </summary>
     public class SELTAVEL_HorseTests : EngineTest
     {
         /// <summary>
@@ -34,6 +34,52 @@ namespace Tests
             placeButton.onButtonPressed.Invoke();
             Assert.NotNull(placed);
             return placed.Get_HorseData();
+        }
+
+        static void do_CameraOver(Collider area)
+        {
+            Vector3 middle = area.bounds.center;
+            Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(middle.x, middle.z), 0.5f, 0);
+            SELTAVEL_GameTests.do_Commands("wait 1");
+        }
+
+        [Fact]
+        public void From_the_board_a_horse_is_bought_into_a_box_cared_for_the_next_day_put_in_the_paddock_and_sold()
+        {
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                Singleton<QuestManager>.Instance.Do_AddUnlock(UnlockType.Horses_Buy);
+                FinanceManager finance = Singleton<FinanceManager>.Instance;
+                SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 5", "click Instance_Board(Clone)", "wait 1",
+                    "click listingPrefab(Clone)/selectButton#2", "wait 1");
+                int money = finance.Money, price = Singleton<HorseManager>.Instance.Get_AvailableHorseData().ElementAt(1).Price;
+                SELTAVEL_GameTests.do_Commands("click okayButton", "wait 3");
+                HorseArea_Stable box = Object.FindFirstObjectByType<Instance_Stable>().GetComponentsInChildren<HorseArea_Stable>()[0];
+                do_CameraOver(box.GetComponent<Collider>());
+                SELTAVEL_GameTests.do_Commands("click HorsePlacer/placeButton", "wait 2");
+                Instance_Horse horse = box.Get_Horse();
+                Assert.Equal(money - price, finance.Money);
+
+                SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 10", "click Instance_Horse(Clone)", "wait 2");
+                Assert.Equal(HorseCarePhase.NeedsAttention, get_Phase(horse.Get_HorseData(), HorseCareType.Brush));
+                SELTAVEL_GameTests.do_Commands("click careButtons/water/button", "click careButtons/brush/button", "click careButtons/manure/button");
+                Assert.All(new[] { HorseCareType.Water, HorseCareType.Brush, HorseCareType.RemoveManure },
+                    care => Assert.Equal(HorseCarePhase.Satisfied, get_Phase(horse.Get_HorseData(), care)));
+                Assert.Equal(Instance_Horse.manurePerDay, Singleton<BuildingManager>.Instance.Get_ManureCount());
+
+                SELTAVEL_GameTests.do_Commands("click HorseFocus/moveButton", "wait 3");
+                Instance_Paddock paddock = Object.FindFirstObjectByType<Instance_Paddock>();
+                do_CameraOver(paddock.GetComponentInChildren<HorseArea_Outside>().GetComponent<Collider>());
+                SELTAVEL_GameTests.do_Commands("click HorsePlacer/placeButton", "wait 2");
+                Assert.True(horse.Get_IsOutside(out _));
+                Assert.Equal(1, paddock.Get_HorseCount());
+
+                (money, price) = (finance.Money, Singleton<HorseManager>.Instance.Get_HorseSellPrice(horse.Get_HorseData()));
+                SELTAVEL_GameTests.do_Commands("click Instance_Horse(Clone)", "wait 2", "click infoButton", "wait 1", "click sellHorseButton", "wait 1",
+                    "click okayButton", "wait 1");
+                Assert.Equal(money + price, finance.Money);
+                Assert.Equal(0, Singleton<HorseManager>.Instance.Get_HorseCount(HorseType.Personal));
+            });
         }
 
         static HorseCarePhase get_Phase(HorseData_Stabled horse, HorseCareType careType)
