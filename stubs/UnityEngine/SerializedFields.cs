@@ -107,7 +107,7 @@ namespace UnityEngine
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag" }
         /// it also sets the component's class and values (for a GameObject field: the object gets that component), and
-        /// the object's place, turn and tag.
+        /// the object's place, turn and tag. A part that takes pointer events gets an Image too, as a filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -156,7 +156,13 @@ namespace UnityEngine
             Type fieldType = type;
             if (o?["type"] is JToken typeName) type = find_type((string)typeName);
             if (type == typeof(GameObject)) return at.gameObject;
-            Component c = at.gameObject.GetComponent(type) ?? at.gameObject.AddComponent(type);
+            Component c = at.gameObject.GetComponent(type);
+            if (c == null)
+            {
+                if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(type) && !typeof(UI.Graphic).IsAssignableFrom(type) && at.gameObject.GetComponent<UI.Graphic>() == null)
+                    at.gameObject.AddComponent<UI.Image>();
+                c = at.gameObject.AddComponent(type);
+            }
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
             return fieldType == typeof(GameObject) ? at.gameObject : c;
         }
