@@ -9,7 +9,8 @@
 //   Texture2D, AudioClip, Material...) a blank placeholder. A child made for a field of a type that takes pointer
 //   events also gets an Image, the raycast target such a UI object has.
 //   Before that, the values a scene or prefab would give are read from the component data file
-//   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData).
+//   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData), and a builder that the program registers
+//   for the type adds what that data can't say (Do_RegisterBuilder).
 // - CloneTree, for Instantiate: a deep copy of the object tree, serialized values copied and references inside the
 //   copied tree pointing into the copy.
 using System;
@@ -45,10 +46,16 @@ namespace UnityEngine
 
         static int fill_depth(Transform t) { int d = 0; for (; t != null; t = t.parent) d++; return d; }
 
+        static readonly Dictionary<Type, Action<Component>> builders = new Dictionary<Type, Action<Component>>();
+
+        /// <summary> Registers a builder of what an object of the component's type holds that its data can't say (a part that no field names); it runs after the data. </summary>
+        public static void Do_RegisterBuilder(Type type, Action<Component> builder) => builders[type] = builder;
+
         /// <summary> Fills the component's null serialized fields as a scene would. </summary>
         public static void Do_Fill(Component component)
         {
             if (get_data(component.GetType()) is JObject data) do_ApplyData(component, data);
+            if (builders.TryGetValue(component.GetType(), out Action<Component> build)) build(component);
             foreach (FieldInfo f in get_fields(component.GetType()))
             {
                 if (f.GetValue(component) is object v && !(v is Object o && o == null)) continue;
