@@ -39,6 +39,13 @@ public static class GameScenes
             new GameObject("InputManager").AddComponent<InputManager>();
             MHUtils.Singleton<LoginStarter>.Instance.Do_LogIn(() => new GameObject("GameManager_BugReportViewer").AddComponent<GameManager_BugReportViewer>());
         });
+        // The computer's clock sits in its task bar, where no field of the window names it.
+        SerializedFields.Do_RegisterBuilder(typeof(Window_Computer), window =>
+        {
+            GameObject clock = new GameObject("clock");
+            clock.transform.SetParent(window.transform.Find("start"), false);
+            clock.AddComponent<Computer_Clock>();
+        });
     }
 
     /// <summary>

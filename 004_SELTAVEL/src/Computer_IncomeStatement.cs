@@ -5,12 +5,12 @@ using UnityEngine;
 namespace SELTAVEL
 {
 	/// <summary>
-	/// The financials screen: income, expenses and result of the last month, a graph of the daily
+	/// The financials screen: income, expenses and result of the last week, a graph of the daily
 	/// result and a chart of the amount per history type.
 	/// </summary>
 	public class Computer_IncomeStatement : Computer_Screen
 	{
-		private const int statementDays = GameDate.daysInMonth;
+		private const int statementDays = GameDate.daysInWeek;
 
 		[Header("Income statement")]
 		[SerializeField] private TextMeshProUGUI incomeText;

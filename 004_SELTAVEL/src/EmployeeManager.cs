@@ -15,6 +15,7 @@ namespace SELTAVEL
         public const string dataKey = "employeemanager";
 
         private List<EmployeeData_Hired> employeesHired = new List<EmployeeData_Hired>();
+        private List<EmployeeData_Available> employeesAvailable = new List<EmployeeData_Available>();
         private SavableInt totalVacancies = new SavableInt("stats_vacancies");
 
 
@@ -22,12 +23,14 @@ namespace SELTAVEL
         public void Do_ReadData(SaveFile saveFile)
         {
             employeesHired = ReadWriteUtility.Do_ReadData<EmployeeData_Hired>(EmployeeData_Hired.dataKey, saveFile).ToList();
+            employeesAvailable = ReadWriteUtility.Do_ReadData<EmployeeData_Available>(EmployeeData_Available.dataKey, saveFile).ToList();
             totalVacancies.value = 0;
             ReadWriteUtility.Do_ReadData(dataKey, this, saveFile);
         }
         public void Do_WriteData(SaveFile saveFile)
         {
             ReadWriteUtility.Do_WriteData(employeesHired, saveFile);
+            ReadWriteUtility.Do_WriteData(employeesAvailable, saveFile);
             ReadWriteUtility.Do_WriteData(dataKey, this, saveFile);
         }
         #endregion
@@ -36,6 +39,10 @@ namespace SELTAVEL
         #region Getters
         public IEnumerable<EmployeeData_Hired> Get_EmployeesHired() => employeesHired.ToArray();
         public IEnumerable<EmployeeData_Hired> Get_EmployeesHired(EmployeeType employeeType) => employeesHired.Where(e => e.EmployeeType == employeeType).ToArray();
+        /// <summary>
+        /// The applicants for the jobs whose unlock is owned, who answered on the morning of their day.
+        /// </summary>
+        public IEnumerable<EmployeeData_Available> Get_EmployeesAvailable() => employeesAvailable.ToArray();
         public int Get_EmployeeHiredCount() => employeesHired.Count;
         public int Get_EmployeeHiredCount(EmployeeType employeeType) => employeesHired.Count(e => e.EmployeeType == employeeType);
         /// <summary>
@@ -53,6 +60,7 @@ namespace SELTAVEL
         public EmployeeData_Hired Do_HireEmployee(EmployeeData_Available employee, int level)
         {
             EmployeeData_Hired hired = new EmployeeData_Hired(employee, Singleton<TimeManager>.Instance.CurrentDay, level);
+            employeesAvailable.Remove(employee);
             employeesHired.Add(hired);
             totalVacancies.value++;
             return hired;
@@ -78,6 +86,9 @@ namespace SELTAVEL
         /// </summary>
         public void On_StartOfDay(int day)
         {
+            do_AddApplicants(EmployeeType.Caregiver, UnlockType.Employees_Caregivers, day);
+            do_AddApplicants(EmployeeType.Trainer, UnlockType.Employees_Trainers, day);
+
             int arrival = 0;
             foreach (EmployeeData_Hired caregiver in Get_EmployeesHired(EmployeeType.Caregiver))
             {
@@ -95,6 +106,21 @@ namespace SELTAVEL
 
 
         #region Utilities
+        /// <summary>
+        /// Once the job is unlocked there is an applicant for each level; one who was hired is
+        /// replaced the next morning.
+        /// </summary>
+        private void do_AddApplicants(EmployeeType employeeType, UnlockType unlockType, int day)
+        {
+            if (!Singleton<QuestManager>.Instance.Get_HasUnlock(unlockType))
+                return;
+
+            for (int level = 1; level <= 3; level++)
+            {
+                if (!employeesAvailable.Any(e => e.EmployeeType == employeeType && e.Level == level))
+                    employeesAvailable.Add(new EmployeeData_Available(employeeType, day, level));
+            }
+        }
         /// <summary>
         /// Cares for horses in turn until the capacity is spent and returns the horses that were
         /// cared for, which the caregiver then visits.

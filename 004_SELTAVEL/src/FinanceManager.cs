@@ -285,6 +285,10 @@ namespace SELTAVEL {
 			return mortgages.ToArray();
 		}
 
+		public IEnumerable<Mortgage> Get_OldMortgages () {
+			return oldMortgages.ToArray();
+		}
+
 		public int Get_TotalMortgageValue () {
 			int total = 0;
 			foreach(Mortgage m in mortgages) {
