@@ -35,6 +35,35 @@ namespace Tests
         }
 
         [Fact]
+        public void Hay_and_straw_ordered_together_come_the_next_day_and_an_order_the_money_doesnt_cover_is_refused()
+        {
+            do_Play(() =>
+            {
+                QuestManager.Instance.Do_AddUnlock(UnlockType.Service_Delivery);
+                int money = FinanceManager.Instance.Money;
+                do_Commands("click computer", "wait 1");
+                do_OpenProgram("deliveriesButton");
+                do_Commands("click hay10/button", "click straw30/button", "click buy_continueButton", "click cart_buyButton", "wait 1");
+                Assert.NotNull(GameObject.Find("done_Screen"));
+                Assert.Equal(money - 5, FinanceManager.Instance.Money);
+
+                do_Commands("click screenPowerButton", "wait 2");
+                do_NextDays(1);
+                Assert.Equal("0", GameObject.Find("hayText").GetComponent<TMPro.TMP_Text>().text);
+                do_NextDays(1);
+                Assert.Equal(("10", "30"), (GameObject.Find("hayText").GetComponent<TMPro.TMP_Text>().text, GameObject.Find("strawText").GetComponent<TMPro.TMP_Text>().text));
+
+                FinanceManager.Instance.Do_ForceSubtractMoney(FinanceManager.Instance.Money, FinancialHistoryType.Exp_Firing);
+                do_Commands("click computer", "wait 1");
+                do_OpenProgram("deliveriesButton");
+                do_Commands("click hay10/button", "click buy_continueButton", "click cart_buyButton", "wait 1");
+                Assert.Equal("Je hebt niet genoeg geld voor deze bestelling.", GameObject.Find("messageText").GetComponent<TMPro.TMP_Text>().text);
+                Assert.Equal(0, FinanceManager.Instance.Money);
+                Assert.False(ScheduleManager_Delivery.Instance.Get_HasVisitScheduled(TimeManager.Instance.CurrentDay + 1));
+            });
+        }
+
+        [Fact]
         public void The_customer_toggles_set_who_may_ask_for_a_place_once_unlocked_and_the_listing_shows_the_customers()
         {
             do_Play(() =>
