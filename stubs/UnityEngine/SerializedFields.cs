@@ -9,8 +9,8 @@
 //   Texture2D, AudioClip, Material...) a blank placeholder. A child made for a field of a type that takes pointer
 //   events also gets an Image, the raycast target such a UI object has.
 //   Before that, the values a scene or prefab would give are read from the component data file
-//   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData), and a builder that the program registers
-//   for the type adds what that data can't say (Do_RegisterBuilder).
+//   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData; a field given as null stays empty), and a
+//   builder that the program registers for the type adds what that data can't say (Do_RegisterBuilder).
 // - CloneTree, for Instantiate: a deep copy of the object tree, serialized values copied and references inside the
 //   copied tree pointing into the copy.
 using System;
@@ -54,11 +54,14 @@ namespace UnityEngine
         /// <summary> Fills the component's null serialized fields as a scene would. </summary>
         public static void Do_Fill(Component component)
         {
-            if (get_data(component.GetType()) is JObject data) do_ApplyData(component, data);
+            JObject data = get_data(component.GetType());
+            if (data != null) do_ApplyData(component, data);
             if (builders.TryGetValue(component.GetType(), out Action<Component> build)) build(component);
             foreach (FieldInfo f in get_fields(component.GetType()))
             {
                 if (f.GetValue(component) is object v && !(v is Object o && o == null)) continue;
+                // A reference that the data gives as null stays empty, as a scene's may.
+                if (data?[f.Name]?.Type == JTokenType.Null) continue;
                 if (f.IsDefined(typeof(HideInInspector), false)) continue;
                 object value = blank_value(f.FieldType, 0) ?? reference_value(component, f);
                 if (value != null) f.SetValue(component, value);
