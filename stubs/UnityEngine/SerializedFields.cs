@@ -115,9 +115,9 @@ namespace UnityEngine
         /// prefab: an object with that component and those values, kept under an inactive holder so that it never runs.
         /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
-        /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag" }
+        /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag", "active" }
         /// it also sets the component's class and values (for a GameObject field: the object gets that component), and
-        /// the object's place, turn and tag. A part that takes pointer events gets an Image too, as a filled child does.
+        /// the object's place, turn, tag and whether it starts active. A part that takes pointer events gets an Image too, as a filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -163,6 +163,7 @@ namespace UnityEngine
             if (o?["localPosition"] is JToken position) at.localPosition = position.ToObject<Vector3>(serializer);
             if (o?["localEulerAngles"] is JToken angles) at.localEulerAngles = angles.ToObject<Vector3>(serializer);
             if (o?["tag"] is JToken tag) at.gameObject.tag = (string)tag;
+            if (o?["active"] is JToken active) at.gameObject.SetActive((bool)active);
             Type fieldType = type;
             if (o?["type"] is JToken typeName) type = find_type((string)typeName);
             if (type == typeof(GameObject)) return at.gameObject;
