@@ -117,7 +117,8 @@ namespace UnityEngine
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag", "active" }
         /// it also sets the component's class and values (for a GameObject field: the object gets that component), and
-        /// the object's place, turn, tag and whether it starts active. A part that takes pointer events gets an Image too, as a filled child does.
+        /// the object's place, turn, tag and whether it starts active. A UnityEvent field takes the listeners that a scene
+        /// gives it: [{ "target": { "path": ..., "type": component class }, "method": name of its public method }]. A part that takes pointer events gets an Image too, as a filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -136,6 +137,13 @@ namespace UnityEngine
                 }
                 else if ((typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)) && is_path(pair.Value))
                     f.SetValue(component, get_at_path(component, pair.Value, t));
+                else if (typeof(Events.UnityEventBase).IsAssignableFrom(t) && pair.Value is JArray calls)
+                {
+                    Events.UnityEventBase e = (Events.UnityEventBase)(f.GetValue(component) ?? Activator.CreateInstance(t));
+                    foreach (JObject call in calls)
+                        e.persistentCalls.Add(new Events.PersistentCall { target = get_at_path(component, call["target"], typeof(Component)), methodName = (string)call["method"] });
+                    f.SetValue(component, e);
+                }
                 else if (typeof(Component).IsAssignableFrom(t) && pair.Value is JObject inner)
                 {
                     if (!(f.GetValue(component) is Component c) || c == null) f.SetValue(component, c = (Component)reference_value(component, f));
