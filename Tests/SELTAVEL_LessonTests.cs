@@ -34,7 +34,7 @@ namespace Tests
         public void A_lesson_stays_locked_until_its_required_lesson_is_completed()
         {
             List<LesNode> lessons = get_Result(LessonUtility.FetchAllLessonNodesAsync());
-            Assert.Equal(new[] { "SWOT, ondernemerschap", "Kostprijsberekening", "I&R", "Inkopen" }, lessons.Select(l => l.Title));
+            Assert.Equal(new[] { "SWOT, ondernemerschap", "Kostprijsberekening", "I&R", "Inkopen", "Leveranciers", "Voorraadbeheer" }, lessons.Select(l => l.Title));
             LesNode first = lessons[0], second = lessons[1];
 
             Assert.True(second.IsLocked(null, new List<LesNode>()));
