@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using NaughtyAttributes;
 using Telrevia.DataCraft.Lib.Models;
+using Telrevia.DataCraft.Unity;
 using Telrevia.NativeOpenFile;
 using TMPro;
 using UnityEngine;
@@ -11,8 +13,9 @@ namespace SELTAVEL.PortfolioApp
 {
     /// <summary>
     /// The evidence tab: the rounds bar, the note and the screenshots of a round, and the save and hand-in buttons,
-    /// which call the PortfolioController above this view. Screenshots are kept as PNG files under persistentDataPath
-    /// and open with the system's default program when clicked.
+    /// which call the PortfolioController above this view. Screenshots are kept as PNG files under persistentDataPath;
+    /// clicked, one of a round still open is edited in the screenshot popup (its title, or removed), one of a sent
+    /// round opens with the system's default program.
     /// </summary>
     public class BewijslastView : View
     {
@@ -28,6 +31,8 @@ namespace SELTAVEL.PortfolioApp
         [SerializeField, Required] private Button screenshotPrefab;
         [BoxGroup("References")]
         [SerializeField, Required] private RectTransform screenshotContainer;
+        [BoxGroup("References")]
+        [SerializeField, Required] private PortfolioPopup_EditScreenshot editScreenshotPopup;
 
         private readonly List<Button> screenshotAreas = new List<Button>();
         private PortfolioController portfolioController;
@@ -87,7 +92,7 @@ namespace SELTAVEL.PortfolioApp
             {
                 label.text = screenshotName;
             }
-            screenshotArea.onClick.AddListener(() => on_OpenScreenshot(texture, screenshotName));
+            screenshotArea.onClick.AddListener(() => on_ScreenshotClicked(screenshotArea, texture));
             screenshotAreas.Add(screenshotArea);
         }
 
@@ -111,6 +116,36 @@ namespace SELTAVEL.PortfolioApp
             portfolioItem.BewijsBestanden.Add(file);
             await file.UploadFileAsync(data, fileName, portfolioItem);
             Do_AddScreenshot(texture, screenshotName);
+        }
+
+        private void on_ScreenshotClicked(Button screenshotArea, Texture2D texture)
+        {
+            // The file is found by its title among the rounds still open; only those can be edited.
+            PortfolioItemNode round = noteField.interactable ? portfolioController.PortfolioItems.FirstOrDefault(p => !p.Sent
+                && p.BewijsBestanden.Any(f => Path.GetFileNameWithoutExtension(f.ExtraProperties?.FileName) == screenshotArea.name)) : null;
+            if (round == null)
+            {
+                on_OpenScreenshot(texture, screenshotArea.name);
+                return;
+            }
+            DataCraftFile file = round.BewijsBestanden.First(f => Path.GetFileNameWithoutExtension(f.ExtraProperties?.FileName) == screenshotArea.name);
+            editScreenshotPopup.Do_SetPopup(texture, screenshotArea.name, async title =>
+            {
+                file.ExtraProperties.FileName = title + ".png";
+                screenshotArea.name = title;
+                var label = screenshotArea.GetComponentInChildren<TextMeshProUGUI>(true);
+                if (label != null)
+                {
+                    label.text = title;
+                }
+                await DataCraft.SaveNodeAsync(round);
+            }, async () =>
+            {
+                round.BewijsBestanden.Remove(file);
+                screenshotAreas.Remove(screenshotArea);
+                Destroy(screenshotArea.gameObject);
+                await DataCraft.SaveNodeAsync(round);
+            });
         }
 
         private void on_OpenScreenshot(Texture2D texture, string screenshotName)
