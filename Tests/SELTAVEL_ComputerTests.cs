@@ -24,7 +24,8 @@ namespace Tests
             {
                 do_Commands("click computer", "wait 1");
                 foreach ((string button, string screen) in new[] { ("deliveriesButton", "deliveries"), ("customersButton", "customers"),
-                    ("browserButton", "browser"), ("financialsButton", "financials"), ("bankButton", "bank"), ("employeesButton", "employees") })
+                    ("browserButton", "browser"), ("financialsButton", "financials"), ("bankButton", "bank"), ("employeesButton", "employees"),
+                    ("portfolioButton", "portfolio"), ("socialMediaButton", "socialMedia") })
                 {
                     do_OpenProgram(button);
                     Assert.Equal(new[] { screen }, Object.FindObjectsByType<Computer_Screen>(FindObjectsSortMode.None).Select(s => s.name));
