@@ -101,11 +101,18 @@ namespace Tests
                 SELTAVEL_GameTests.do_Commands("click slider 0", "click acceptButton", "wait 1");
                 Assert.Single(Singleton<BuildingManager>.Instance.Get_Buildings<Instance_LawnmowerBase>());
 
+                // The day's new weeds come as the day starts; the mower's searches run on threads, so it gets most of the day.
                 do_Days(1);
-                int weeds = Singleton<GrassManager>.Instance.GrassCount;
-                SELTAVEL_GameTests.do_Commands("wait 60");
-                Assert.True(Singleton<GrassManager>.Instance.GrassCount < weeds);
+                SELTAVEL_GameTests.do_Commands("wait 1");
+                GrassManager grass = Singleton<GrassManager>.Instance;
+                int weeds = grass.GrassCount;
+                Assert.True(EngineLoop.Do_RunUntil(() => grass.GrassCount < weeds, 64 * 90));
                 Assert.NotNull(Object.FindFirstObjectByType<CharacterModel_Dog>());
+
+                // A weed takes its square: weeds grown later come on other squares, so the mower never stands on one.
+                grass.Do_AddGrass(200);
+                grass.Do_AddGrass(200);
+                Assert.Equal(grass.GrassCount, grass.Get_GrassPositions().Count());
             });
         }
     }
