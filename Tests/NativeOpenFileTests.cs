@@ -21,7 +21,7 @@ namespace Tests
             try
             {
                 Assert.True(NativeOpenFile.Open(file));
-                for (int i = 0; i < 100 && !File.Exists(record); i++) Thread.Sleep(50);
+                for (int i = 0; i < 100 && !(File.Exists(record) && File.ReadAllText(record).EndsWith('\n')); i++) Thread.Sleep(50);
                 Assert.Equal(file, File.ReadAllText(record).Trim());
 
                 Assert.False(NativeOpenFile.Open(""));
