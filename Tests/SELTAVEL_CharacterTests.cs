@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> Characters by the game clock: booked visits and the wages of hired staff. </summary>
+    /// <summary> Characters by the game clock: booked visits, hired staff at work and their wages, riders on the field. </summary>
     public class SELTAVEL_CharacterTests : EngineTest
     {
         /// <summary> The game clock as a loaded save leaves it: day 0, 6:00, running. </summary>
@@ -25,6 +25,25 @@ namespace Tests
             time.Do_SetToNextDay();
             time.Do_SetStartTime();
             foreach (IStartOfDay manager in managers) manager.On_StartOfDay(time.CurrentDay);
+        }
+
+        /// <summary> The next day through the end-of-day screen, its warnings (complaints) closed. </summary>
+        static void do_NextDay()
+        {
+            SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 3");
+            while (GameObject.Find("warningPopup") != null) SELTAVEL_GameTests.do_Commands("click closeWarningButton", "wait 3");
+        }
+
+        /// <summary> A horse from the board into the first box of the new game's stable, the camera put over the box. </summary>
+        static Instance_Stable do_BuyHorse()
+        {
+            Singleton<QuestManager>.Instance.Do_AddUnlock(UnlockType.Horses_Buy);
+            SELTAVEL_GameTests.do_Commands("click Instance_Board(Clone)", "wait 1", "click listingPrefab(Clone)/selectButton#1", "wait 1", "click okayButton", "wait 3");
+            Instance_Stable stable = Object.FindFirstObjectByType<Instance_Stable>();
+            Vector3 box = stable.GetComponentInChildren<HorseArea_Stable>().GetComponent<Collider>().bounds.center;
+            Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(box.x, box.z), 0.5f, 0);
+            SELTAVEL_GameTests.do_Commands("wait 1", "click HorsePlacer/placeButton", "wait 2");
+            return stable;
         }
 
         [Fact]
@@ -80,6 +99,62 @@ namespace Tests
 
             characters.On_EndOfDay(time.CurrentDay);
             Assert.True(spawner.Do_RequestCharacterSlot(last, out _));
+        }
+
+        [Fact]
+        public void A_hired_caregiver_comes_in_the_morning_and_walks_her_round_from_the_hay_storage_to_the_stable()
+        {
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                do_NextDay();
+                Instance_Stable stable = do_BuyHorse();
+                Singleton<EmployeeManager>.Instance.Do_HireEmployee(new EmployeeData_Available(EmployeeType.Caregiver, 1, 1), 1);
+                do_NextDay();
+
+                Singleton<BuildingManager>.Instance.Get_Storages(StorageType.Hay).First().Get_EntranceGridPoints(out IEnumerable<Vector2Int> hayDoor);
+                stable.Get_EntranceGridPoints(out IEnumerable<Vector2Int> stableDoor);
+                bool get_AnyoneAt(IEnumerable<Vector2Int> door) => Object.FindObjectsByType<CharacterModel>(FindObjectsSortMode.None).Any(m => door.Contains(m.Get_GridPosition()));
+                Assert.True(EngineLoop.Do_RunUntil(() => get_AnyoneAt(hayDoor), 64 * 100));
+                Assert.True(EngineLoop.Do_RunUntil(() => get_AnyoneAt(stableDoor), 64 * 100));
+            });
+        }
+
+        [Fact]
+        public void A_rider_without_a_ride_complains_rides_with_the_trainer_once_there_is_a_field_and_leaves_at_three_strikes()
+        {
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                CustomerManager customers = Singleton<CustomerManager>.Instance;
+                IEnumerable<string> get_Texts(string window) => GameObject.Find(window).GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text);
+                do_NextDay();
+                do_BuyHorse();
+                Singleton<BuildingManager>.Instance.Do_AddResources(30, StorageType.Hay);
+                Singleton<BuildingManager>.Instance.Do_AddResources(30, StorageType.Straw);
+                foreach (EmployeeType job in new[] { EmployeeType.Caregiver, EmployeeType.Trainer })
+                    Singleton<EmployeeManager>.Instance.Do_HireEmployee(new EmployeeData_Available(job, 1, 1), 1);
+                CustomerData rider = new CustomerData("Tim", Gender.Male, "character_male_0", CustomerType.Rider, new Percentage(0), 0);
+                customers.Do_AcceptNewCustomer(rider, null);
+                do_NextDay();
+                Assert.Equal(1, rider.Strikes);
+
+                Instance_Field field = (Instance_Field)Singleton<BuildingManager>.Instance.Get_NewBuilding("field", -1, "");
+                do_NextDay();
+                RideBlock block = Assert.Single(field.Get_RideBlocks());
+                Assert.Equal((8, rider), (block.time.Hour, Assert.Single(block.riders)));
+                Assert.Equal(0, rider.Strikes);
+                SELTAVEL_GameTests.do_Commands("wait 20", "click riderAnchor/CharacterModel_Human(Clone)", "wait 1");
+                Assert.Contains("Tim", get_Texts("Window_Customer_Rider(Clone)"));
+                SELTAVEL_GameTests.do_Commands("click Window_Customer_Rider(Clone)/closeButton", "wait 1", "click trainer/CharacterModel_Human(Clone)", "wait 1");
+                Assert.Contains("1 / 4", get_Texts("Window_Employee(Clone)"));
+                SELTAVEL_GameTests.do_Commands("click Window_Employee(Clone)/closeButton", "wait 1");
+
+                // A price above half again what he accepts: two strikes a day, and no ride.
+                field.Do_SetCosts(100);
+                do_NextDay();
+                Assert.Equal(2, rider.Strikes);
+                do_NextDay();
+                Assert.Equal(0, customers.Get_CustomerCount(CustomerType.Rider));
+            });
         }
 
         [Fact]
