@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop, headless and deterministic: each frame advances Time by a fixed step,
-// runs posted continuations, Start, Update, coroutines (in the order they were started) and awaitables, LateUpdate, then the queued destroys and
-// scene loads. Messages (Awake, Start, Update...) are found by name on the component's class, as the engine does.
+// runs posted continuations, Start, Update, coroutines (in the order they were started) and awaitables, LateUpdate,
+// then the queued destroys and scene loads. Messages (Awake, Start, Update...) are found by name on the component's class, as the engine does.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -81,8 +81,7 @@ namespace UnityEngine
                 GameObject child = prefab ? new_prefab_object(f.Name) : new GameObject(f.Name);
                 if (!prefab) child.transform.SetParent(owner.transform, false);
                 if (t == typeof(GameObject)) return child;
-                if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(t) && !typeof(UI.Graphic).IsAssignableFrom(t)) child.AddComponent<UI.Image>();
-                return child.AddComponent(t);
+                return add_part(child, t);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) return Do_LoadAsset(t, t.Name) ?? ScriptableObject.CreateInstance(t);
             if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
@@ -115,10 +114,11 @@ namespace UnityEngine
         /// prefab: an object with that component and those values, kept under an inactive holder so that it never runs.
         /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
-        /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag", "active" }
-        /// it also sets the component's class and values (for a GameObject field: the object gets that component), and
-        /// the object's place, turn, tag and whether it starts active. A UnityEvent field takes the listeners that a scene
-        /// gives it: [{ "target": { "path": ..., "type": component class }, "method": name of its public method }]. A part that takes pointer events gets an Image too, as a filled child does.
+        /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag",
+        /// "active" } it also sets the component's class and values (for a GameObject field: the object gets that
+        /// component), and the object's place, turn, tag and whether it starts active. A UnityEvent field takes the
+        /// listeners that a scene gives it: [{ "target": { "path": ..., "type": component class }, "method": name of its
+        /// public method }]. A part that takes pointer events gets an Image too, as a filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -153,6 +153,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary> Adds the component; a part that takes pointer events first gets an Image, the raycast target such a UI object has, where it has no graphic. </summary>
+        static Component add_part(GameObject go, Type type)
+        {
+            if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(type) && !typeof(UI.Graphic).IsAssignableFrom(type) && go.GetComponent<UI.Graphic>() == null)
+                go.AddComponent<UI.Image>();
+            return go.AddComponent(type);
+        }
+
         static bool is_path(JToken value) => value.Type == JTokenType.String || (value is JObject o && o["path"] != null);
 
         /// <summary> The object or component of the type at a path from the component's object (see do_ApplyData). </summary>
@@ -175,13 +183,7 @@ namespace UnityEngine
             Type fieldType = type;
             if (o?["type"] is JToken typeName) type = find_type((string)typeName);
             if (type == typeof(GameObject)) return at.gameObject;
-            Component c = at.gameObject.GetComponent(type);
-            if (c == null)
-            {
-                if (typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(type) && !typeof(UI.Graphic).IsAssignableFrom(type) && at.gameObject.GetComponent<UI.Graphic>() == null)
-                    at.gameObject.AddComponent<UI.Image>();
-                c = at.gameObject.AddComponent(type);
-            }
+            Component c = at.gameObject.GetComponent(type) ?? add_part(at.gameObject, type);
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
             return fieldType == typeof(GameObject) ? at.gameObject : c;
         }
