@@ -76,7 +76,7 @@ namespace Tests
             foreach (string line in lines) Assert.True(Program.Do_Command(line), line);
         }
 
-        static void do_LogOut()
+        internal static void do_LogOut()
         {
             Telrevia.DataCraft.Lib.DCLib.Instance.SignOut();
             typeof(SessionManager).GetProperty(nameof(SessionManager.user)).SetValue(null, null);

@@ -16,19 +16,14 @@ namespace Tests
     {
         const string login = "wait 10|click defaultButton|type usernameInputField student|type passwordInputField hooi-en-stro|click loginButton|wait 5";
 
-        static void do_Commands(string lines)
-        {
-            foreach (string line in lines.Split('|'))
-                Assert.True(Program.Do_Command(line), line);
-        }
+        static void do_Commands(string lines) => SELTAVEL_GameTests.do_Commands(lines.Split('|'));
 
         static string get_Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
 
         /// <summary> Runs the Player's menu scene with its stand-ins, logged out, as at the program's start. </summary>
         static void do_RunMenu(Action test)
         {
-            Telrevia.DataCraft.Lib.DCLib.Instance.SignOut();
-            typeof(SessionManager).GetProperty(nameof(SessionManager.user)).SetValue(null, null);
+            SELTAVEL_GameTests.do_LogOut();
             typeof(GameSession).GetField("sessionGameMode", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, GameMode.NONE);
             using IDisposable standIns = GameScenes.Do_StartStandIns();
             try
