@@ -281,13 +281,14 @@ namespace SELTAVEL
         }
 
         /// <summary>
-        /// The accepted price drops with difficulty, from the fair price to 70% of it, and each
+        /// The accepted price rises with the customer's difficulty value, read as the request reads
+        /// it (a higher value is more patient), from 70% of the fair price to the fair price, and each
         /// satisfaction boost raises it by 10%. Up to 20% above is a bit expensive, up to 50% very
         /// expensive, more is unaffordable.
         /// </summary>
         private ComplaintType do_CheckPrice(CustomerData customer, int price, int fairPrice, Dictionary<CustomerData, CustomerComplaint> complaints)
         {
-            float accepted = fairPrice * Mathf.Lerp(1f, 0.7f, customer.CustomerDifficulty.PercentageValue);
+            float accepted = fairPrice * Mathf.Lerp(0.7f, 1f, customer.CustomerDifficulty.PercentageValue);
             if (Singleton<QuestManager>.Instance.Get_HasUnlock(UnlockType.Boost_CustomerSatisfaction1)) accepted *= 1.1f;
             if (Singleton<QuestManager>.Instance.Get_HasUnlock(UnlockType.Boost_CustomerSatisfaction2)) accepted *= 1.1f;
 
