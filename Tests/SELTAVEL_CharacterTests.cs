@@ -132,7 +132,7 @@ namespace Tests
                 Singleton<BuildingManager>.Instance.Do_AddResources(30, StorageType.Straw);
                 foreach (EmployeeType job in new[] { EmployeeType.Caregiver, EmployeeType.Trainer })
                     Singleton<EmployeeManager>.Instance.Do_HireEmployee(new EmployeeData_Available(job, 1, 1), 1);
-                CustomerData rider = new CustomerData("Tim", Gender.Male, "character_male_0", CustomerType.Rider, new Percentage(0), 0);
+                CustomerData rider = new CustomerData("Tim", Gender.Male, "character_male_0", CustomerType.Rider, new Percentage(1000), 0);
                 customers.Do_AcceptNewCustomer(rider, null);
                 do_NextDay();
                 Assert.Equal(1, rider.Strikes);
