@@ -303,12 +303,14 @@ namespace SELTAVEL
 			exclemationIcon.Do_SetExclemationState(exclemationState);
 		}
 		/// <summary>
-		/// Rent is read from the stable at payment time, so price changes apply from the next day.
+		/// Rent is read from the stable at payment time, so price changes apply from the next day;
+		/// the stable's money bag then shows it.
 		/// </summary>
 		public void Do_PayDailyRent()
 		{
 			int rent = stableArea.Stable.BoxDailyRent;
 			horseData.Do_PayRent(rent);
+			stableArea.Stable.Do_ShowUnclaimedMoney();
 		}
 
 		// Input

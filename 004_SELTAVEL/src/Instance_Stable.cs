@@ -17,6 +17,11 @@ public class Instance_Stable : Instance_Building {
 	[SerializeField] private HorseArea_Stable[] horseAreas;
 	[SerializeField] private Vector3Int rentColorRanges;
 	public Vector3Int RentColorRanges => rentColorRanges;
+	[SerializeField] private MoneyBag moneyBag;
+
+	protected virtual void Awake () {
+		moneyBag.Do_Subscribe (null, on_ClaimRent);
+	}
 
 	public override bool Do_ReadData (SaveFileData saveData) {
         // The array is sized to the box count before the base read, so loaded IDs land in slots
@@ -25,6 +30,7 @@ public class Instance_Stable : Instance_Building {
         base.Do_ReadData (saveData);
         // Horses can only be spawned after the saved IDs have been read.
         do_InstantiateHorses ();
+        Do_ShowUnclaimedMoney ();
         return true;
 	}
 
@@ -75,6 +81,13 @@ public class Instance_Stable : Instance_Building {
 			}
 		}
 		return unclaimed;
+	}
+
+	/// <summary>
+	/// The money bag shows the boarders' rent that waits to be claimed.
+	/// </summary>
+	public void Do_ShowUnclaimedMoney () {
+		moneyBag.Do_SetMoneyBag (Get_UnclaimedMoney ());
 	}
 
 	public void Do_BringHorsesIn () {
@@ -153,6 +166,14 @@ public class Instance_Stable : Instance_Building {
 			horseAreas[i].On_StartOfDay (currentDay);
         }
     }
+
+	private void on_ClaimRent () {
+		foreach (HorseArea_Stable stable in horseAreas) {
+			if (stable.Get_HasRoom () == false)
+				stable.Get_Horse ().Get_HorseData ().Do_ClaimRent ();
+		}
+		Do_ShowUnclaimedMoney ();
+	}
 
 	protected override void on_ObjectPressed () {
 		WindowManager.Instance.Do_AddWindow<Window_Stable> (false).Do_SetWindow (this);
