@@ -273,10 +273,11 @@ namespace SELTAVEL {
 				instance.Do_SelfDestruct();
 				onCancelled?.Invoke();
 			}, () => {
-				// Money is checked only on confirm. On failure the spawned instance is not
-				// destroyed here.
+				// Money is checked only on confirm. On failure the spawned instance is destroyed,
+				// as on cancel.
 				if (!FinanceManager.Instance.Do_SubtractMoney(price, FinancialHistoryType.Exp_BuyHorse)) {
 					Window_Popup.Show(new LocString("Localization", "[NOMONEY]"), false);
+					instance.Do_SelfDestruct();
 					onCancelled?.Invoke();
 					return;
 				}
