@@ -228,8 +228,8 @@ namespace SELTAVEL {
 		}
 
 		/// <summary>
-		/// Removes the data, the instance and the scene object. It does not notify the stable,
-		/// unlike the overload that takes data.
+		/// Removes the data, the instance and the scene object; the instance's Do_SelfDestruct
+		/// tells the stable.
 		/// </summary>
 		public bool Do_RemovePensionHorse(Instance_Horse horse, bool playerChoice) {
 			HorseData_Stabled horseData = horse.Get_HorseData();
@@ -328,7 +328,7 @@ namespace SELTAVEL {
 			return Do_DestroyHorseCompletely(data);
 		}
 		/// <summary>
-		/// This path does not notify the stable the horse was in.
+		/// The instance's Do_SelfDestruct tells the stable the horse was in.
 		/// </summary>
 		public bool Do_DestroyHorseCompletely(Instance_Horse instance) {
 			if (instance == null) {

@@ -145,8 +145,10 @@ namespace SELTAVEL
 			// Remove from area
 			if (stableArea != null)
 			{
-				// Unlike Do_SetStableArea, this path does not call On_HorseWasRemoved on the
-				// stable.
+				// As in Do_SetStableArea, the stable frees the box (found by the area's horse,
+				// so before the area lets go of it).
+				if (stableArea.Stable != null)
+					stableArea.Stable.On_HorseWasRemoved(Get_ID());
 				stableArea.Do_RemoveHorse(this);
 
 				// Remove from stable swarning
