@@ -63,6 +63,7 @@ namespace SELTAVEL {
 			stableText.SetActive(true);
 			paddockText.SetActive(false);
 			placeButtonText.text = "Plaats";
+			cancelButton.gameObject.SetActive(true);
 			do_Start(horse, onCancel, onPlace);
 		}
 		public void Do_MoveHorseToPaddock(Instance_Horse horse, System.Action onCancel, System.Action onPlace) {
@@ -71,6 +72,7 @@ namespace SELTAVEL {
 			stableText.SetActive(false);
 			paddockText.SetActive(true);
 			placeButtonText.text = "Plaats";
+			cancelButton.gameObject.SetActive(true);
 			do_Start(horse, onCancel, onPlace);
 		}
 
