@@ -98,7 +98,7 @@ namespace SELTAVEL.PortfolioApp
             PortfolioItemsJudgements = await LessonUtility.FetchAllUserPortfolioItemJudgementNodesAsync(userPageSize: 1000, portfolioItems: PortfolioItems);
             // Completed lessons are derived from all three lists, so this comes last; the lock
             // checks in the sidebar depend on it.
-            CompletedLessons = LessonUtility.GetCompletedLessons(0.5f, Lessons, PortfolioItems, PortfolioItemsJudgements);
+            CompletedLessons = LessonUtility.GetCompletedLessons(50f, Lessons, PortfolioItems, PortfolioItemsJudgements);
             loadingOverlayView.gameObject.SetActive(false);
         }
 
