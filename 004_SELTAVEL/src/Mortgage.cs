@@ -4,7 +4,8 @@ namespace SELTAVEL
 {
     /// <summary>
     /// A saved mortgage. While Open, purchases draw on AmountTotal until the open period ends;
-    /// then it turns to Repaying: AmountUsed becomes the debt, paid back in PaymentPeriodInWeeks
+    /// then it turns to Repaying: AmountUsed becomes the debt (and AmountTotal, the original debt
+    /// that the bank's listing shows), paid back in PaymentPeriodInWeeks
     /// weekly annuities (interest on the remaining debt plus a repayment), one each week on the
     /// weekday repaying started. With nothing left to repay FinanceManager closes it.
     /// </summary>
@@ -30,7 +31,7 @@ namespace SELTAVEL
 
         // -KeyPoint- Properties
         public MortgagePhase MortgagePhase => phase.EnumValue;
-        public int AmountTotal => amountTotal.value;
+        public int AmountTotal => phase.EnumValue == MortgagePhase.Open ? amountTotal.value : amountUsed.value;
         public int AmountUsed => amountUsed.value;
         /// <summary>
         /// What can still be drawn; only an open mortgage can be drawn on.
