@@ -219,7 +219,10 @@ namespace SELTAVEL
 
                 if (customer.HorseCount > 0 && (day - customer.JoinedDay) % pensionVisitInterval == pensionVisitInterval - 1)
                 {
-                    Singleton<CharacterManager>.Instance.Get_Character<CharacterInstance_Customer_Pension>(customer, GameTime.Random(9, 17), character =>
+                    // The visit stays two hours a horse inside the stable: it comes early enough to
+                    // leave, walks included, before the day's end.
+                    int untilHour = TimeManager.dayEndHour - 1 - 2 * customer.HorseCount;
+                    Singleton<CharacterManager>.Instance.Get_Character<CharacterInstance_Customer_Pension>(customer, GameTime.Random(9, untilHour), character =>
                     {
                         character.Do_SetCustomerData(customer);
                         character.Do_StartBehaviour();
