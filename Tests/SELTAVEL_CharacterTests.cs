@@ -28,14 +28,14 @@ namespace Tests
         }
 
         /// <summary> The next day through the end-of-day screen, its warnings (complaints) closed. </summary>
-        static void do_NextDay()
+        internal static void do_NextDay()
         {
             SELTAVEL_GameTests.do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 3");
             while (GameObject.Find("warningPopup") != null) SELTAVEL_GameTests.do_Commands("click closeWarningButton", "wait 3");
         }
 
         /// <summary> A horse from the board into the first box of the new game's stable, the camera put over the box. </summary>
-        static Instance_Stable do_BuyHorse()
+        internal static Instance_Stable do_BuyHorse()
         {
             Singleton<QuestManager>.Instance.Do_AddUnlock(UnlockType.Horses_Buy);
             SELTAVEL_GameTests.do_Commands("click Instance_Board(Clone)", "wait 1", "click listingPrefab(Clone)/selectButton#1", "wait 1", "click okayButton", "wait 3");

@@ -82,6 +82,24 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void A_horse_bought_without_the_money_is_refused_and_its_box_stays_free()
+        {
+            SELTAVEL_GameTests.do_Play(() =>
+            {
+                FinanceManager finance = Singleton<FinanceManager>.Instance;
+                SELTAVEL_CharacterTests.do_NextDay();
+                finance.Do_ForceSubtractMoney(finance.Money - 15, FinancialHistoryType.CHEAT);
+                Instance_Stable stable = SELTAVEL_CharacterTests.do_BuyHorse();
+                Assert.NotNull(GameObject.Find("Window_Popup(Clone)"));
+                Assert.Equal(15, finance.Money);
+                Assert.Equal(0, stable.Get_HorseCount());
+                Assert.Equal(0, Singleton<HorseManager>.Instance.Get_HorseCount());
+                stable.Do_WriteData(out SaveFileData saved);
+                Assert.Equal("[0,0,0,0]", saved.Get_Value("stabled_horses", null));
+            });
+        }
+
         static HorseCarePhase get_Phase(HorseData_Stabled horse, HorseCareType careType)
         {
             horse.Get_TimerState(careType, out HorseCarePhase phase, out _);

@@ -10,26 +10,29 @@ namespace Tests
     /// <summary> Quests from a new game, through the Player's commands: the boss's first quest and what follows it. </summary>
     public class SELTAVEL_QuestTests : EngineTest
     {
+        /// <summary> The boss's quest_start accepted and his two horses placed in the first two boxes of the new game's stable. </summary>
+        static void do_StableTheBossHorses()
+        {
+            do_Commands("wait 25", "click CharacterModel_Human(Clone)", "wait 3", "click optionButton0", "wait 3", "click AvatarSpeech/continueButton", "wait 3");
+            Assert.True(Singleton<QuestManager>.Instance.Get_IsQuestActive("quest_start"));
+            foreach (HorseArea_Stable box in Object.FindFirstObjectByType<Instance_Stable>().GetComponentsInChildren<HorseArea_Stable>().Take(2))
+            {
+                Vector3 middle = box.GetComponent<Collider>().bounds.center;
+                Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(middle.x, middle.z), 0.5f, 0);
+                do_Commands("wait 3", "click placeButton", "wait 1");
+                Assert.NotNull(box.Get_Horse());
+            }
+            do_Commands("wait 10");
+        }
+
         [Fact]
         public void The_boss_stables_his_two_horses_quest_start_finishes_once_with_its_reward_and_quest_manure_unlocks_the_manure_service()
         {
             do_Play(() =>
             {
                 QuestManager quests = Singleton<QuestManager>.Instance;
-                do_Commands("wait 25");
                 Assert.Equal("1", GameObject.Find("levelText").GetComponent<TMPro.TMP_Text>().text);
-
-                do_Commands("click CharacterModel_Human(Clone)", "wait 3", "click optionButton0", "wait 3", "click AvatarSpeech/continueButton", "wait 3");
-                Assert.True(quests.Get_IsQuestActive("quest_start"));
-                foreach (HorseArea_Stable box in Object.FindFirstObjectByType<Instance_Stable>().GetComponentsInChildren<HorseArea_Stable>().Take(2))
-                {
-                    Vector3 middle = box.GetComponent<Collider>().bounds.center;
-                    Singleton<CameraControls>.Instance.Do_SetCamera(new Vector2(middle.x, middle.z), 0.5f, 0);
-                    do_Commands("wait 3", "click placeButton", "wait 1");
-                    Assert.NotNull(box.Get_Horse());
-                }
-                do_Commands("wait 10");
-
+                do_StableTheBossHorses();
                 Assert.True(quests.Get_IsQuestFinished("quest_start"));
                 Assert.Equal(1, Singleton<CustomerManager>.Instance.Get_CustomerCount(CustomerType.Pension));
                 Assert.Equal(2, Singleton<HorseManager>.Instance.Get_HorseCount());
@@ -40,6 +43,42 @@ namespace Tests
                 Assert.True(quests.Get_IsQuestActive("quest_manure"));
                 Assert.True(quests.Get_HasUnlock(UnlockType.Service_Manure));
                 Assert.True(quests.Get_IsQuestTriggerable("quest_haystraw"));
+            });
+        }
+
+        [Fact]
+        public void The_boss_stays_at_the_new_games_box_rent_while_his_horses_are_cared_for()
+        {
+            do_Play(() =>
+            {
+                do_StableTheBossHorses();
+                Singleton<BuildingManager>.Instance.Do_AddResources(30, StorageType.Hay);
+                Singleton<BuildingManager>.Instance.Do_AddResources(30, StorageType.Straw);
+                Singleton<EmployeeManager>.Instance.Do_HireEmployee(new EmployeeData_Available(EmployeeType.Caregiver, 1, 1), 1);
+                CustomerData boss = Singleton<CustomerManager>.Instance.Get_Customers(CustomerType.Pension).Single();
+                SELTAVEL_CharacterTests.do_NextDay();
+                SELTAVEL_CharacterTests.do_NextDay();
+                Assert.Equal(new[] { boss }, Singleton<CustomerManager>.Instance.Get_Customers(CustomerType.Pension));
+                Assert.Equal(0, boss.Strikes);
+            });
+        }
+
+        [Fact]
+        public void The_boarders_rent_shows_on_the_stables_money_bag_and_a_press_claims_it()
+        {
+            do_Play(() =>
+            {
+                do_StableTheBossHorses();
+                SELTAVEL_CharacterTests.do_NextDay();
+                FinanceManager finance = Singleton<FinanceManager>.Instance;
+                int money = finance.Money, rent = 2 * Object.FindFirstObjectByType<Instance_Stable>().BoxDailyRent;
+                Assert.Equal(rent, finance.Get_UnclaimedMoney());
+                Assert.Equal(MoneyUI.Do_FormatMoney(rent), Object.FindFirstObjectByType<MoneyBag>().GetComponentInChildren<TMPro.TMP_Text>().text);
+
+                do_Commands("click moneyBag", "wait 1");
+                Assert.Equal(money + rent, finance.Money);
+                Assert.Equal(0, finance.Get_UnclaimedMoney());
+                Assert.Null(GameObject.Find("bagObject"));
             });
         }
 
