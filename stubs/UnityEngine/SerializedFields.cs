@@ -115,10 +115,12 @@ namespace UnityEngine
         /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag",
-        /// "active" } it also sets the component's class and values (for a GameObject field: the object gets that
-        /// component), and the object's place, turn, tag and whether it starts active. A UnityEvent field takes the
-        /// listeners that a scene gives it: [{ "target": { "path": ..., "type": component class }, "method": name of its
-        /// public method }]. A part that takes pointer events gets an Image too, as a filled child does.
+        /// "active" } it also sets the component's class and values (for a GameObject field, or one of a class that
+        /// component is not, the object gets that component and the field the object or its part of the field's
+        /// class, as a button's graphic is its label's text), and the object's place, turn, tag and whether it starts
+        /// active. A UnityEvent field takes the listeners that a scene gives it: [{ "target": { "path": ..., "type":
+        /// component class }, "method": name of its public method }]. A part that takes pointer events gets an Image
+        /// too, as a filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -185,7 +187,7 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return at.gameObject;
             Component c = at.gameObject.GetComponent(type) ?? add_part(at.gameObject, type);
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
-            return fieldType == typeof(GameObject) ? at.gameObject : c;
+            return fieldType == typeof(GameObject) ? at.gameObject : fieldType.IsInstanceOfType(c) ? c : at.gameObject.GetComponent(fieldType);
         }
 
         static Type find_type(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
