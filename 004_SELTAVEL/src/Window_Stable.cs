@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using MHUtils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +24,9 @@ namespace SELTAVEL
 		[SerializeField] Image sliderFillImage;
 		[SerializeField] Image sliderImage;
 		[SerializeField] Color[] sliderFeedbackColors;
+		[SerializeField] MH_Button hoofsmithButton;
+		[SerializeField] MH_Button dentistButton;
+		[SerializeField] MH_Button dewormingButton;
 
 		int oldRent;
 
@@ -31,6 +37,9 @@ namespace SELTAVEL
 			base.Awake();
 
 			rentSlider.onValueChanged.AddListener(on_RentSlider);
+			hoofsmithButton.onButtonPressed.AddListener(() => on_CareButton(HorseCareType.HoofSmith));
+			dentistButton.onButtonPressed.AddListener(() => on_CareButton(HorseCareType.Dentist));
+			dewormingButton.onButtonPressed.AddListener(() => on_CareButton(HorseCareType.Deworming));
 		}
 
 		public void Do_SetWindow(Instance_Stable stable)
@@ -51,6 +60,32 @@ namespace SELTAVEL
 			// Called directly so the labels and colours update even when the slider value did not
 			// change and fired no event.
 			on_RentSlider(stable.BoxDailyRent);
+		}
+
+		/// <summary>
+		/// Books the hoofsmith or the doctor for the next day, for the horses picked in the selection window (by
+		/// default those whose timer asks for this care). The price the window shows is paid on booking.
+		/// </summary>
+		private async void on_CareButton(HorseCareType careType)
+		{
+			IEnumerable<ID> horses = await Singleton<WindowManager>.Instance.Do_AddWindow<Window_HorseCareSelection>().Do_SetWindow(careType, null);
+			if (horses == null)
+				return;
+
+			int cost = careType == HorseCareType.HoofSmith
+				? ScheduleManager_Hoofsmith.Get_CostForVisit(horses.Count())
+				: ScheduleManager_Doctor.Get_CostForVisit(careType, horses.Count());
+			if (!FinanceManager.Instance.Do_SubtractMoney(cost, FinancialHistoryType.Exp_Doctor))
+			{
+				Window_Popup.Show(new LocString("Localization", "[NOMONEY]"), false);
+				return;
+			}
+
+			int day = TimeManager.Instance.CurrentDay + 1;
+			if (careType == HorseCareType.HoofSmith)
+				ScheduleManager_Hoofsmith.Instance.Do_ScheduleVisit(new ScheduleData_Hoofsmith(day, horses));
+			else
+				ScheduleManager_Doctor.Instance.Do_ScheduleVisit(new ScheduleData_Doctor(day, careType, horses));
 		}
 
 		private void on_RentSlider(float value)
