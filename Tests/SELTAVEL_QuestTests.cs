@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using MHUtils;
 using SELTAVEL;
@@ -79,6 +80,55 @@ namespace Tests
                 Assert.Equal(money + rent, finance.Money);
                 Assert.Equal(0, finance.Get_UnclaimedMoney());
                 Assert.Null(GameObject.Find("bagObject"));
+            });
+        }
+
+        [Fact]
+        public void A_booked_manure_visit_empties_the_storage_on_its_day_and_finishes_quest_manure_and_a_booked_hoofsmith_visit_is_paid_once()
+        {
+            do_Play(() =>
+            {
+                QuestManager quests = Singleton<QuestManager>.Instance;
+                do_StableTheBossHorses();
+                do_Commands("click Instance_ManureStorage(Clone)", "wait 1");
+                Assert.False(Program.Do_Command("click manureRemovalButton"));
+                do_Commands("click Window_ManureStorage(Clone)/closeButton", "wait 1",
+                    "click CharacterModel_Human(Clone)", "wait 3", "click AvatarSpeech/continueButton", "wait 3");
+                Assert.True(quests.Get_IsQuestActive("quest_manure"));
+
+                // The hoofsmith for the first listed horse, booked for the next day and paid on booking.
+                HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
+                int get_HoofSteps(HorseData_Stabled horse) { horse.Get_TimerState(HorseCareType.HoofSmith, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
+                int[] before = horses.Select(get_HoofSteps).ToArray();
+                do_Commands("click Instance_Stable(Clone)", "wait 1", "click hoofsmithButton", "wait 1",
+                    "click listingPrefab(Clone)/toggleButton/button#1", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1",
+                    "click Window_Stable(Clone)/closeButton", "wait 1");
+                int get_PaidToSpecialists()
+                {
+                    Computer_IncomeStatement.Get_IncomeStatement(new GameDate(0), new GameDate(TimeManager.Instance.CurrentDay + 1),
+                        out Dictionary<FinancialHistoryType, int> amountPerType, out _, out _, out _, out _);
+                    return amountPerType.GetValueOrDefault(FinancialHistoryType.Exp_Doctor);
+                }
+                Assert.Equal(ScheduleManager_Hoofsmith.Get_CostForVisit(1), get_PaidToSpecialists());
+
+                // The next day he shoes that horse alone; the other's timer runs on. The boss's horses are mucked out, the
+                // manure man booked for the day after.
+                SELTAVEL_CharacterTests.do_NextDay();
+                Assert.True(EngineLoop.Do_RunUntil(() => get_HoofSteps(horses[0]) > before[0], 64 * 120));
+                Assert.True(get_HoofSteps(horses[1]) < before[1]);
+                Assert.Equal(ScheduleManager_Hoofsmith.Get_CostForVisit(1), get_PaidToSpecialists());
+                do_Commands("click Instance_Horse(Clone)#1", "wait 2", "click careButtons/manure/button", "click Instance_Horse(Clone)#2", "wait 2",
+                    "click careButtons/manure/button", "wait 1", "click Instance_ManureStorage(Clone)", "wait 1", "click manureRemovalButton", "wait 1",
+                    "click listingPrefab(Clone)/toggleButton/button", "click Window_ManureStorageSelection(Clone)/acceptButton", "wait 1",
+                    "click Window_ManureStorage(Clone)/closeButton", "wait 1");
+                Instance_ManureStorage storage = Singleton<BuildingManager>.Instance.Get_Buildings<Instance_ManureStorage>().Single();
+                Assert.Equal(16, storage.StoredAmount);
+                Assert.True(Singleton<ScheduleManager_Manure>.Instance.Get_IsStorageScheduled(storage));
+
+                SELTAVEL_CharacterTests.do_NextDay();
+                Assert.True(EngineLoop.Do_RunUntil(() => quests.Get_IsQuestFinished("quest_manure"), 64 * 120));
+                Assert.Equal(0, storage.StoredAmount);
+                Assert.Equal(16, Singleton<ScheduleManager_Manure>.Instance.TotalManureEmptied);
             });
         }
 
