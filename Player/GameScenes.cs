@@ -17,7 +17,10 @@ public static class GameScenes
         {
             new GameObject("LogoScreen").AddComponent<LogoScreen>();
             new GameObject("InputManager").AddComponent<InputManager>();
-            new GameObject("MainMenuManager").AddComponent<MainMenuManager>();
+            // The menu's own buttons (options, news) lie over the windows, which stay open from the login on.
+            GameObject menu = new GameObject("MainMenuManager", typeof(Canvas));
+            menu.GetComponent<Canvas>().sortingOrder = 1;
+            menu.AddComponent<MainMenuManager>();
         });
         SceneManager.Do_RegisterScene(SceneLoader.gameScene, () =>
         {

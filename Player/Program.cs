@@ -131,30 +131,19 @@ public static class Program
 
     /// <summary>
     /// A tap on a world object, as the InputManager hands it on: a ray at the object hits its own collider, so the
-    /// object's TouchableEvents (or, where it has none, its own touchables) take it, else the nearest parent's: start,
-    /// end, then pressed.
+    /// object's TouchableEvents (its own, else the first below it) take it, else the nearest parent's: start, end, then
+    /// pressed. Nothing takes it while the InputManager's input is disabled (an open window) or where that
+    /// TouchableEvents is inactive (its collider object off).
     /// </summary>
     static bool Do_Tap(GameObject go, Vector3 worldPosition)
     {
-        for (Transform t = go.transform; t != null; t = t.parent)
-        {
-            if (t.GetComponent<SELTAVEL.TouchableEvents>() is SELTAVEL.TouchableEvents events && events.isActiveAndEnabled)
-            {
-                events.OnStartTouch(worldPosition);
-                events.OnEndTouch();
-                events.OnPressed();
-                return true;
-            }
-            SELTAVEL.ITouchable[] own = t.GetComponents<SELTAVEL.ITouchable>();
-            foreach (SELTAVEL.ITouchable touchable in own)
-            {
-                touchable.Input_OnStartTouch(worldPosition);
-                touchable.Input_OnEndTouch();
-                touchable.Input_OnPressed();
-            }
-            if (own.Length > 0) return true;
-        }
-        return false;
+        if (SELTAVEL.InputManager.Instance.currentInputPhase == SELTAVEL.InputManager.InputPhase.DISABLED) return false;
+        SELTAVEL.TouchableEvents events = go.GetComponentInChildren<SELTAVEL.TouchableEvents>(true) ?? go.GetComponentInParent<SELTAVEL.TouchableEvents>();
+        if (events == null || !events.isActiveAndEnabled) return false;
+        events.OnStartTouch(worldPosition);
+        events.OnEndTouch();
+        events.OnPressed();
+        return true;
     }
 
     /// <summary>

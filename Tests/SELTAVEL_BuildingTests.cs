@@ -45,7 +45,7 @@ namespace Tests
                 Assert.Equal(money - 4000, Singleton<FinanceManager>.Instance.Money);
                 Assert.Equal(("shed", "shed_stage1", 2), (shed.TypeID, shed.Get_BuildType(), shed.BuildTimeLeft));
 
-                SELTAVEL_GameTests.do_Commands("tap 7 -3", "wait 1", "click yesButton", "click destroyButton", "wait 1", "click okayButton", "wait 1");
+                SELTAVEL_GameTests.do_Commands("tap 7 -3", "wait 1", "click yesButton", "wait 1", "click destroyButton", "wait 1", "click okayButton", "wait 1");
                 Assert.Null(get_BuildingAt(7, -3));
             });
         }

@@ -75,6 +75,7 @@ namespace Tests
                 do_OpenProgram("customersButton");
                 Assert.NotNull(GameObject.Find("alllowNewPensionCustomersBlocker"));
                 Assert.Null(GameObject.Find("allowNewRiderCustomersBlocker"));
+                Assert.False(Program.Do_Command("click allowNewPensionCustomersToggle/button"));
                 Assert.Equal("1", GameObject.Find("riderCustomersText").GetComponent<TMPro.TMP_Text>().text);
                 Assert.NotNull(GameObject.Find("riderLabel"));
 

@@ -31,6 +31,8 @@ namespace Tests
                 do_Commands("click Instance_House(Clone)", "wait 1");
                 Assert.NotNull(GameObject.Find("Window_House(Clone)"));
                 Assert.Null(GameObject.Find("Window_Computer(Clone)"));
+                Assert.False(Program.Do_Command("click Instance_Shed(Clone)"));
+                Assert.False(Program.Do_Command("click MuteButton/button"));
                 do_Commands("click Window_House(Clone)/closeButton", "wait 2", "click Instance_Shed(Clone)", "wait 1");
                 Assert.NotNull(GameObject.Find("Window_Shed(Clone)"));
                 Assert.Null(GameObject.Find("Window_House(Clone)"));
@@ -61,7 +63,7 @@ namespace Tests
                 foreach (string line in beforeLogin) Assert.False(Program.Do_Command(line), line);
                 Assert.Null(SessionManager.user);
                 do_Commands("type usernameInputField student", "type passwordInputField hooi-en-stro", "click loginButton",
-                    "wait 5", "click newGameButton", "wait 5");
+                    "wait 5", "click okayButton", "wait 1", "click newGameButton", "wait 5");
                 check();
             }
             finally

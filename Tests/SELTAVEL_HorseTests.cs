@@ -54,6 +54,7 @@ namespace Tests
                     "click listingPrefab(Clone)/selectButton#2", "wait 1");
                 int money = finance.Money, price = Singleton<HorseManager>.Instance.Get_AvailableHorseData().ElementAt(1).Price;
                 SELTAVEL_GameTests.do_Commands("click okayButton", "wait 3");
+                Assert.False(Program.Do_Command("click Instance_Horse(Clone)"));
                 HorseArea_Stable box = Object.FindFirstObjectByType<Instance_Stable>().GetComponentsInChildren<HorseArea_Stable>()[0];
                 do_CameraOver(box.GetComponent<Collider>());
                 SELTAVEL_GameTests.do_Commands("click HorsePlacer/placeButton", "wait 2");

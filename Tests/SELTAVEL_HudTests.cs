@@ -83,7 +83,7 @@ namespace Tests
             EngineLoop.Do_Reset();
             GameScenes.Do_Register();
             SceneManager.LoadScene(GameScenes.bugReportViewerScene);
-            do_Commands("wait 1", "click defaultButton", "type usernameInputField docent", "type passwordInputField zadel-42", "click loginButton", "wait 3");
+            do_Commands("wait 1", "click defaultButton", "wait 1", "type usernameInputField docent", "type passwordInputField zadel-42", "click loginButton", "wait 3");
             Assert.Equal(2, Object.FindObjectsByType<Window_BugReportViewer_Listing>(FindObjectsSortMode.None).Length);
 
             do_Commands("click setHandledButton", "wait 1");

@@ -14,7 +14,7 @@ namespace Tests
     /// <summary> The menu scene from the Player's start: splash, options, save listing, tour, device login; a judged lesson's unlock. </summary>
     public class SELTAVEL_MenuTests : EngineTest
     {
-        const string login = "wait 10|click defaultButton|type usernameInputField student|type passwordInputField hooi-en-stro|click loginButton|wait 5";
+        const string login = "wait 10|click defaultButton|wait 1|type usernameInputField student|type passwordInputField hooi-en-stro|click loginButton|wait 5|click okayButton|wait 1";
 
         static void do_Commands(string lines) => SELTAVEL_GameTests.do_Commands(lines.Split('|'));
 

@@ -1,10 +1,11 @@
 // Stand-in for the engine's UnityEngine.EventSystems: the pointer handler interfaces, BaseEventData and
 // PointerEventData, RaycastResult, and EventSystem. Nothing reads a device, so the EventSystem's static Do_ methods
-// are how a program or test sends pointer events to an object: only to an object that a raycast could hit (see
-// Get_CanBeHit), where the event goes to the first object, from the target up through its parents, that handles it
-// (as the engine's ExecuteEvents.ExecuteHierarchy does), and the mouse button state in Input follows, so that
-// handlers reading Input see what they would in the engine.
+// are how a program or test sends pointer events to an object: only where the topmost raycast hit at the press point
+// is the object (see Get_CanBeHit), where the event goes to the first object, from the target up through its parents,
+// that handles it (as the engine's ExecuteEvents.ExecuteHierarchy does), and the mouse button state in Input follows,
+// so that handlers reading Input see what they would in the engine.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -96,12 +97,18 @@ namespace UnityEngine.EventSystems
 
         // ---- driving the stand-in: pointer events sent to objects ----
 
-        /// <summary> Raycasts the screen point through every active raycaster, topmost first. </summary>
+        /// <summary>
+        /// Raycasts the screen point through the screen's graphics, topmost first: the stand-in draws every active root
+        /// (in the order they were made, a root canvas of a higher sortingOrder after) as one overlay canvas, each in its
+        /// hierarchy order, so what comes later lies on top.
+        /// </summary>
         public static void Do_RaycastAll(Vector2 screenPosition, List<RaycastResult> results)
         {
             results.Clear();
-            PointerEventData data = new PointerEventData(current) { position = screenPosition };
-            foreach (BaseRaycaster r in FindObjectsByType<BaseRaycaster>(FindObjectsSortMode.None)) r.Raycast(data, results);
+            IEnumerable<GameObject> roots = GameObject.all.Where(go => go != null && go.transform.parent == null && go.activeInHierarchy)
+                .OrderBy(root => root.GetComponent<Canvas>()?.sortingOrder ?? 0);
+            foreach (UI.Graphic g in roots.SelectMany(root => root.GetComponentsInChildren<UI.Graphic>()).Where(g => g.Raycast(screenPosition, null)).Reverse())
+                results.Add(new RaycastResult { gameObject = g.gameObject, screenPosition = screenPosition, depth = results.Count });
         }
 
         /// <summary> The topmost raycast target at the screen point, or null. </summary>
@@ -144,27 +151,43 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// Whether a raycast could hit the object: its own graphic decides where it has one (a raycast target, under no
-        /// CanvasGroup that blocks raycasts), else any graphic below it; an object with no graphic at all is let through.
+        /// Whether a press at the screen point reaches the object: the topmost raycast hit there is the object's own
+        /// graphic where it has one (a raycast target, under no CanvasGroup that blocks raycasts), else one below it; an
+        /// object with no graphic at all is let through where nothing lies over it. Nothing lays out here, so siblings
+        /// that a scene sets side by side share a spot: what lies over the object is a graphic stretched over its parent
+        /// (anchors at the parent's corners: a blocker, a window), over all that its parent's area holds drawn before it
+        /// (a stretched parent's area is its own parent's, and a root's the whole screen).
         /// </summary>
-        public static bool Get_CanBeHit(GameObject target)
+        public static bool Get_CanBeHit(GameObject target, Vector2 position)
         {
             UI.Graphic own = target.GetComponent<UI.Graphic>();
-            if (own != null) return own.is_raycast_target();
-            UI.Graphic[] graphics = target.GetComponentsInChildren<UI.Graphic>();
-            return graphics.Length == 0 || System.Array.Exists(graphics, g => g.is_raycast_target());
+            List<RaycastResult> hits = new List<RaycastResult>();
+            Do_RaycastAll(position, hits);
+            foreach (RaycastResult hit in hits)
+            {
+                if (hit.gameObject.transform.IsChildOf(target.transform)) { if (own == null || hit.gameObject == target) return true; }
+                else if (get_Covers(hit.gameObject.transform, target.transform)) return false;
+            }
+            return own == null && target.GetComponentsInChildren<UI.Graphic>().Length == 0;
+        }
+
+        static bool get_Covers(Transform over, Transform target)
+        {
+            Transform area = over;
+            while (area is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == Vector2.one) area = area.parent;
+            return area != over && (area == null || area.parent == null || target.IsChildOf(area));
         }
 
         /// <summary>
-        /// Presses the left mouse button on the object (at its centre unless a position is given). A press on an object
-        /// that a raycast can't hit reaches nothing: the data's pointerPress is then null.
+        /// Presses the left mouse button on the object (at its centre unless a position is given). A press that doesn't
+        /// reach the object (see Get_CanBeHit) reaches nothing: the data's pointerPress is then null.
         /// </summary>
         public static PointerEventData Do_PointerDown(GameObject target, Vector2? position = null)
         {
             PointerEventData data = new_data(target, position);
             Input.Do_SetMouse(data.position);
             Input.Do_MouseDown(0);
-            if (!Get_CanBeHit(target)) { data.pointerPress = data.pointerEnter = null; return data; }
+            if (!Get_CanBeHit(target, data.position)) { data.pointerPress = data.pointerEnter = null; return data; }
             Do_Execute<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter(d));
             Do_Execute<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
             return data;
@@ -194,7 +217,7 @@ namespace UnityEngine.EventSystems
             Do_Execute<IPointerExitHandler>(target, data, (h, d) => h.OnPointerExit(d));
         }
 
-        /// <summary> A full click on the object: pointer down, then up and click over it; false when a raycast can't hit it. </summary>
+        /// <summary> A full click on the object: pointer down, then up and click over it; false when the press doesn't reach it. </summary>
         public static bool Do_Click(GameObject target, Vector2? position = null)
         {
             PointerEventData data = Do_PointerDown(target, position);

@@ -6,8 +6,8 @@
 //   empty child (a field whose name says "prefab" gets the object as a prefab instead: outside the scene, under an
 //   inactive holder, so that it never runs nor is found; Instantiate makes the live copies), a ScriptableObject type
 //   its JSON asset (Assets/<Type>.json in a part's folder) or a blank instance, any other engine asset type (Sprite,
-//   Texture2D, AudioClip, Material...) a blank placeholder. A child made for a field of a type that takes pointer
-//   events also gets an Image, the raycast target such a UI object has.
+//   Texture2D, AudioClip, Material...) a blank placeholder. A child made for a field, or a prefab, of a type that
+//   takes pointer events also gets an Image, the raycast target such a UI object has.
 //   Before that, the values a scene or prefab would give are read from the component data file
 //   Assets/Components/<Namespace.Type>.json of a part (see do_ApplyData; a field given as null stays empty), and a
 //   builder that the program registers for the type adds what that data can't say (Do_RegisterBuilder).
@@ -66,6 +66,9 @@ namespace UnityEngine
                 object value = blank_value(f.FieldType, 0) ?? reference_value(component, f);
                 if (value != null) f.SetValue(component, value);
             }
+            // A part that the data puts "last" lies over what the fill made beside it, as a blocker does.
+            foreach (FieldInfo f in get_fields(component.GetType()).Where(x => (bool?)(data?[x.Name] as JObject)?["last"] == true))
+                (f.GetValue(component) is GameObject go ? go.transform : ((Component)f.GetValue(component)).transform).SetAsLastSibling();
         }
 
         static object reference_value(Component owner, FieldInfo f)
@@ -115,12 +118,14 @@ namespace UnityEngine
         /// A reference into the object's own tree, where a prefab or scene links its parts, is a path (a field's value
         /// or an array entry): "a/b" is the child b of the child a (made where missing), ".." the parent, "." the
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag",
-        /// "active" } it also sets the component's class and values (for a GameObject field, or one of a class that
-        /// component is not, the object gets that component and the field the object or its part of the field's
-        /// class, as a button's graphic is its label's text), and the object's place, turn, tag and whether it starts
-        /// active. A UnityEvent field takes the listeners that a scene gives it: [{ "target": { "path": ..., "type":
-        /// component class }, "method": name of its public method }]. A part that takes pointer events gets an Image
-        /// too, as a filled child does.
+        /// "active", "stretched", "last" } it also sets the component's class and values (for a GameObject field, or one
+        /// of a class that component is not, the object gets that component and the field the object or its part of the
+        /// field's class, as a button's graphic is its label's text), and the object's place, turn, tag, whether it
+        /// starts active, whether its rect is stretched over its parent's (anchors at its corners) and whether it comes
+        /// after its siblings once the fill has made them (a top-level field's, as a blocker over them lies). A
+        /// UnityEvent field takes the listeners that a scene gives it: [{ "target": { "path": ..., "type": component
+        /// class }, "method": name of its public method }]. A part that takes pointer events gets an Image too, as a
+        /// filled child does.
         /// </summary>
         static void do_ApplyData(Component component, JObject data)
         {
@@ -187,6 +192,7 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return at.gameObject;
             Component c = at.gameObject.GetComponent(type) ?? add_part(at.gameObject, type);
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
+            if ((bool?)o?["stretched"] == true && at.gameObject.transform is RectTransform rect) { rect.anchorMin = Vector2.zero; rect.anchorMax = Vector2.one; }
             return fieldType == typeof(GameObject) ? at.gameObject : fieldType.IsInstanceOfType(c) ? c : at.gameObject.GetComponent(fieldType);
         }
 
@@ -201,6 +207,8 @@ namespace UnityEngine
             GameObject go = new_prefab_object(type.Name);
             if ((bool?)entry["rectTransform"] == true) go.ensure_rect_transform();
             Component c = go.AddComponent(type);
+            // A prefab that takes pointer events gets its Image once its parts are made (else they'd take it for theirs).
+            if (c is EventSystems.IEventSystemHandler && go.GetComponent<UI.Graphic>() == null) go.AddComponent<UI.Image>();
             if (entry["fields"] is JObject fields) do_ApplyData(c, fields);
             return prefabCache[cacheKey] = c;
         }
