@@ -27,7 +27,9 @@ public static class GameScenes
             new GameObject("InputManager").AddComponent<InputManager>();
             new GameObject("MoneyUI").AddComponent<MoneyUI>();
             new GameObject("MainMenuButton").AddComponent<MainMenuButton>();
-            new GameObject("FastForwardButtons").AddComponent<FastForwardButtons>();
+            FastForwardButtons fastForward = new GameObject("FastForwardButtons").AddComponent<FastForwardButtons>();
+            // The HUD button that shows the fast-forward buttons again once a pause has hidden them.
+            new GameObject("fastForwardButton", typeof(UnityEngine.UI.Image)).AddComponent<MHUtils.MH_Button>().onButtonPressed.AddListener(fastForward.Do_ShowButtons);
             new GameObject("MuteButton").AddComponent<MuteButton>();
             new GameObject("CameraFocusListener") { transform = { position = new Vector3(-7f, 0f, -18f) } }.AddComponent<CameraFocusListener>();
             new GameObject("Env_CheatTree", typeof(BoxCollider), typeof(TouchableEvents)) { transform = { position = new Vector3(15.5f, 0f, 15.5f) } }.AddComponent<Env_CheatTree>();

@@ -12,7 +12,7 @@ namespace Tests
         static int get_Steps() => TimeManager.Instance.CurrentTime.Get_TotalMinuteSteps();
 
         [Fact]
-        public void Holding_times_two_runs_the_clock_twice_as_fast_the_shadows_follow_the_sun_and_a_pause_hides_the_buttons()
+        public void Holding_times_two_runs_the_clock_twice_as_fast_the_shadows_follow_the_sun_and_a_pause_hides_the_buttons_till_the_hud_shows_them()
         {
             do_Play(() =>
             {
@@ -26,6 +26,8 @@ namespace Tests
 
                 do_Commands("click pauseTimeButton");
                 Assert.False(buttons.activeSelf);
+                do_Commands("click startTimeButton", "click fastForwardButton");
+                Assert.True(buttons.activeSelf);
             });
         }
 
