@@ -38,10 +38,11 @@ public static class GameScenes
             MHUtils.Singleton<TimeManager>.Instance.GetComponentInChildren<Light>().gameObject.AddComponent<SetShadowDirection>();
         });
         // The staff's viewer of the reports sent from the game: it browses every user's reports, so it starts once a
-        // global admin has logged in, through the menu's login windows.
-        SceneManager.Do_RegisterScene(bugReportViewerScene, () =>
+        // global admin has logged in, through the menu's login windows, after the localization loads as at the menu's start.
+        SceneManager.Do_RegisterScene(bugReportViewerScene, async () =>
         {
             new GameObject("InputManager").AddComponent<InputManager>();
+            await LocalizationManager.Do_LoadLocalization(true);
             MHUtils.Singleton<LoginStarter>.Instance.Do_LogIn(() => new GameObject("GameManager_BugReportViewer").AddComponent<GameManager_BugReportViewer>());
         });
         // The computer's clock sits in its task bar, where no field of the window names it.
