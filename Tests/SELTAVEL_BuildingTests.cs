@@ -55,6 +55,8 @@ namespace Tests
         {
             SELTAVEL_GameTests.do_Play(() =>
             {
+                // The day's weeds grow on squares drawn at random; one on a square painted here would refuse its tile.
+                Singleton<GrassManager>.Instance.Do_RemoveAllGrass();
                 FinanceManager finance = Singleton<FinanceManager>.Instance;
                 int money = finance.Money;
                 SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click tileButton", "wait 1", "tap 1 -2", "tap 2 -2",
