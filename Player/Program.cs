@@ -52,7 +52,7 @@ public static class Program
     {
         string name = words.Length > 1 ? words[1] : "";
         GameObject go = Do_Find(name);
-        if (go == null) { Console.WriteLine($"[Player] no active object named {name}"); return false; }
+        if (go == null) return false;
         bool reached = action(go);
         EngineLoop.Do_Frame();
         if (!reached) Console.WriteLine($"[Player] {name} takes no input now");
@@ -61,15 +61,19 @@ public static class Program
 
     /// <summary>
     /// The active object of that name; PARENT/NAME picks the one under a parent of that name, NAME#N the Nth of the
-    /// objects that fit (from 1, in the order they were made).
+    /// objects that fit (from 1, in the order they were made). Says so where none fits or N is not a number.
     /// </summary>
     static GameObject Do_Find(string path)
     {
         string[] nth = path.Split('#');
         string[] names = nth[0].Split('/');
-        return UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.InstanceID)
+        int n = 1;
+        if (nth.Length > 1 && !int.TryParse(nth[1], out n)) { Console.WriteLine($"[Player] {nth[1]} in {path} is not a number"); return null; }
+        GameObject go = UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.InstanceID)
             .Where(t => t.name == names[^1] && Get_HasAncestors(t.parent, names, names.Length - 2))
-            .Select(t => t.gameObject).ElementAtOrDefault(nth.Length > 1 ? int.Parse(nth[1]) - 1 : 0);
+            .Select(t => t.gameObject).ElementAtOrDefault(n - 1);
+        if (go == null) Console.WriteLine($"[Player] no active object named {path}");
+        return go;
     }
 
     static bool Get_HasAncestors(Transform at, string[] names, int i)
