@@ -219,9 +219,10 @@ namespace SELTAVEL
 
                 if (customer.HorseCount > 0 && (day - customer.JoinedDay) % pensionVisitInterval == pensionVisitInterval - 1)
                 {
-                    // The visit stays two hours a horse inside the stable: it comes early enough to
-                    // leave, walks included, before the day's end.
-                    int untilHour = TimeManager.dayEndHour - 1 - 2 * customer.HorseCount;
+                    // The visit stays two hours a horse inside the stable, after a walk from the map's
+                    // edge of about three hours: it comes early enough to leave, with an hour to spare,
+                    // before the day's end.
+                    int untilHour = TimeManager.dayEndHour - 4 - 2 * customer.HorseCount;
                     Singleton<CharacterManager>.Instance.Get_Character<CharacterInstance_Customer_Pension>(customer, GameTime.Random(9, untilHour), character =>
                     {
                         character.Do_SetCustomerData(customer);
