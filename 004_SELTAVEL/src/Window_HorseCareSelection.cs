@@ -104,7 +104,7 @@ namespace SELTAVEL
         /// Hoofsmith visits are priced by their own schedule manager; every other care type is
         /// priced by the doctor's.
         /// </summary>
-        private int get_TotalCosts(int horses)
+        public static int Get_TotalCosts(HorseCareType careType, int horses)
         {
             if (careType == HorseCareType.HoofSmith)
             {
@@ -144,7 +144,7 @@ namespace SELTAVEL
                 selectedHorses++;
             }
 
-            int cost = get_TotalCosts(selectedHorses);
+            int cost = Get_TotalCosts(careType, selectedHorses);
 
             costText.text = MoneyUI.Do_FormatMoney(cost, true);
 

@@ -72,9 +72,7 @@ namespace SELTAVEL
 			if (horses == null)
 				return;
 
-			int cost = careType == HorseCareType.HoofSmith
-				? ScheduleManager_Hoofsmith.Get_CostForVisit(horses.Count())
-				: ScheduleManager_Doctor.Get_CostForVisit(careType, horses.Count());
+			int cost = Window_HorseCareSelection.Get_TotalCosts(careType, horses.Count());
 			if (!FinanceManager.Instance.Do_SubtractMoney(cost, FinancialHistoryType.Exp_Doctor))
 			{
 				Window_Popup.Show(new LocString("Localization", "[NOMONEY]"), false);
