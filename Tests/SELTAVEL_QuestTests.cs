@@ -133,6 +133,29 @@ namespace Tests
         }
 
         [Fact]
+        public void A_booked_doctor_whose_day_ends_before_he_reaches_the_stable_gives_the_booked_care_not_hoof_care_and_counts_as_his_visit()
+        {
+            do_Play(() =>
+            {
+                do_StableTheBossHorses();
+                HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
+                int get_Steps(HorseData_Stabled horse, HorseCareType careType) { horse.Get_TimerState(careType, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
+                int[] worming = horses.Select(horse => get_Steps(horse, HorseCareType.Deworming)).ToArray(), hooves = horses.Select(horse => get_Steps(horse, HorseCareType.HoofSmith)).ToArray();
+                do_Commands("click Instance_Stable(Clone)", "wait 1", "click dewormingButton", "wait 1", "click listingPrefab(Clone)/toggleButton/button#1",
+                    "click listingPrefab(Clone)/toggleButton/button#2", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1", "click Window_Stable(Clone)/closeButton", "wait 1");
+
+                SELTAVEL_CharacterTests.do_NextDay();
+                Assert.True(EngineLoop.Do_RunUntil(() => Singleton<ScheduleManager_Doctor>.Instance.TotalVisits == 1, 64 * 120));
+                do_Commands("click endDayButton", "wait 8", "click endOfDayScreen/continueButton", "wait 3");
+                for (int i = 0; i < horses.Length; i++)
+                {
+                    Assert.True(get_Steps(horses[i], HorseCareType.Deworming) > worming[i]);
+                    Assert.True(get_Steps(horses[i], HorseCareType.HoofSmith) < hooves[i]);
+                }
+            });
+        }
+
+        [Fact]
         public void A_quest_without_objectives_runs_on_success_when_accepted_and_on_done_once_when_finished()
         {
             int successes = 0, dones = 0;

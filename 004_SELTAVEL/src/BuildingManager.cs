@@ -596,6 +596,12 @@ namespace SELTAVEL
 					continue;
 				}
 
+				// An empty store of another kind takes the delivered kind before it is filled.
+				if (store.StoredType != type)
+				{
+					store.Do_ChangeStorageType(type);
+				}
+
 				int amountCanStore = Mathf.Min(store.CapacityLeft, amount);
 				amount -= amountCanStore;
 					

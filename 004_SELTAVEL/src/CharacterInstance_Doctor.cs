@@ -50,16 +50,16 @@ namespace SELTAVEL {
       isLeaving = false;
       CharacterModel.Do_SetInteractable(false);
       Do_Spawn(false, do_WalkToNext);
-      Singleton<ScheduleManager_Hoofsmith>.Instance.Do_LogVisit();
+      Singleton<ScheduleManager_Doctor>.Instance.Do_LogVisit();
     }
     /// <summary>
-    /// Dequeues the visits that are still waiting and applies hoof care to their horses.
+    /// Dequeues the visits that are still waiting and gives their horses the visit's care.
     /// </summary>
     public void Do_FinishQueue() {
       while (queue.Count > 0) {
         HorseCareVisit visit = queue.Dequeue();
         foreach(HorseData_Stabled horse in visit.horses) {
-          horse.Do_SpecialistCare(HorseCareType.HoofSmith);
+          horse.Do_SpecialistCare(careType);
         }
       }
     }

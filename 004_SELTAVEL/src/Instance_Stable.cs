@@ -119,8 +119,12 @@ public class Instance_Stable : Instance_Building {
 	public void On_HorseWasRemoved (ID horseID) {
         int areaIndex;
         // Removing a horse that is in no box leaves the slots untouched.
-        if (get_StableAreaIndex (horseID, out areaIndex))
+        if (get_StableAreaIndex (horseID, out areaIndex)) {
 			stabledHorses.Do_SetIDValue (areaIndex, ID.Null);
+			// The box still holds the horse here; its unclaimed rent leaves with it, so the bag
+			// shows only what can be claimed.
+			moneyBag.Do_SetMoneyBag (Get_UnclaimedMoney () - ((HorseData_Stabled)horseAreas[areaIndex].Get_Horse ().Get_HorseData ()).UnclaimedRent);
+		}
     }
 
 	public override void On_StartOfDay (int day) {
