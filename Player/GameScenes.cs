@@ -36,14 +36,22 @@ public static class GameScenes
             new GameObject("HorseFocus").AddComponent<HorseFocus>();
             new GameObject("GameManager").AddComponent<GameManager>();
             MHUtils.Singleton<TimeManager>.Instance.GetComponentInChildren<Light>().gameObject.AddComponent<SetShadowDirection>();
+            // The end-of-day screen (TimeManager's) lies over the HUD and the windows while it shows.
+            MHUtils.Singleton<TimeManager>.Instance.gameObject.AddComponent<Canvas>().sortingOrder = 1;
         });
         // The staff's viewer of the reports sent from the game: it browses every user's reports, so it starts once a
         // global admin has logged in, through the menu's login windows, after the localization loads as at the menu's start.
+        // Its own buttons lie under the windows, as the game's HUD does.
         SceneManager.Do_RegisterScene(bugReportViewerScene, async () =>
         {
             new GameObject("InputManager").AddComponent<InputManager>();
             await LocalizationManager.Do_LoadLocalization(true);
-            MHUtils.Singleton<LoginStarter>.Instance.Do_LogIn(() => new GameObject("GameManager_BugReportViewer").AddComponent<GameManager_BugReportViewer>());
+            MHUtils.Singleton<LoginStarter>.Instance.Do_LogIn(() =>
+            {
+                GameObject viewer = new GameObject("GameManager_BugReportViewer", typeof(Canvas));
+                viewer.GetComponent<Canvas>().sortingOrder = -1;
+                viewer.AddComponent<GameManager_BugReportViewer>();
+            });
         });
         // The computer's clock sits in its task bar, where no field of the window names it.
         SerializedFields.Do_RegisterBuilder(typeof(Window_Computer), window =>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,7 +17,9 @@ public static class Program
         using IDisposable standIns = GameScenes.Do_StartStandIns();
         Console.WriteLine($"[Player] web stand-in at {Environment.GetEnvironmentVariable("ENGINE_WEB_SERVER")}");
         GameScenes.Do_Register();
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : SELTAVEL.SceneLoader.menuScene);
+        string scene = args.Length > 0 ? args[0] : SELTAVEL.SceneLoader.menuScene;
+        if (!Application.CanStreamedLevelBeLoaded(scene)) { Console.WriteLine($"[Player] no scene named {scene}"); return 1; }
+        SceneManager.LoadScene(scene);
         EngineLoop.Do_Frame();
         Console.WriteLine($"[Player] scene {SceneManager.GetActiveScene().name} started");
         string line;
@@ -25,27 +28,43 @@ public static class Program
         return 0;
     }
 
-    /// <summary> Carries out one typed command; false when it names no active object, reaches nothing or is unknown. </summary>
+    /// <summary> Carries out one typed command; false when it can't be read, names no active object, reaches nothing or is unknown. </summary>
     public static bool Do_Command(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
+        float? a, b;
         switch (words[0])
         {
-            case "wait": EngineLoop.Do_RunSeconds(words.Length > 1 ? get_Float(words[1]) : 1f); return true;
-            case "click": return Do_WithObject(words, go => Do_Click(go, words.Length > 2 ? get_Float(words[2]) : (float?)null));
-            case "hold": return Do_WithObject(words, go => Do_Hold(go, get_Float(words[2])));
+            case "wait": if (!get_Number(words, 1, true, out a)) return false; EngineLoop.Do_RunSeconds(a ?? 1f); return true;
+            case "click": return get_Number(words, 2, true, out a) && Do_WithObject(words, go => Do_Click(go, a));
+            case "hold": return get_Number(words, 2, false, out a) && Do_WithObject(words, go => Do_Hold(go, a.Value));
             case "type": return Do_Type(line.Trim().Split(' ', 3));
-            case "key": Do_Key(Enum.Parse<KeyCode>(words[1], true), words.Length > 2 ? get_Float(words[2]) : 0f); return true;
-            case "scroll": Do_Scroll(get_Float(words[1])); return true;
-            case "tap": return Do_TapGround(new Vector2Int(int.Parse(words[1]), int.Parse(words[2])));
+            case "key":
+                if (words.Length < 2 || !Enum.TryParse(words[1], true, out KeyCode key)) { Console.WriteLine($"[Player] {line.Trim()} names no key"); return false; }
+                if (!get_Number(words, 2, true, out a)) return false;
+                Do_Key(key, a ?? 0f);
+                return true;
+            case "scroll": if (!get_Number(words, 1, false, out a)) return false; Do_Scroll(a.Value); return true;
+            case "tap":
+                return get_Number(words, 1, false, out a, NumberStyles.Integer) && get_Number(words, 2, false, out b, NumberStyles.Integer)
+                    && Do_TapGround(new Vector2Int((int)a, (int)b));
             case "screen": Do_PrintScreen(); return true;
             case "quit": Application.Quit(); return true;
             default: Console.WriteLine($"[Player] unknown command: {words[0]}"); return false;
         }
     }
 
-    static float get_Float(string word) => float.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
+    /// <summary> The command's word at that index read as a number (null where an optional one is left out); false, saying so, where it is missing or is not one. </summary>
+    static bool get_Number(string[] words, int index, bool optional, out float? number, NumberStyles style = NumberStyles.Float)
+    {
+        number = null;
+        if (index >= words.Length && optional) return true;
+        if (index < words.Length && float.TryParse(words[index], style, CultureInfo.InvariantCulture, out float read)) { number = read; return true; }
+        string kind = style == NumberStyles.Integer ? "a whole number" : "a number";
+        Console.WriteLine(index < words.Length ? $"[Player] {words[index]} in {string.Join(' ', words)} is not {kind}" : $"[Player] {string.Join(' ', words)} lacks {kind}");
+        return false;
+    }
 
     /// <summary> Runs the action on the active object of that name, then one frame; the action says whether it reached something. </summary>
     static bool Do_WithObject(string[] words, Func<GameObject, bool> action)
@@ -141,7 +160,7 @@ public static class Program
     /// </summary>
     static bool Do_Tap(GameObject go, Vector3 worldPosition)
     {
-        if (SELTAVEL.InputManager.Instance.currentInputPhase == SELTAVEL.InputManager.InputPhase.DISABLED) return false;
+        if (!get_TakesInput()) return false;
         SELTAVEL.TouchableEvents events = go.GetComponentInChildren<SELTAVEL.TouchableEvents>(true) ?? go.GetComponentInParent<SELTAVEL.TouchableEvents>();
         if (events == null || !events.isActiveAndEnabled) return false;
         events.OnStartTouch(worldPosition);
@@ -149,6 +168,8 @@ public static class Program
         events.OnPressed();
         return true;
     }
+
+    static bool get_TakesInput() => SELTAVEL.InputManager.Instance.currentInputPhase != SELTAVEL.InputManager.InputPhase.DISABLED;
 
     /// <summary>
     /// tap X Z: a tap on the ground at that grid square. The open tile brush's input surface lies over the ground and
@@ -162,7 +183,7 @@ public static class Program
             ? Do_Tap(placer.GetComponentInChildren<SELTAVEL.TouchableEvents>().gameObject, point)
             : SELTAVEL.GridObject.Get_GridObjectAtPosition(square, out SELTAVEL.GridObject gridObject) && Do_Tap(gridObject.gameObject, point);
         EngineLoop.Do_Frame();
-        if (!reached) Console.WriteLine($"[Player] the tap at {square.x} {square.y} falls on bare ground");
+        if (!reached) Console.WriteLine($"[Player] the tap at {square.x} {square.y} " + (get_TakesInput() ? "falls on bare ground" : "reaches nothing: the game takes no input now"));
         return reached;
     }
 

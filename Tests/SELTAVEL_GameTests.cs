@@ -9,14 +9,17 @@ namespace Tests
     public class SELTAVEL_GameTests : EngineTest
     {
         [Fact]
-        public void The_menu_logs_in_starts_a_new_game_and_the_second_day_begins()
+        public void The_menu_logs_in_starts_a_new_game_the_end_of_day_screen_lies_over_the_hud_and_the_second_day_begins()
         {
             do_Play(() =>
             {
                 Assert.Equal(SceneLoader.gameScene, SceneManager.GetActiveScene().name);
                 Assert.NotNull(SessionManager.user);
                 Assert.Equal(0, TimeManager.Instance.CurrentDay);
-                do_Commands("wait 150", "click endOfDayScreen/continueButton", "wait 5");
+                Assert.Null(GameObject.Find("endOfDayScreen"));
+                do_Commands("wait 150");
+                Assert.False(Program.Do_Command("click endDayButton"));
+                do_Commands("click endOfDayScreen/continueButton", "wait 5");
                 Assert.Equal(1, TimeManager.Instance.CurrentDay);
                 Assert.True(TimeManager.Instance.CurrentTime.Get_IsAfter(GameTime.DayStartTime));
             });

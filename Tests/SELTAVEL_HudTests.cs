@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void The_viewer_lists_the_reports_sent_from_the_game_keeps_one_handled_and_runs_its_save()
+        public void The_viewer_lists_the_reports_sent_from_the_game_over_its_buttons_keeps_one_handled_and_runs_its_save()
         {
             do_Play(() =>
             {
@@ -87,6 +87,7 @@ namespace Tests
             SceneManager.LoadScene(GameScenes.bugReportViewerScene);
             do_Commands("wait 1", "click defaultButton", "wait 1", "type usernameInputField docent", "type passwordInputField zadel-42", "click loginButton", "wait 3");
             Assert.Equal(2, Object.FindObjectsByType<Window_BugReportViewer_Listing>(FindObjectsSortMode.None).Length);
+            Assert.False(Program.Do_Command("click toggleHiddenButton"));
 
             do_Commands("click setHandledButton", "wait 1");
             Window_BugReportViewer_Listing[] shown = Object.FindObjectsByType<Window_BugReportViewer_Listing>(FindObjectsSortMode.None);

@@ -75,6 +75,8 @@ namespace UnityEngine
         public static event Action quitting;
         public static event Action<string> openedURLs;
         public static bool isQuitRequested { get; private set; }
+        /// <summary> Whether a scene of that name is registered (the build's scene list). </summary>
+        public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.is_registered(levelName);
 
         public static string persistentDataPath
         {

@@ -49,6 +49,7 @@ namespace UnityEngine.SceneManagement
             registered.Add((name, build));
         }
 
+        internal static bool is_registered(string name) => registered.Exists(r => r.name == name);
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneByName(string name) => active.name == name ? active : default;
 

@@ -120,9 +120,10 @@ namespace UnityEngine
         /// object itself; as an object { "path": ..., "type", "fields", "localPosition", "localEulerAngles", "tag",
         /// "active", "stretched", "last" } it also sets the component's class and values (for a GameObject field, or one
         /// of a class that component is not, the object gets that component and the field the object or its part of the
-        /// field's class, as a button's graphic is its label's text), and the object's place, turn, tag, whether it
-        /// starts active, whether its rect is stretched over its parent's (anchors at its corners) and whether it comes
-        /// after its siblings once the fill has made them (a top-level field's, as a blocker over them lies). A
+        /// field's class, added where missing, as a button's graphic is its label's text), and the object's place, turn,
+        /// tag, whether it starts active, whether its rect is stretched over its parent's (anchors at its corners; a
+        /// RectTransform where it had none) and whether it comes after its siblings once the fill has made them (a
+        /// top-level field's, as a blocker over them lies). A
         /// UnityEvent field takes the listeners that a scene gives it: [{ "target": { "path": ..., "type": component
         /// class }, "method": name of its public method }]. A part that takes pointer events gets an Image too, as a
         /// filled child does.
@@ -192,8 +193,8 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return at.gameObject;
             Component c = at.gameObject.GetComponent(type) ?? add_part(at.gameObject, type);
             if (o?["fields"] is JObject fields) do_ApplyData(c, fields);
-            if ((bool?)o?["stretched"] == true && at.gameObject.transform is RectTransform rect) { rect.anchorMin = Vector2.zero; rect.anchorMax = Vector2.one; }
-            return fieldType == typeof(GameObject) ? at.gameObject : fieldType.IsInstanceOfType(c) ? c : at.gameObject.GetComponent(fieldType);
+            if ((bool?)o?["stretched"] == true && at.gameObject.AddComponent(typeof(RectTransform)) is RectTransform rect) { rect.anchorMin = Vector2.zero; rect.anchorMax = Vector2.one; }
+            return fieldType == typeof(GameObject) ? at.gameObject : fieldType.IsInstanceOfType(c) ? c : at.gameObject.GetComponent(fieldType) ?? add_part(at.gameObject, fieldType);
         }
 
         static Type find_type(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null)
