@@ -31,6 +31,8 @@ public static class Program
     /// <summary> Carries out one typed command; false when it can't be read, names no active object, reaches nothing or is unknown. </summary>
     public static bool Do_Command(string line)
     {
+        // A note after " #" (as the README's sessions carry) is no part of the command.
+        if (line.IndexOf(" #") is int note and >= 0) line = line.Substring(0, note);
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
         float? a, b;

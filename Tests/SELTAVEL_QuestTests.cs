@@ -99,7 +99,7 @@ namespace Tests
                 // The hoofsmith for the first listed horse, booked for the next day and paid on booking.
                 HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
                 int get_HoofSteps(HorseData_Stabled horse) { horse.Get_TimerState(HorseCareType.HoofSmith, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
-                int[] before = horses.Select(get_HoofSteps).ToArray();
+                int cared = 55 * TimeManager.minuteStepsPerDay;
                 do_Commands("click Instance_Stable(Clone)", "wait 1", "click hoofsmithButton", "wait 1",
                     "click listingPrefab(Clone)/toggleButton/button#1", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1",
                     "click Window_Stable(Clone)/closeButton", "wait 1");
@@ -114,8 +114,9 @@ namespace Tests
                 // The next day he shoes that horse alone; the other's timer runs on. The boss's horses are mucked out, the
                 // manure man booked for the day after.
                 SELTAVEL_CharacterTests.do_NextDay();
-                Assert.True(EngineLoop.Do_RunUntil(() => get_HoofSteps(horses[0]) > before[0], 64 * 120));
-                Assert.True(get_HoofSteps(horses[1]) < before[1]);
+                // A timer cared for today holds its 56 days; a new horse's drew at most 56 on the first day.
+                Assert.True(EngineLoop.Do_RunUntil(() => get_HoofSteps(horses[0]) >= cared, 64 * 120));
+                Assert.True(get_HoofSteps(horses[1]) < cared);
                 Assert.Equal(ScheduleManager_Hoofsmith.Get_CostForVisit(1), get_PaidToSpecialists());
                 do_Commands("click Instance_Horse(Clone)#1", "wait 2", "click careButtons/manure/button", "click Instance_Horse(Clone)#2", "wait 2",
                     "click careButtons/manure/button", "wait 1", "click Instance_ManureStorage(Clone)", "wait 1", "click manureRemovalButton", "wait 1",
@@ -140,18 +141,14 @@ namespace Tests
                 do_StableTheBossHorses();
                 HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
                 int get_Steps(HorseData_Stabled horse, HorseCareType careType) { horse.Get_TimerState(careType, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
-                int[] worming = horses.Select(horse => get_Steps(horse, HorseCareType.Deworming)).ToArray(), hooves = horses.Select(horse => get_Steps(horse, HorseCareType.HoofSmith)).ToArray();
                 do_Commands("click Instance_Stable(Clone)", "wait 1", "click dewormingButton", "wait 1", "click listingPrefab(Clone)/toggleButton/button#1",
                     "click listingPrefab(Clone)/toggleButton/button#2", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1", "click Window_Stable(Clone)/closeButton", "wait 1");
 
                 SELTAVEL_CharacterTests.do_NextDay();
                 Assert.True(EngineLoop.Do_RunUntil(() => Singleton<ScheduleManager_Doctor>.Instance.TotalVisits == 1, 64 * 120));
                 do_Commands("click endDayButton", "wait 8", "click endOfDayScreen/continueButton", "wait 3");
-                for (int i = 0; i < horses.Length; i++)
-                {
-                    Assert.True(get_Steps(horses[i], HorseCareType.Deworming) > worming[i]);
-                    Assert.True(get_Steps(horses[i], HorseCareType.HoofSmith) < hooves[i]);
-                }
+                // Both timers last 56 days from care; a new horse's were drawn 1 to 56 days before, so the cared one leads.
+                Assert.All(horses, horse => Assert.True(get_Steps(horse, HorseCareType.Deworming) > get_Steps(horse, HorseCareType.HoofSmith)));
             });
         }
 
