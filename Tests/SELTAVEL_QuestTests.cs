@@ -26,6 +26,13 @@ namespace Tests
             do_Commands("wait 10");
         }
 
+        /// <summary> The game time steps left on a horse's care timer. </summary>
+        static int get_CareSteps(HorseData_Stabled horse, HorseCareType careType)
+        {
+            horse.Get_TimerState(careType, out _, out GameTime left);
+            return left.Get_TotalMinuteSteps();
+        }
+
         [Fact]
         public void The_boss_stables_his_two_horses_quest_start_finishes_once_with_its_reward_and_quest_manure_unlocks_the_manure_service()
         {
@@ -98,7 +105,6 @@ namespace Tests
 
                 // The hoofsmith for the first listed horse, booked for the next day and paid on booking.
                 HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
-                int get_HoofSteps(HorseData_Stabled horse) { horse.Get_TimerState(HorseCareType.HoofSmith, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
                 int cared = 55 * TimeManager.minuteStepsPerDay;
                 do_Commands("click Instance_Stable(Clone)", "wait 1", "click hoofsmithButton", "wait 1",
                     "click listingPrefab(Clone)/toggleButton/button#1", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1",
@@ -115,8 +121,8 @@ namespace Tests
                 // manure man booked for the day after.
                 SELTAVEL_CharacterTests.do_NextDay();
                 // A timer cared for today holds its 56 days; a new horse's drew at most 56 on the first day.
-                Assert.True(EngineLoop.Do_RunUntil(() => get_HoofSteps(horses[0]) >= cared, 64 * 120));
-                Assert.True(get_HoofSteps(horses[1]) < cared);
+                Assert.True(EngineLoop.Do_RunUntil(() => get_CareSteps(horses[0], HorseCareType.HoofSmith) >= cared, 64 * 120));
+                Assert.True(get_CareSteps(horses[1], HorseCareType.HoofSmith) < cared);
                 Assert.Equal(ScheduleManager_Hoofsmith.Get_CostForVisit(1), get_PaidToSpecialists());
                 do_Commands("click Instance_Horse(Clone)#1", "wait 2", "click careButtons/manure/button", "click Instance_Horse(Clone)#2", "wait 2",
                     "click careButtons/manure/button", "wait 1", "click Instance_ManureStorage(Clone)", "wait 1", "click manureRemovalButton", "wait 1",
@@ -140,7 +146,6 @@ namespace Tests
             {
                 do_StableTheBossHorses();
                 HorseData_Stabled[] horses = Singleton<HorseManager>.Instance.Get_StabledHorseData().ToArray();
-                int get_Steps(HorseData_Stabled horse, HorseCareType careType) { horse.Get_TimerState(careType, out _, out GameTime left); return left.Get_TotalMinuteSteps(); }
                 do_Commands("click Instance_Stable(Clone)", "wait 1", "click dewormingButton", "wait 1", "click listingPrefab(Clone)/toggleButton/button#1",
                     "click listingPrefab(Clone)/toggleButton/button#2", "click Window_HorseCareSelection(Clone)/acceptButton", "wait 1", "click Window_Stable(Clone)/closeButton", "wait 1");
 
@@ -148,7 +153,7 @@ namespace Tests
                 Assert.True(EngineLoop.Do_RunUntil(() => Singleton<ScheduleManager_Doctor>.Instance.TotalVisits == 1, 64 * 120));
                 do_Commands("click endDayButton", "wait 8", "click endOfDayScreen/continueButton", "wait 3");
                 // Both timers last 56 days from care; a new horse's were drawn 1 to 56 days before, so the cared one leads.
-                Assert.All(horses, horse => Assert.True(get_Steps(horse, HorseCareType.Deworming) > get_Steps(horse, HorseCareType.HoofSmith)));
+                Assert.All(horses, horse => Assert.True(get_CareSteps(horse, HorseCareType.Deworming) > get_CareSteps(horse, HorseCareType.HoofSmith)));
             });
         }
 
