@@ -65,17 +65,17 @@ namespace Tests
         }
 
         [Fact]
-        public void Hay_that_the_hay_storage_cant_hold_goes_into_the_empty_straw_storage_which_becomes_a_hay_storage()
+        public void Hay_that_the_hay_storage_cant_hold_is_lost_and_the_straw_storage_stays_straw_and_keeps_the_straw_of_the_same_order()
         {
             do_Play(() =>
             {
                 QuestManager.Instance.Do_AddUnlock(UnlockType.Service_Delivery);
                 do_Commands("click computer", "wait 1");
                 do_OpenProgram("deliveriesButton");
-                do_Commands("click hay30/button", "click hay30/button", "click buy_continueButton", "click cart_buyButton", "wait 1",
+                do_Commands("click hay30/button", "click hay30/button", "click straw10/button", "click buy_continueButton", "click cart_buyButton", "wait 1",
                     "click okayButton", "wait 1", "click screenPowerButton", "wait 2");
                 do_NextDays(2);
-                Assert.Equal(("60", "0"), (GameObject.Find("hayText").GetComponent<TMPro.TMP_Text>().text, GameObject.Find("strawText").GetComponent<TMPro.TMP_Text>().text));
+                Assert.Equal(("30", "10"), (GameObject.Find("hayText").GetComponent<TMPro.TMP_Text>().text, GameObject.Find("strawText").GetComponent<TMPro.TMP_Text>().text));
             });
         }
 

@@ -591,13 +591,14 @@ namespace SELTAVEL
 		{
 			foreach (Instance_Storage store in sortedStorage)
 			{
-				if (store.CapacityLeft == 0)
+				// A store set to the other kind, empty or not, is the player's choice and takes none.
+				if (store.CapacityLeft == 0 || (store.StoredType != type && store.StoredType != StorageType.NONE))
 				{
 					continue;
 				}
 
-				// An empty store of another kind takes the delivered kind before it is filled.
-				if (store.StoredType != type)
+				// A store that has no kind yet takes the delivered kind before it is filled.
+				if (store.StoredType == StorageType.NONE)
 				{
 					store.Do_ChangeStorageType(type);
 				}
