@@ -484,7 +484,7 @@ namespace SELTAVEL
 		
 		/// <summary>
 		/// Only storage already set to this type counts; empty storages of other types are ignored
-		/// here, unlike in adding.
+		/// here, as in adding (which also fills a storage that has no type yet).
 		/// </summary>
 		public bool Get_CanStoreResources(StorageType type, int amount)
 		{
