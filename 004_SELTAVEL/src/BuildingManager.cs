@@ -565,7 +565,9 @@ namespace SELTAVEL
 				return false;
 			}
 			
-			IEnumerable<Instance_Storage> sortedStorage = Get_SortedStorage(type);
+			// Each pass takes only the stores of its kind (the sorted list also holds every empty store).
+			IEnumerable<Instance_Storage> get_StoresOf(StorageType kind) => Get_SortedStorage(kind).Where(store => store.StoredType == kind);
+			IEnumerable<Instance_Storage> sortedStorage = get_StoresOf(type);
 			// Fills stores of the type first, then spills the remainder into storages reporting
 			// StorageType.NONE.
 			if (do_AddResources(sortedStorage, amount, type, out amount))
@@ -573,7 +575,7 @@ namespace SELTAVEL
 				return true;
 			}
 
-			sortedStorage = Get_SortedStorage(StorageType.NONE);
+			sortedStorage = get_StoresOf(StorageType.NONE);
 			if (do_AddResources(sortedStorage, amount, type, out amount))
 			{
 				return true;
@@ -591,8 +593,7 @@ namespace SELTAVEL
 		{
 			foreach (Instance_Storage store in sortedStorage)
 			{
-				// A store set to the other kind, empty or not, is the player's choice and takes none.
-				if (store.CapacityLeft == 0 || (store.StoredType != type && store.StoredType != StorageType.NONE))
+				if (store.CapacityLeft == 0)
 				{
 					continue;
 				}
