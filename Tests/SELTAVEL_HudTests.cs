@@ -74,6 +74,22 @@ namespace Tests
         }
 
         [Fact]
+        public void Warnings_show_one_at_a_time_each_closed_by_its_button_after_2_s_and_the_last_closed_leaves_neither_text_nor_button()
+        {
+            do_Play(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                    NotificationManager.Instance.Do_AddNotification(new Notification(1, NotificationType.Warning, new LocString("Localization_Events", "[MAIL_ERROR_NOTIFICATION]")));
+                Assert.False(Program.Do_Command("click closeWarningButton"));
+                do_Commands("wait 3", "click closeWarningButton");
+                Assert.NotNull(GameObject.Find("warningText"));
+                do_Commands("wait 3", "click closeWarningButton");
+                Assert.Null(GameObject.Find("warningText"));
+                Assert.False(Program.Do_Command("click closeWarningButton"));
+            });
+        }
+
+        [Fact]
         public void The_viewer_lists_the_reports_sent_from_the_game_over_its_buttons_keeps_one_handled_and_runs_its_save()
         {
             do_Play(() =>
