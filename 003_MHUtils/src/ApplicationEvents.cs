@@ -22,6 +22,7 @@ namespace MHUtils
                     // Creating it on first access means callers never need to place this object in
                     // a scene.
                     instance = new GameObject("<<ApplicationEvents>>").AddComponent<ApplicationEvents>();
+                    DontDestroyOnLoad(instance.gameObject);
                 }
 
                 return instance;
