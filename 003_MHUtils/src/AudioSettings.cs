@@ -125,8 +125,13 @@ namespace MHUtils
 
         private void on_MutedChangedMaster(bool unmuted)
         {
-            // Changing master mute does not re-enable or disable the channel sliders here.
+            // Changing master mute re-enables or disables the master and channel sliders here.
             AudioManager.MasterMuted = !unmuted;
+            masterListing.VolumeSlider.Do_SetInputEnabled(unmuted);
+            foreach (AudioSettingsListing channel in this.channelListings)
+            {
+                channel.VolumeSlider.Do_SetInputEnabled(unmuted && !AudioManager.Get_ChannelMutedRaw(channel.ChannelType));
+            }
         }
 
         #endregion
