@@ -160,7 +160,7 @@ namespace MHUtils
         protected Vector2 get_ResetPosition()
         {
             Vector2 anchoredPosition = imageRectT.anchoredPosition;
-            Vector2 imageSize = this.imageSize * Mathf.Max(scale, 1f);
+            Vector2 imageSize = this.imageSize * scale;
             Vector2 pivot = imageRectT.pivot;
 
             if (imageSize.x <= frameSize.x - (edgePadding * 2f))
@@ -204,14 +204,18 @@ namespace MHUtils
             // Update skips all input until this timer runs out, so the ease cannot be interrupted
             // by a new touch.
             resetTimer = 0.2f;
-            animation = StartCoroutine(Coroutines.AnchoredPositionLerp(imageRectT, get_ResetPosition(), resetTimer, EaseType.EaseInOut, CalculateType.Cubic, null));
 
             // Zoom-in is kept on release; only a zoom below 1 is undone, so the image never rests
             // smaller than the fitted size.
-            if (scale >= 1f)
+            bool resetScale = scale < 1f;
+            if (resetScale)
+                scale = 1f;
+
+            animation = StartCoroutine(Coroutines.AnchoredPositionLerp(imageRectT, get_ResetPosition(), resetTimer, EaseType.EaseInOut, CalculateType.Cubic, null));
+
+            if (!resetScale)
                 return;
 
-            scale = 1f;
             StartCoroutine(Coroutines.LocalScaleLerp(imageRectT, Vector3.one, resetTimer, EaseType.EaseInOut, CalculateType.Cubic, null));
         }
 
