@@ -61,7 +61,7 @@ namespace MHUtils
         #region state
         protected bool isInputEnabled = true;
         /// <summary>
-        /// Never changed in the shown code, so a disabled button is always drawn as disabled.
+        /// Set by Do_SetInputEnabled; when false, a disabled button keeps the enabled look.
         /// </summary>
         protected bool showInputDisabled = true;
         protected bool isDown;
@@ -100,6 +100,7 @@ namespace MHUtils
                 raycastGraphic = GetComponent<Graphic>();
 
             this.isInputEnabled = isInputEnabled;
+            this.showInputDisabled = showDisabled;
             raycastGraphic.raycastTarget = isInputEnabled;
 
             do_ApplyColors();
@@ -114,6 +115,7 @@ namespace MHUtils
         public virtual void Do_ResetButton()
         {
             this.isDown = false;
+            this.pressedLerp = 0f;
 
             if (animateAnchor)
                 animateAnchor.localScale = Vector3.one;
