@@ -32,6 +32,7 @@ namespace MHUtils
         protected List<Window> windows = new List<Window>();
 
         private int index;
+        private int fadeVersion;
 
         protected virtual void Awake()
         {
@@ -511,6 +512,7 @@ namespace MHUtils
         protected virtual async void do_ShowWindowManager()
         {
             gameObject.SetActive(true);
+            var version = ++fadeVersion;
             if (darkenImage == null)
             {
                 return;
@@ -518,11 +520,12 @@ namespace MHUtils
 
             // The fade always starts from 0, matching the alpha left by Awake or by a finished
             // hide.
-            await Awaitables.Do_FloatLerp((f) => darkenImage.alpha = f, 0, 1, showTime, EaseType.EaseOut, CalculateType.Cubic);
+            await Awaitables.Do_FloatLerp((f) => { if (version == fadeVersion) darkenImage.alpha = f; }, 0, 1, showTime, EaseType.EaseOut, CalculateType.Cubic);
         }
 
         protected virtual async void do_HideWindowManager()
         {
+            var version = ++fadeVersion;
             if (darkenImage == null)
             {
                 return;
@@ -530,8 +533,11 @@ namespace MHUtils
 
             // The fade starts from the current alpha, so hiding during a show fade does not jump.
             // The object is deactivated only after the fade ends.
-            await Awaitables.Do_FloatLerp((f) => darkenImage.alpha = f, darkenImage.alpha, 0, hideTime, EaseType.EaseIn, CalculateType.Cubic);
-            gameObject.SetActive(false);
+            await Awaitables.Do_FloatLerp((f) => { if (version == fadeVersion) darkenImage.alpha = f; }, darkenImage.alpha, 0, hideTime, EaseType.EaseIn, CalculateType.Cubic);
+            if (version == fadeVersion)
+            {
+                gameObject.SetActive(false);
+            }
         }
     }
 }
