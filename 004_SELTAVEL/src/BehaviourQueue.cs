@@ -47,23 +47,25 @@ namespace SELTAVEL
     {
         public Instance_Building BuildingTarget { get; private set; }
 
-        private IEnumerable<Vector2Int> gridPositionTargets;
-        private IEnumerable<Instance_Building> buildingTargets;
+        private IEnumerable<Vector2Int> gridPositionTargets = Enumerable.Empty<Vector2Int>();
+        private IEnumerable<Instance_Building> buildingTargets = Enumerable.Empty<Instance_Building>();
 
         private bool hasRetried;
 
         /// <summary>
-        /// The third argument goes into the base's interrupted-error slot, so onBehaviourFinished
-        /// here is passed as the error callback, not the finish callback.
+        /// onBehaviourFinished here is passed to the base as the finish callback.
         /// </summary>
-        public BehaviourState_Move(Vector2Int gridPosition, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished)
+        public BehaviourState_Move(Vector2Int gridPosition, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished: onBehaviourFinished)
         {
+            gridPositionTargets = new[] { gridPosition };
         }
-        public BehaviourState_Move(Instance_Building building, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished)
+        public BehaviourState_Move(Instance_Building building, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished: onBehaviourFinished)
         {
+            buildingTargets = new[] { building };
         }
-        public BehaviourState_Move(Instance_Building[] buildings, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished)
+        public BehaviourState_Move(Instance_Building[] buildings, Action onBehaviourStarted = null, Action onBehaviourInterrupted = null, Action onBehaviourFinished = null) : base(onBehaviourStarted, onBehaviourInterrupted, onBehaviourFinished: onBehaviourFinished)
         {
+            buildingTargets = buildings;
         }
 
         /// <summary>
@@ -95,7 +97,7 @@ namespace SELTAVEL
                 // reset.
                 if (hasRetried)
                 {
-                    onBehaiourError.Invoke();
+                    onBehaiourError?.Invoke();
                     return;
                 }
                 hasRetried = true;
@@ -137,7 +139,7 @@ namespace SELTAVEL
             () => {
                 if (hasRetried)
                 {
-                    onBehaiourError.Invoke();
+                    onBehaiourError?.Invoke();
                     return;
                 }
                 hasRetried = true;
