@@ -210,7 +210,7 @@ namespace SELTAVEL
             // Duration grows with travel: 0.05 per world unit or 10 per unit of zoom change,
             // whichever is larger, capped at 1.5 before the multiplier. For example, 20 units away
             // gives 1.
-            float speed = Mathf.Max(Vector2.Distance(startPosition, transform.position) * 0.05f, Mathf.Abs(endZoom - startZoom) * 10);
+            float speed = Mathf.Max(Vector2.Distance(startPosition, new Vector2(transform.position.x, transform.position.z)) * 0.05f, Mathf.Abs(endZoom - startZoom) * 10);
             speed = Mathf.Min(speed, 1.5f);
             speed *= speedMultiplier;
 
