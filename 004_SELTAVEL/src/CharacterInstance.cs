@@ -115,8 +115,8 @@ namespace SELTAVEL
 
             // Setup actions
             bool canInteract = false;
-            // This local token shadows the field, so Do_SelfDestruct does not cancel this timeout.
-            TimedActionToken timedActionToken = null;
+            // The timeout is kept in the field, so Do_SelfDestruct cancels it.
+            timedActionToken = null;
             // Replaces the On_Pressed handler for the whole routine. The plain dialogue field is
             // not used here.
             this.CharacterModel.Do_SetOnPressed(() =>
