@@ -85,8 +85,8 @@ namespace SELTAVEL
             for (int i = 0; i < bars.Count; i++)
             {
                 int ii = i;
-                // With a single bar, the x position divides 0 by 0 and gives NaN.
-                bars[i].Do_SetPosition(new Vector2((float)i / ((float)bars.Count - 1) * fullRect.rect.width, yPosition));
+                // With a single bar, the divisor is kept at 1 so the bar sits at x position 0.
+                bars[i].Do_SetPosition(new Vector2((float)i / Mathf.Max(1f, (float)bars.Count - 1) * fullRect.rect.width, yPosition));
                 bars[i].Do_SetSize(new Vector2(minSpacing, (values[i].Item1 - chartValues.x) / (chartValues.y - chartValues.x) * fullRect.rect.height - yPosition));
                 // The index is copied so each closure keeps its own bar number.
                 bars[i].Do_Subscribe(() => on_BarPressed(ii));
