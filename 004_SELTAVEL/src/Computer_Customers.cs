@@ -52,6 +52,7 @@ namespace SELTAVEL
 			if (customers == null || customers.Count() == 0)
 			{
 				noCustomersObject.SetActive(true);
+				Recycler.MatchCount(0, ref customerListings, customerListingPrefab, customerListingLayout.RectTransform);
 				customerListingLayout.BuildLayout();
 				mainLayout.BuildLayout();
 				return;
