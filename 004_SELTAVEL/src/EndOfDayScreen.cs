@@ -60,6 +60,7 @@ namespace SELTAVEL
 
         private Coroutine routine;
         private Coroutine savingRoutine;
+        private ActionToken disableInput;
 
         private void Awake()
         {
@@ -73,6 +74,7 @@ namespace SELTAVEL
             if (routine != null)
             {
                 StopCoroutine(routine);
+                ActionToken.Do_Return(ref disableInput);
             }
 
             gameObject.SetActive(true);
@@ -127,7 +129,6 @@ namespace SELTAVEL
             bool wasMusicPlaying = Singleton<MusicManager>.Instance.Get_IsPlaying();
             Singleton<MusicManager>.Instance.Do_FadeOut(1.5f);
 
-            ActionToken disableInput = null;
             // Input stays disabled for the whole sequence until the token is returned at the end.
             Singleton<InputManager>.Instance.disableTokenKeeper.Do_RefreshToken(ref disableInput);
 
