@@ -475,11 +475,11 @@ namespace SELTAVEL {
 		}
 
 		public static IEnumerable<Vector3Int> Do_ReadFinancialHistoryCollection (IEnumerable<int> collection) {
-			HashSet<Vector3Int> v3Collection = new HashSet<Vector3Int>();
+			List<Vector3Int> v3Collection = new List<Vector3Int>();
 			if (collection == null || collection.Count() == 0) { return v3Collection; }
 
 			// Reads complete triples only. For example, 7 ints give 2 entries, and the trailing
-			// int is dropped. Identical triples collapse into one.
+			// int is dropped. Identical triples are kept as separate entries.
 			for (int i = 0; i < collection.Count() - 2; i+=3) {
 				Vector3Int v3 = new Vector3Int(collection.ElementAt(i), collection.ElementAt(i+1), collection.ElementAt(i+2));
 				v3Collection.Add(v3);
