@@ -162,16 +162,15 @@ namespace SELTAVEL
 
         protected float get_PositionX(int dataIndex)
         {
-            // With a single value this is 0 divided by 0 and gives NaN, so one-entry data sets
-            // have no defined X.
-            float   normalized = dataIndex / (values.Length - 1f);
+            // With a single value there is no spacing, so the one entry is centred.
+            float   normalized = values.Length > 1 ? dataIndex / (values.Length - 1f) : 0.5f;
             return areaRect.x + normalized * areaRect.width;
         }
 
         protected float get_PositionY(int value)
         {
-            // When every value is equal the range is zero and this divides by zero.
-            float   normalized = (value - minValue) / (float) (maxValue - minValue);
+            // When every value is equal the range is zero, so the value is centred.
+            float   normalized = maxValue != minValue ? (value - minValue) / (float) (maxValue - minValue) : 0.5f;
             return areaRect.y + normalized * areaRect.height;
         }
 
