@@ -63,6 +63,7 @@ namespace SELTAVEL
 			CameraControls.onPositionChange.RemoveListener(on_CameraMove);
 			CameraControls.onDistanceChange.RemoveListener(on_CameraZoom);
 			WallState.onStateChange.RemoveListener(do_SetWallState);
+			ActionToken.Do_Return(ref showWallStateToken);
 		}
 
 		public bool Get_CanBeColored()
