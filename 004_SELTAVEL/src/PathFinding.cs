@@ -120,19 +120,19 @@ namespace SELTAVEL
             }
 
             Do_FindPath(path => {
-                if (path == null || path.Count() == 0)
+                if (path == null)
                 {
                     onComplete?.Invoke(null, null);
                     return;
                 }
 
                 // The path ends on the reached end node, and that node's position is one of the
-                // entrance points.
-                var target = path.Last();
+                // entrance points. An empty path means the start was already an entrance.
+                Vector2Int target = path.Count() == 0 ? fromPosition : path.Last().gridPosition;
 
                 foreach (var kvp in buildingDict)
                 {
-                    if (kvp.Key.Contains(target.gridPosition))
+                    if (kvp.Key.Contains(target))
                     {
                         onComplete?.Invoke(path, kvp.Value);
                         return;
@@ -307,8 +307,8 @@ namespace SELTAVEL
             {
                 _job = jobs[i];
                 // Error jobs end with HasFoundPath true but IsSearching false, so they are also
-                // removed here. Those jobs have already invoked their callback in do_StartJob, so
-                // it runs a second time with null.
+                // removed here. Those jobs have already invoked and cleared their callback in
+                // do_StartJob, so it does not run again.
                 if (!_job.IsSearching && _job.HasFoundPath)
                 {
                     _job.OnComplete?.Invoke(_job.FoundPath);
@@ -398,6 +398,7 @@ namespace SELTAVEL
                 FoundPath = null;
                 HasFoundPath = true;
                 OnComplete?.Invoke(null);
+                OnComplete = null;
             }
 
             if (!GridManager.Instance.Grid.Get_IsPointWithinGrid(FromPosition))
