@@ -328,6 +328,7 @@ namespace SELTAVEL.PortfolioApp
             if (lastPortfolioItem != null && selectedLesson.IsStarted(SingletonMonoBehaviour<PortfolioInstance>.Instance.UserNode))
             {
                 await EnsureCreatedPortfolioItemNode();
+                lastPortfolioItem = currentPortfolioItems.LastOrDefault();
             }
 
             // Show score buttons
@@ -500,7 +501,15 @@ namespace SELTAVEL.PortfolioApp
                     // Handing in marks the latest round sent, which makes it read-only and gives
                     // the lesson the sent colour.
                     lastPortfolioItem.Sent = true;
-                    await DataCraft.SaveNodeAsync(lastPortfolioItem);
+                    try
+                    {
+                        await DataCraft.SaveNodeAsync(lastPortfolioItem);
+                    }
+                    catch
+                    {
+                        lastPortfolioItem.Sent = false;
+                        throw;
+                    }
                     savePopup.gameObject.SetActive(false);
                     statusLine.color = statusColorLibrary.sent.BackgroundColor;
                     sidebarView.SelectedSidebarItem.SetStatusColor(statusColorLibrary.sent);
