@@ -245,6 +245,11 @@ namespace SELTAVEL.PortfolioApp
 
             locked = isLocked;
             lockContainer.SetActive(locked);
+            if (locked == false)
+            {
+                lockByTeacherContainer.SetActive(false);
+            }
+
             RefreshView();
         }
 
@@ -257,6 +262,11 @@ namespace SELTAVEL.PortfolioApp
 
             locked = isLocked;
             lockByTeacherContainer.SetActive(locked);
+            if (locked == false)
+            {
+                lockContainer.SetActive(false);
+            }
+
             RefreshView();
         }
 
