@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using MHUtils;
+using System.Runtime.Serialization;
 
 namespace SELTAVEL {
     /// <summary>
@@ -21,6 +22,14 @@ namespace SELTAVEL {
         private int intValue;
 
         public QuestObjective() {
+        }
+
+        [OnDeserialized]
+        private void on_Deserialized(StreamingContext context) {
+            if (int.TryParse(valueToCheckAgainst, out int parsedInt))
+                intValue = parsedInt;
+            else if (bool.TryParse(valueToCheckAgainst, out bool parsedBool))
+                intValue = parsedBool ? 1 : 0;
         }
         /// <summary>
         /// The string constructor leaves intValue at 0, so int and bool objectives built this way
