@@ -149,7 +149,7 @@ namespace SELTAVEL
             return new Quest(
                 identifier: "quest_haystraw",
                 title: new LocString("Localization_Quests", "[QUEST_HAYSTRAW_TITLE]"),
-                dialogue: new Dialogue(new LocString("Localization_Quests", "[QUEST_HAYSTRAW_DIALOGUE]", new string[] { QUESTAMOUNT.ToString(), 12.ToString() }), Array.Empty<DialogueOption>()),
+                dialogue: new Dialogue(new LocString("Localization_Quests", "[QUEST_HAYSTRAW_DIALOGUE]", new string[] { QUESTAMOUNT.ToString(), QUESTAMOUNT.ToString() }), Array.Empty<DialogueOption>()),
                 reward: QuestReward.Small,
                 on_success: () =>
                 {
