@@ -37,8 +37,8 @@ namespace SELTAVEL
                 // Forces a layout pass so the preferred width matches the new text.
                 text.ForceMeshUpdate();
                 // Width is text plus the left and right margins, clamped between 100 and 400; with
-                // an icon and 200 of text, 200 + 50 + 0 = 250.
-                float width = Mathf.Clamp(text.GetPreferredValues(newText).x + (margin.x + margin.y), 100, 400);
+                // an icon and 200 of text, 200 + 50 + 20 = 270.
+                float width = Mathf.Clamp(text.GetPreferredValues(newText).x + (margin.x + margin.z), 100, 400);
 
                 var thisRectT = GetComponent<RectTransform>();
                 Vector2 size = thisRectT.sizeDelta;
