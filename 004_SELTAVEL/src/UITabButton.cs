@@ -10,7 +10,8 @@ namespace SELTAVEL
         /// Exposed as an attribute in UXML and UI Builder.
         /// </summary>
         [UxmlAttribute]
-        public string Label { get; set; } = "Tab Button";
+        public string Label { get => _labelText; set { _labelText = value; if (_label != null) _label.text = value; } }
+        private string _labelText = "Tab Button";
 
         [UxmlAttribute]
         public Color AccentColor { get; set; } = Color.yellow;
