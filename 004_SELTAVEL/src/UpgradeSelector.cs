@@ -160,8 +160,8 @@ namespace SELTAVEL
 		}
 
 		/// <summary>
-		/// This checks only the type, not BuildTimeLeft. A red, unfinished building of an allowed
-		/// type can still be picked.
+		/// This checks both the type and BuildTimeLeft. A red, unfinished building of an allowed
+		/// type cannot be picked.
 		/// </summary>
 		private void on_GridObjectSelected(GridObject gridObject)
 		{
@@ -180,7 +180,7 @@ namespace SELTAVEL
 				return;
 			}
 			
-			if (!get_IsSelectable(inst_building.TypeID))
+			if (inst_building.BuildTimeLeft != -1 || !get_IsSelectable(inst_building.TypeID))
 			{
 				Window_Popup.Show(new LocString("Localization_SpecialUI", "[SUI_UPGRADE_ERROR_TYPE]"), false);
 				return;
