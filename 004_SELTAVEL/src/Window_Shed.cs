@@ -126,7 +126,7 @@ namespace SELTAVEL
 
 		private void Update()
 		{
-			if(Input.GetKeyDown(KeyCode.Space))
+			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Space))
 			{
 				IEnumerable<BuildingDataEntry> entries =  BuildingDatabase.Get_AllEntries();
 				do_SetOverview(entries);

@@ -44,6 +44,8 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => write(LogType.Error, message);
         public static void LogException(Exception exception) => write(LogType.Exception, exception);
         public static void LogFormat(string format, params object[] args) => write(LogType.Log, string.Format(format, args));
+        /// <summary> The game is a release build, not a development build. </summary>
+        public static bool isDebugBuild => false;
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
 
