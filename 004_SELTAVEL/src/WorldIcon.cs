@@ -44,7 +44,7 @@ namespace SELTAVEL
             moveTransform.localPosition = Vector3.Lerp(minPosition, maxPosition, RhythmManager.BounceCount);
             // Each frame the icon moves about 5 times deltaTime of the way toward the cached
             // camera rotation, which gives a smooth ease instead of a snap.
-            rotateTransform.rotation = Quaternion.Lerp(transform.rotation, cameraQuaternion, 5f * Time.deltaTime);
+            rotateTransform.rotation = Quaternion.Lerp(rotateTransform.rotation, cameraQuaternion, 5f * Time.deltaTime);
         }
     }
 }
