@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> Buildings on the grid: bought, placed, moved, upgraded and demolished from the Player, and the buildings in the save. </summary>
+    /// <summary> Buildings on the grid: bought, placed, moved, upgraded (once at a time) and demolished from the Player, and the buildings in the save. </summary>
     public class SELTAVEL_BuildingTests : EngineTest
     {
         static Instance_Building get_BuildingAt(int x, int y) =>
@@ -20,7 +20,9 @@ namespace Tests
                 foreach (UnlockType unlock in new[] { UnlockType.Buildings_Shed, UnlockType.Buildings_Stage1, UnlockType.Buildings_Storage })
                     Singleton<QuestManager>.Instance.Do_AddUnlock(unlock);
                 int money = Singleton<FinanceManager>.Instance.Money;
-                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click listingPrefab(Clone)/button#2", "wait 1",
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "key Space");
+                Assert.Equal(2, Object.FindObjectsByType<Window_Shed_BuildingListing>(FindObjectsSortMode.None).Length);
+                SELTAVEL_GameTests.do_Commands("click listingPrefab(Clone)/button#2", "wait 1",
                     "click buildView/buildButton", "wait 3", "key D 0.1");
                 Assert.False(Program.Do_Command("click placeButton"));
                 SELTAVEL_GameTests.do_Commands("key S 0.4", "wait 1", "click placeButton", "wait 1", "click slider 0", "click acceptButton");
@@ -44,6 +46,9 @@ namespace Tests
                     "wait 1", "click slider 0", "click acceptButton");
                 Assert.Equal(money - 4000, Singleton<FinanceManager>.Instance.Money);
                 Assert.Equal(("shed", "shed_stage1", 2), (shed.TypeID, shed.Get_BuildType(), shed.BuildTimeLeft));
+                SELTAVEL_GameTests.do_Commands("click Instance_Shed(Clone)", "wait 1", "click buildView/buildButton", "wait 2", "click Instance_Shed(Clone)",
+                    "wait 1", "click okayButton", "wait 1", "click cancelButton", "wait 1");
+                Assert.Equal(money - 4000, Singleton<FinanceManager>.Instance.Money);
 
                 SELTAVEL_GameTests.do_Commands("tap 7 -3", "wait 1", "click yesButton", "wait 1", "click destroyButton", "wait 1", "click okayButton", "wait 1");
                 Assert.Null(get_BuildingAt(7, -3));

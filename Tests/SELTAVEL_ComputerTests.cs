@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void The_customer_toggles_set_who_may_ask_for_a_place_once_unlocked_and_the_listing_shows_the_customers()
+        public void The_customer_toggles_set_who_may_ask_for_a_place_once_unlocked_and_the_listing_shows_the_customers_until_the_last_is_removed()
         {
             do_Play(() =>
             {
@@ -98,6 +98,13 @@ namespace Tests
                 Assert.True(CustomerManager.Instance.Get_IsAcceptingCustomers(CustomerType.Rider));
                 do_Commands("click allowNewRiderCustomersToggle/button");
                 Assert.False(CustomerManager.Instance.Get_IsAcceptingCustomers(CustomerType.Rider));
+
+                QuestManager.Instance.Do_AddUnlock(UnlockType.Customers_Pension);
+                do_Commands("click screenPowerButton", "wait 2", "click computer", "wait 1");
+                do_OpenProgram("customersButton");
+                do_Commands("click removeCustomerButton", "wait 1", "click okayButton", "wait 1");
+                Assert.Null(GameObject.Find("riderLabel"));
+                Assert.NotNull(GameObject.Find("noCustomersObject"));
             });
         }
 
