@@ -18,25 +18,25 @@ namespace SELTAVEL {
       this.occupyCharacterSlot = occupyCharacterSlot;
     }
     protected override void do_StartBehaviour() {
-      IEnumerable<Vector2Int> noGoPositions;
+      IEnumerable<Vector2Int> spawnPath;
       // A preset target wins: the path runs from the current grid cell, and the character is not
       // snapped.
       if (targetPositions != null && targetPositions.Length > 0) {
-        noGoPositions = Singleton<PathFinding>.Instance.Do_FindSimplePath(character.CharacterModel.Get_GridPosition(), targetPositions.First(), false);
+        spawnPath = Singleton<PathFinding>.Instance.Do_FindSimplePath(character.CharacterModel.Get_GridPosition(), targetPositions.First(), false);
       }
       else if (occupyCharacterSlot) {
         // The first cell of the slot path is where the character appears, and its last cell is
         // where it walks to.
-        Singleton<CharacterSpawner>.Instance.Do_RequestCharacterSlot(character, out noGoPositions);
-        character.CharacterModel.Do_SnapToGridPosition(noGoPositions.First());
+        Singleton<CharacterSpawner>.Instance.Do_RequestCharacterSlot(character, out spawnPath);
+        character.CharacterModel.Do_SnapToGridPosition(spawnPath.First());
       }
       else {
-        Singleton<CharacterSpawner>.Instance.Get_EntrancePath(out noGoPositions);
-        character.CharacterModel.Do_SnapToGridPosition(noGoPositions.First());
+        Singleton<CharacterSpawner>.Instance.Get_EntrancePath(out spawnPath);
+        character.CharacterModel.Do_SnapToGridPosition(spawnPath.First());
       }
       // Only the last cell of the chosen path becomes the walk target; the base behaviour then
       // finds its own path there.
-      targetPositions = new Vector2Int[] { noGoPositions.Last() };
+      targetPositions = new Vector2Int[] { spawnPath.Last() };
       base.do_StartBehaviour();
     }
     #endregion

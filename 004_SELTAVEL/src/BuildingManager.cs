@@ -429,14 +429,14 @@ namespace SELTAVEL
 		{
 			Get_Buildings(out IEnumerable<Instance_Storage> stores);
 
-			var totalHay = 0;
+			var totalCapacity = 0;
 			
 			foreach (Instance_Storage store in stores)
 			{
-				totalHay += store.MaxCapacity;
+				totalCapacity += store.MaxCapacity;
 			}
 
-			return totalHay;
+			return totalCapacity;
 		}
 
 		public IEnumerable<Instance_Storage> Get_Storages(StorageType type)
@@ -488,9 +488,9 @@ namespace SELTAVEL
 		/// </summary>
 		public bool Get_CanStoreResources(StorageType type, int amount)
 		{
-			IEnumerable<Instance_Storage> sortedStorage = Get_Buildings<Instance_Storage>();
+			IEnumerable<Instance_Storage> storages = Get_Buildings<Instance_Storage>();
 			int amountLeftOver = 0;
-			foreach (Instance_Storage store in sortedStorage)
+			foreach (Instance_Storage store in storages)
 			{
 				if (store.StoredType == type)
 				{
@@ -544,9 +544,9 @@ namespace SELTAVEL
 				return false;
 			}
 
-			foreach ((Instance_Storage store, int amountToStore) in storesToDeduct)
+			foreach ((Instance_Storage store, int amountToSubtract) in storesToDeduct)
 			{
-				store.Do_SubtractResource(amountToStore);
+				store.Do_SubtractResource(amountToSubtract);
 			}
 			
 			Singleton<ResourceUI>.Instance.Do_UpdateResources();
@@ -627,14 +627,14 @@ namespace SELTAVEL
 		{
 			Get_Buildings(out IEnumerable<Instance_Paddock> paddocks);
 
-			var totalHay = 0;
+			var totalCapacity = 0;
 			
 			foreach (Instance_Paddock paddock in paddocks)
 			{
-				totalHay += paddock.Get_MaxHorseCount();
+				totalCapacity += paddock.Get_MaxHorseCount();
 			}
 
-			return totalHay;
+			return totalCapacity;
 		}
 
 		public bool Get_HasEmptyPaddockSpot(out Instance_Paddock paddock)
@@ -658,14 +658,14 @@ namespace SELTAVEL
 		{
 			Get_Buildings(out IEnumerable<Instance_Stable> stables);
 
-			var totalHay = 0;
+			var totalCapacity = 0;
 			
 			foreach (Instance_Stable stable in stables)
 			{
-				totalHay += stable.Get_MaxHorseCount();
+				totalCapacity += stable.Get_MaxHorseCount();
 			}
 
-			return totalHay;
+			return totalCapacity;
 		}
 
 		public bool Get_StableOfHorse(ID horseID, out Instance_Stable stable)
@@ -745,7 +745,7 @@ namespace SELTAVEL
 				return true;
 			}
 
-			var storesToDeduct = new List<(Instance_ManureStorage store, int amount)>();
+			var storesToFill = new List<(Instance_ManureStorage store, int amount)>();
 
 			IEnumerable<Instance_ManureStorage> sortedStorage = Get_SortedManureStorage();
 
@@ -758,11 +758,11 @@ namespace SELTAVEL
 				}
 				if (store.CapacityLeft >= amount)
 				{
-					storesToDeduct.Add((store, amount));
+					storesToFill.Add((store, amount));
 					amount = 0;
 					break;
 				}
-				storesToDeduct.Add((store, store.CapacityLeft));
+				storesToFill.Add((store, store.CapacityLeft));
 				amount -= store.CapacityLeft;
 			}
 
@@ -771,7 +771,7 @@ namespace SELTAVEL
 				return false;
 			}
 
-			foreach ((Instance_ManureStorage store, int amountToStore) in storesToDeduct)
+			foreach ((Instance_ManureStorage store, int amountToStore) in storesToFill)
 			{
 				store.Do_AddToStorage(amountToStore);
 			}

@@ -5,11 +5,11 @@ namespace SELTAVEL
     public class CharacterModel_Lawnmower : CharacterModel
     {
         // Const vars
-        private const float moveSpeed = 1f;
+        private const float moveTimePerTile = 1f;
         /// <summary>
         /// Turning costs 1/90 per degree, so a 90 degree turn takes 1 time unit.
         /// </summary>
-        private const float turnSpeed = 1f / 90f;
+        private const float moveTimePerAngle = 1f / 90f;
         private const float rotationSpeed = 200f;
 
         // Serialized vars
@@ -28,11 +28,11 @@ namespace SELTAVEL
         #region Move
         protected override float get_MoveTimePerTile()
         {
-            return moveSpeed;
+            return moveTimePerTile;
         }
         protected override float get_MoveTimePerAngle()
         {
-            return turnSpeed;
+            return moveTimePerAngle;
         }
         protected override bool get_PausesWhenTurning()
         {

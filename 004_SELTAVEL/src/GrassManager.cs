@@ -117,12 +117,10 @@ namespace SELTAVEL
         {
             List<Vector2Int> freePoints = new List<Vector2Int>();
 
-            Vector2Int minimum, size;
-            MHUtils.Singleton<GridManager>.Instance.Grid.Get_GridInfo(out minimum, out size);
+            Vector2Int minimum, maximum;
+            MHUtils.Singleton<GridManager>.Instance.Grid.Get_GridInfo(out minimum, out maximum);
 
-            // This is size minus minimum rather than a maximum corner; it is used as the loop
-            // extent from minimum.
-            Vector2Int maximum = size - minimum;
+            Vector2Int size = maximum - minimum;
             GridAreaBlocker blockedGrid = new GridAreaBlocker(MHUtils.Singleton<GridManager>.Instance.Grid);
 
             // Cells taken by grid objects and tiles are marked before the scan, so weeds land only
@@ -131,10 +129,10 @@ namespace SELTAVEL
             Tile_Instance.Get_BlockedMask(ref blockedGrid);
 
             Vector2Int gridPosition = new Vector2Int();
-            for (int x = 0; x < maximum.x; x++)
+            for (int x = 0; x < size.x; x++)
             {
                 gridPosition.x = minimum.x + x;
-                for (int y = 0; y < maximum.y; y++)
+                for (int y = 0; y < size.y; y++)
                 {
                     gridPosition.y = minimum.y + y;
 

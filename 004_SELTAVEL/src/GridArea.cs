@@ -107,20 +107,18 @@ namespace SELTAVEL
 			Vector2Int topLeft = new Vector2Int(gridPosition.x - 1, gridPosition.y - 1);
 			Vector2Int bottomRight = gridPosition + areaSize;
 
-			int tempX;
-
 			for (int i = 0; i < areaSize.x; i++)
 			{
-				tempX = gridPosition.x + i;
-				gridPoints.Add(new Vector2Int(tempX, topLeft.y));
-				gridPoints.Add(new Vector2Int(tempX, bottomRight.y));
+				int x = gridPosition.x + i;
+				gridPoints.Add(new Vector2Int(x, topLeft.y));
+				gridPoints.Add(new Vector2Int(x, bottomRight.y));
 			}
 
 			for (int i = 0; i < areaSize.y; i++)
 			{
-				tempX = gridPosition.y + i;
-				gridPoints.Add(new Vector2Int(topLeft.x, tempX));
-				gridPoints.Add(new Vector2Int(bottomRight.x, tempX));
+				int y = gridPosition.y + i;
+				gridPoints.Add(new Vector2Int(topLeft.x, y));
+				gridPoints.Add(new Vector2Int(bottomRight.x, y));
 			}
 
 			gridPoints.Add(topLeft);

@@ -366,7 +366,7 @@ namespace SELTAVEL {
 		}
 
 		public void Do_AddAvailableUnicorn() {
-			// Fixed listing: age range 0 to 1 and a price equal to productivity 6, e.g. 1800.
+			// Fixed listing: variant range 0 to 1 (the unicorn) and a price equal to productivity 6, e.g. 1800.
 			HorseData_Available unicorn = new HorseData_Available(HorseType.Personal, new Vector2Int(0, 1), 4, TimeManager.Instance.CurrentDay, 7, get_ConstantPrice(6));
 			horsesAvailable.Add(unicorn);
 		}
@@ -412,13 +412,13 @@ namespace SELTAVEL {
 				minPrice = Mathf.RoundToInt(minPrice * 0.8f);
 			}
 
-			// The minimum age is lowered to 0 only after the unicorn unlock.
-			Vector2Int minMaxAge = new Vector2Int(1, 8);
+			// The lowest variant is lowered to 0, the unicorn, only after the unicorn unlock.
+			Vector2Int variantRange = new Vector2Int(1, 8);
 			if (QuestManager.Instance.Get_HasUnlock(UnlockType.Horses_Unicorn)) {
-				minMaxAge.x = 0;
+				variantRange.x = 0;
 			}
 
-			return new HorseData_Available(HorseType.Personal, minMaxAge, Random.Range(1, 3),
+			return new HorseData_Available(HorseType.Personal, variantRange, Random.Range(1, 3),
 				TimeManager.Instance.CurrentDay, Random.Range(1, 5), minPrice);
 		}
 		int get_ConstantPrice(int productivity) {

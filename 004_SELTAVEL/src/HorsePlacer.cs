@@ -206,7 +206,7 @@ namespace SELTAVEL {
 		}
 		void on_Place() {
 			// The area is checked again at press time. If no area overlaps, the press is ignored.
-			if (!HorseArea.Get_OverlappingArea(canPlacePoint.position, out HorseArea closestArea)) {
+			if (!HorseArea.Get_OverlappingArea(canPlacePoint.position, out HorseArea overlappingArea)) {
 				return;
 			}
 
@@ -215,16 +215,16 @@ namespace SELTAVEL {
 			rotateClockwiseButton.gameObject.SetActive(false);
 			rotateCounterClockwiseButton.gameObject.SetActive(false);
 
-			if (closestArea is HorseArea_Stable stable) {
+			if (overlappingArea is HorseArea_Stable stable) {
 				horseToPlace.Do_SetStableArea(stable, false);
-			} else if (closestArea is HorseArea_Outside pottage) {
-				horseToPlace.Do_PlaceOutside(pottage);
+			} else if (overlappingArea is HorseArea_Outside paddock) {
+				horseToPlace.Do_PlaceOutside(paddock);
 			}
 			// World pose is captured before the area moves the horse, so the animation runs from
 			// the air to the final spot.
 			Vector3 startPosition = horseToPlace.transform.position;
 			float startAngle = horseToPlace.transform.eulerAngles.y;
-			closestArea.Do_PlaceHorse(horseToPlace, canPlaceIndicator.transform.position);
+			overlappingArea.Do_PlaceHorse(horseToPlace, canPlaceIndicator.transform.position);
 			horseToPlace.Animator.Do_StartFlying();
 
 			if (moveHorseRoutine != null) {

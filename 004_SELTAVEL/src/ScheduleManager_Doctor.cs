@@ -41,11 +41,11 @@ namespace SELTAVEL
             if (horseCount == 0)
                 return 0;
 
-            float totalCost = horseCareType == HorseCareType.Deworming ? costPerHorse_Deworming : costPerHorse_Dentist;
+            float costPerHorse = horseCareType == HorseCareType.Deworming ? costPerHorse_Deworming : costPerHorse_Dentist;
 
             // For example, dentist care for 3 horses costs 100 + 20 * 3 = 160; the result is
             // rounded up to a whole amount.
-            return Mathf.CeilToInt(costPerVisit + totalCost * horseCount);
+            return Mathf.CeilToInt(costPerVisit + costPerHorse * horseCount);
         }
         
         public HorseCareType Get_VisitType(int day)

@@ -13,7 +13,7 @@ namespace SELTAVEL
         [SerializeField] Transform moveTransform = null;
         [SerializeField] Transform rotateTransform = null;
 
-        Vector3 cameraAngle;
+        Vector3 cameraForward;
         Quaternion cameraQuaternion;
 
         //------------------------------------------------------------------
@@ -24,7 +24,7 @@ namespace SELTAVEL
             // The camera direction is cached and the icon snaps to it on enable, so it does not
             // swing in from an old rotation.
             on_CameraRotation(0f);
-            rotateTransform.forward = cameraAngle;
+            rotateTransform.forward = cameraForward;
             CameraControls.onRotationChange.AddListener(on_CameraRotation);
         }
 
@@ -35,7 +35,7 @@ namespace SELTAVEL
 
         void on_CameraRotation(float angle)
         {
-            cameraAngle = Camera.main.transform.forward;
+            cameraForward = Camera.main.transform.forward;
             cameraQuaternion = Camera.main.transform.rotation;
         }
 

@@ -95,10 +95,10 @@ namespace UnityEngine.SceneManagement
             loaded.Add(scene.handle);
             if (mode == LoadSceneMode.Single) active = scene;
             Time.levelLoadTime = Time.time;
-            Scene building = active;
+            Scene wasActive = active;
             active = scene;
             registered[index].build();
-            active = mode == LoadSceneMode.Single ? scene : building;
+            active = mode == LoadSceneMode.Single ? scene : wasActive;
             if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(previous, scene);
             sceneLoaded?.Invoke(scene, mode);
         }
