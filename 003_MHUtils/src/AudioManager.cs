@@ -95,8 +95,7 @@ namespace MHUtils
 
             // Pushes the value again after the setter, because the channel setter on its own
             // ignores master mute.
-            float v = Get_ChannelVolume(channel);
-            AudioPlayer.Do_UpdateVolume(channel, v);
+            AudioPlayer.Do_UpdateVolume(channel, Get_ChannelVolume(channel));
         }
 
         public static void Do_SetMuted(AudioChannelType channel, bool muted)
@@ -104,8 +103,7 @@ namespace MHUtils
             AudioChannel audioChannel = get_Channel(channel);
             audioChannel.Muted = muted;
 
-            float v = Get_ChannelVolume(channel);
-            AudioPlayer.Do_UpdateVolume(channel, v);
+            AudioPlayer.Do_UpdateVolume(channel, Get_ChannelVolume(channel));
         }
 
         public static void Do_PlayClip(AudioClip audioClip, AudioChannelType channel, float volume = 1, bool loop = false)

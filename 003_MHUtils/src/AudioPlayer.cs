@@ -77,8 +77,7 @@ namespace MHUtils
         }
 
         private void do_UpdateVolume() {
-            float cv = AudioManager.Get_ChannelVolume(this.channel);
-            do_UpdateVolume(cv);
+            do_UpdateVolume(AudioManager.Get_ChannelVolume(this.channel));
         }
         private void do_UpdateVolume(float channelVolume)
         {

@@ -126,7 +126,7 @@ namespace MHUtils
             foreach (InputID inputID in currentInput)
                 totalPosition += inputID.Get_ScreenPosition();
 
-            return totalPosition / (float)currentInput.Count;
+            return totalPosition / currentInput.Count;
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace MHUtils
             float dir = Mathf.Sign(Input.mouseScrollDelta.y);
 
             float range = maxScale - minScale;
-            float sizePerStep = range / (float)zoomSteps;
+            float sizePerStep = range / zoomSteps;
             float newScale = scale + (sizePerStep * dir);
 
             do_SetScale(newScale, Input.mousePosition);

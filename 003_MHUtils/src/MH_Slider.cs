@@ -115,7 +115,7 @@ namespace MHUtils
 
             if (!smoothSliding)
             {
-                float value = width / (float)valueSegments;
+                float value = width / valueSegments;
                 // Rounds to the nearest step, e.g. width 400 and 4 segments gives 100-pixel steps,
                 // so 160 becomes 200.
                 currentSliderX = Mathf.Round(currentSliderX / value) * value;

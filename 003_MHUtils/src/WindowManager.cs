@@ -480,8 +480,7 @@ namespace MHUtils
 
             // The loaded GameObject is used as a template for Instantiate; GetComponent returns
             // null if it has no T.
-            var result = loadHandle.Result.GetComponent<T>();
-            return result;
+            return loadHandle.Result.GetComponent<T>();
         }
 
         protected virtual async Awaitable do_SpawnAnimation(Window window, float timeMultiplier = 1f)

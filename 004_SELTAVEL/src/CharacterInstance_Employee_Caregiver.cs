@@ -124,8 +124,7 @@ namespace SELTAVEL
             // The hay wait lasts one minute step per horse in the stable. The first stable visit
             // lasts twice that, so 3 horses give 3 steps at the hay and 6 at the stable.
             Action<Instance_Building> walkCallback = building => sim_WaitMinuteSteps(sim_care_currentStable.Value, false, sim_care_Two_Stable);
-            Action errorCallback = sim_Error;
-            do_WalkToBuilding(walkCallback, errorCallback, hayStorages.ToArray());
+            do_WalkToBuilding(walkCallback, sim_Error, hayStorages.ToArray());
             return;
         }
 
@@ -151,8 +150,7 @@ namespace SELTAVEL
             
 
             Action<Instance_Building> walkCallback = building => sim_WaitMinuteSteps(sim_care_currentStable.Value, false, sim_care_Four_StrawStorage);
-            Action errorCallback = sim_Error;
-            do_WalkToBuilding(walkCallback, errorCallback, manureStorages.ToArray());
+            do_WalkToBuilding(walkCallback, sim_Error, manureStorages.ToArray());
         }
 
         private void sim_care_Four_StrawStorage()
@@ -168,8 +166,7 @@ namespace SELTAVEL
 
 
             Action<Instance_Building> walkCallback = building => sim_WaitMinuteSteps(sim_care_currentStable.Value, false, sim_care_Five_Stable);
-            Action errorCallback = sim_Error;
-            do_WalkToBuilding(walkCallback, errorCallback, strawStorages.ToArray());
+            do_WalkToBuilding(walkCallback, sim_Error, strawStorages.ToArray());
         }
 
         private void sim_care_Five_Stable()

@@ -97,9 +97,8 @@ namespace SELTAVEL
             IEnumerable<Instance_Mailbox> mailboxes = MHUtils.Singleton<BuildingManager>.Instance.Get_Buildings<Instance_Mailbox>();
 
 
-            Action<Instance_Building> callback = building => do_DeliverMail(building);
             // With no mailboxes the walk fails and he waits with a red marker instead.
-            do_WalkToBuilding(callback, on_CantFindMailbox, mailboxes.ToArray());
+            do_WalkToBuilding(do_DeliverMail, on_CantFindMailbox, mailboxes.ToArray());
         }
 
         private void do_DeliverMail(Instance_Building building)

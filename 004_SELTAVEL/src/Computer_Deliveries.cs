@@ -148,8 +148,7 @@ namespace SELTAVEL
 				return;
 			}
 
-			bool _haveEnoughMoney = FinanceManager.Instance.Get_HasEnoughMoney(totalCost);
-			if (_haveEnoughMoney == false)
+			if (FinanceManager.Instance.Get_HasEnoughMoney(totalCost) == false)
 			{
 				Window_Popup.Show(new LocString("Localization_Computer", "[COMP_DELIVERY_NOMONEY]"), false);
 				return;

@@ -13,7 +13,7 @@ public class Delivery {
 
 	public Delivery (Vector2Int v2) {
 		// Packs type into x and amount into y, matching the vector2Int property.
-		this.type = (StorageType)System.Convert.ToInt32 (v2.x);
+		this.type = (StorageType)v2.x;
 		this.amount = v2.y;
 	}
 

@@ -103,7 +103,7 @@ namespace SELTAVEL {
 				// New hires are paid pro rata, rounded up. For example, a weekly salary of 700
 				// with 3 days worked gives ceil(100 * 3) = 300. Someone hired today gets 0.
 				if (daysWorked < 7) {
-					toPay += Mathf.CeilToInt(((float)h.WeeklySalary / 7f) * (float)daysWorked);
+					toPay += Mathf.CeilToInt((h.WeeklySalary / 7f) * daysWorked);
 				} else {
 					toPay += h.WeeklySalary;
 				}
@@ -165,7 +165,7 @@ namespace SELTAVEL {
 				out int inc, out int exp, out int rec, out int pay);
 
 			if (inc > rec) {
-				int perc = Mathf.RoundToInt(((float)inc / (float)rec) * 100f);
+				int perc = Mathf.RoundToInt(((float)inc / rec) * 100f);
 			}
 		}
 

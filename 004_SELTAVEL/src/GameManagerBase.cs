@@ -51,8 +51,7 @@ namespace SELTAVEL {
         }
 
         public SaveFile Get_Save() {
-            SaveFile saveFile = do_CreateSaveFile();
-            return saveFile;
+            return do_CreateSaveFile();
         }
 
         public void Do_ChangeCompanyName(string name) {

@@ -93,9 +93,7 @@ namespace SELTAVEL
             // building is told the new rotation.
             gridArea.Do_RotateArea();
             gridObjectAnchor.Do_SetAnchor(gridArea);
-            var gridRotation = gridArea.gridRotation;
-
-            gridBuilding?.On_Rotate(gridRotation);
+            gridBuilding?.On_Rotate(gridArea.gridRotation);
         }
 
         public void Do_MoveGridObject()

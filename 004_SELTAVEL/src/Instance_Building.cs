@@ -248,8 +248,7 @@ namespace SELTAVEL
 
             // The saved colour is reapplied last, after the building and touchable mesh are set
             // up.
-            var color = buildingColor.colorValue;
-            Do_SetColor(color);        
+            Do_SetColor(buildingColor.colorValue);        
         }
         protected virtual void on_SaveFinished()
         {

@@ -60,7 +60,7 @@ namespace SELTAVEL
 			// Slots beyond the typed characters show "-"; input longer than the slot count is not
 			// displayed.
 			for (int i = 0; i < inputText.Length; i++)
-				inputText[i].text = i < input.Count ? input[i].ToString() : "-";
+				inputText[i].text = i < input.Count ? input[i] : "-";
 		}
 		/// <summary>
 		/// Flashes all slots to the given colour over 0.2s and back over 0.3s, blocking input until

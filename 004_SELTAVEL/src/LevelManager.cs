@@ -128,7 +128,7 @@ namespace SELTAVEL
             }
 
             // Finally, calculate progress
-            levelProgress = (float)experience / (float)experiencePerLevel;
+            levelProgress = (float)experience / experiencePerLevel;
 
             // Success
             return true;

@@ -18,12 +18,12 @@ namespace SELTAVEL
         public ProceduralImageState(float width, float height, float fallOffDistance, float pixelSize,
             Vector4 radius, float borderWidth)
         {
-            this.Width = (float)Mathf.Abs(width);
-            this.Height = (float)Mathf.Abs(height);
-            this.FallOffDistance = (float)Mathf.Max(0, fallOffDistance);
+            this.Width = Mathf.Abs(width);
+            this.Height = Mathf.Abs(height);
+            this.FallOffDistance = Mathf.Max(0, fallOffDistance);
             this.Radius = radius;
             this.BorderWidth = Mathf.Max(borderWidth, 0);
-            this.PixelSize = (float)Mathf.Max(0, pixelSize);
+            this.PixelSize = Mathf.Max(0, pixelSize);
         }
     }
 }

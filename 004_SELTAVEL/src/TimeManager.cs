@@ -175,7 +175,7 @@ namespace SELTAVEL
         {
             // Example: at 13:30 (MinuteStep 3) with no partial step, (7 + 3/6) / 14 ≈ 0.536. The
             // partial-step fraction lets the sun move smoothly between steps.
-            return ((CurrentTime.Hour - dayStartHour) + (CurrentTime.MinuteStep + minuteStepProgress) / minuteStepsPerHour) / (float)gameHoursInDay;
+            return ((CurrentTime.Hour - dayStartHour) + (CurrentTime.MinuteStep + minuteStepProgress) / minuteStepsPerHour) / gameHoursInDay;
         }
 
         private void do_SetTimePaused(bool isPaused)
@@ -327,7 +327,7 @@ namespace SELTAVEL
                 stepsWaited++;
                 if (stepsWaited == minuteStepsToWait)
                     break;
-                lerpCallback?.Invoke((float)stepsWaited / (float)minuteStepsToWait);
+                lerpCallback?.Invoke((float)stepsWaited / minuteStepsToWait);
             }
             lerpCallback?.Invoke(1f);
             onComplete?.Invoke();

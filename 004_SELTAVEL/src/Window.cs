@@ -85,7 +85,7 @@ namespace SELTAVEL
 
 			// With a delay, the window stays invisible for one animateTime first, letting the
 			// previous window finish its hide animation.
-			windowRoutine = StartCoroutine(Coroutines.InvokeAction(WindowManager.animateTime * 1f, () =>
+			windowRoutine = StartCoroutine(Coroutines.InvokeAction(WindowManager.animateTime, () =>
 			{
 				do_HandleShowWindow();
 			}));
@@ -93,7 +93,7 @@ namespace SELTAVEL
 			void	do_HandleShowWindow()
 			{
 				// Slides from 50 units above or below to y 0 while alpha goes from 0 to 1.
-				windowRoutine = StartCoroutine(Coroutines.RoutineBlocksLerp(WindowManager.animateTime * 1f, EaseType.CubicInOut, CalculateType.Lerp, null, 
+				windowRoutine = StartCoroutine(Coroutines.RoutineBlocksLerp(WindowManager.animateTime, EaseType.CubicInOut, CalculateType.Lerp, null, 
 				new Vector2RoutineBlock((v2) => windowRect.anchoredPosition = v2, new Vector2(windowRect.anchoredPosition.x, animateFromUp ? animateDistance : -animateDistance), new Vector2(windowRect.anchoredPosition.x, 0f)),
 				new FloatRoutineBlock((f) => canvasGroup.alpha = f, 0, 1f)));
 			}
@@ -122,7 +122,7 @@ namespace SELTAVEL
 				StopCoroutine(windowRoutine);
 			}
 
-			windowRoutine = StartCoroutine(Coroutines.RoutineBlocksLerp(WindowManager.animateTime * 1f, EaseType.CubicOut, CalculateType.Lerp, () =>
+			windowRoutine = StartCoroutine(Coroutines.RoutineBlocksLerp(WindowManager.animateTime, EaseType.CubicOut, CalculateType.Lerp, () =>
 			{
 				if (this.destroyAfterHide)
 				{

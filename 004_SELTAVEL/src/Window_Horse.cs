@@ -147,7 +147,7 @@ namespace SELTAVEL
                 Singleton<HorseManager>.Instance.Do_SellPersonalHorse(horseData);
 
                 // Analytics
-                Analytics.Do_LogHorseSold((int)sellAmount, horseData.StabledSinceDay, horseData.Get_RideProductivity());
+                Analytics.Do_LogHorseSold(sellAmount, horseData.StabledSinceDay, horseData.Get_RideProductivity());
 
                 Singleton<WindowManager>.Instance.Do_CloseWindow(this);
             });

@@ -327,8 +327,6 @@ namespace SELTAVEL.PortfolioApp
                     AnimationUtility.LerpTextColor(indexText, IndexTextColor)
                 }));
 
-            // The result of this cast is discarded.
-            _ = (InterfaceObject<IView, Object>)this;
             RefreshView();
             yield return null;
         }
