@@ -115,10 +115,10 @@ namespace MHUtils
 
             if (!smoothSliding)
             {
-                float value = width / valueSegments;
+                float stepWidth = width / valueSegments;
                 // Rounds to the nearest step, e.g. width 400 and 4 segments gives 100-pixel steps,
                 // so 160 becomes 200.
-                currentSliderX = Mathf.Round(currentSliderX / value) * value;
+                currentSliderX = Mathf.Round(currentSliderX / stepWidth) * stepWidth;
             }
 
             // A zero-width rail divides by zero here.
