@@ -108,9 +108,6 @@ namespace SELTAVEL
 
         private static readonly Vector2 up = Vector2.up;
         private static readonly Vector2 zero = Vector2.zero;
-        
-        private const float rotateConst1 = 180f / Mathf.PI;
-        private const float rotateConst2 = Mathf.PI / 180f;
 
         /// <summary>
         /// raycastAngles[0] acts as the forward check: if its ray is clear, the boid is not
@@ -320,7 +317,7 @@ namespace SELTAVEL
         {
             // Rebuilt from the angle alone, so the result is unit length whatever the input
             // length.
-            angle = (Mathf.Atan2(v2.y, v2.x) * rotateConst1 + angle) * rotateConst2;
+            angle = (Mathf.Atan2(v2.y, v2.x) * Mathf.Rad2Deg + angle) * Mathf.Deg2Rad;
             return new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)).normalized;
         }
 

@@ -19,7 +19,7 @@ namespace SELTAVEL
             {
                 rideBlocks += RideBlock.Get_TrainerBlocks(EmployeeData, field.Get_RideBlocks());
 
-                if(rideBlocks >= 4)
+                if(rideBlocks >= RideBlock.blocksPerDay)
                 {
                     break;
                 }

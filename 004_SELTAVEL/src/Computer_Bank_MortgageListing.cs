@@ -75,7 +75,7 @@ namespace SELTAVEL
 
 			// Days are counted from StartDay, e.g. day 10 with a 4 week open period ends on day
 			// 38.
-			GameDate endDate = new GameDate(mortgage.StartDay + (mortgage.OpenPeriodInWeeks * 7));
+			GameDate endDate = new GameDate(mortgage.StartDay + (mortgage.OpenPeriodInWeeks * GameDate.daysInWeek));
 			openEndDateText.text = endDate.Get_String();
 
 			openInterestRateText.text = mortgage.InterestPerYear.Get_PercentageString(true);
@@ -104,7 +104,7 @@ namespace SELTAVEL
 			GameDate paymentStart = new GameDate(mortgage.PaymentStartDay);
 			repayingStartText.text = paymentStart.Get_String();
 			// The end is PaymentPeriodInWeeks whole weeks after the payment start day.
-			GameDate paymentEnd = new GameDate(mortgage.PaymentStartDay + (mortgage.PaymentPeriodInWeeks * 7));
+			GameDate paymentEnd = new GameDate(mortgage.PaymentStartDay + (mortgage.PaymentPeriodInWeeks * GameDate.daysInWeek));
 			repayingEndText.text = paymentEnd.Get_String();
 
 			repayingInterestRateText.text = mortgage.InterestPerYear.Get_PercentageString(true);

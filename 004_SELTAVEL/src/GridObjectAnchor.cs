@@ -12,7 +12,7 @@ namespace SELTAVEL
         public void Do_SetAnchor(Vector2Int areaSize, int rotation)
         {
             do_SaveIfEditing();
-            transform.localPosition = new Vector3((areaSize.x * 1f) * 0.5f, transform.localPosition.y, (areaSize.y * 1f) * 0.5f);
+            transform.localPosition = new Vector3(areaSize.x * GridManager.tileSize * 0.5f, transform.localPosition.y, areaSize.y * GridManager.tileSize * 0.5f);
             transform.localEulerAngles = new Vector3(0, rotation * 90f, 0);
         }
 

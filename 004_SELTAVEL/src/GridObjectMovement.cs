@@ -128,7 +128,7 @@ namespace SELTAVEL
         void do_SnapTransformPosition()
         {
             // One grid cell is one local unit; the Y height is kept.
-            transform.localPosition = new Vector3(gridArea.gridPosition.x * 1f, transform.localPosition.y, gridArea.gridPosition.y * 1f);
+            transform.localPosition = new Vector3(gridArea.gridPosition.x * GridManager.tileSize, transform.localPosition.y, gridArea.gridPosition.y * GridManager.tileSize);
         }
 
         void do_CalculateGridRotation()
@@ -144,7 +144,7 @@ namespace SELTAVEL
         void do_CalculateGridPosition()
         {
             gridArea.gridPosition =
-                new Vector2Int(Mathf.RoundToInt(transform.localPosition.x / 1f), Mathf.RoundToInt(transform.localPosition.z / 1f));
+                new Vector2Int(Mathf.RoundToInt(transform.localPosition.x / GridManager.tileSize), Mathf.RoundToInt(transform.localPosition.z / GridManager.tileSize));
         }
     }
 }

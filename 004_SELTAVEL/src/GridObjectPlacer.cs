@@ -183,8 +183,8 @@ namespace SELTAVEL
             {
                 Vector3 localPos = Singleton<GridManager>.Instance.Get_ZeroPoint().InverseTransformPoint(Singleton<CameraControls>.Instance.transform.position);
                 // Centres the area on the cell under the camera.
-                Vector2Int gridPosition = new Vector2Int(Mathf.FloorToInt(localPos.x / 1f),
-                    Mathf.FloorToInt(localPos.z / 1f)) -
+                Vector2Int gridPosition = new Vector2Int(Mathf.FloorToInt(localPos.x / GridManager.tileSize),
+                    Mathf.FloorToInt(localPos.z / GridManager.tileSize)) -
                     selectionArea.areaSize + selectionArea.Get_MiddlePointLocal;
 
                 // The placement is rechecked only when the target cell changes.

@@ -39,7 +39,7 @@ namespace SELTAVEL
 
         public void Do_SetPosition(Vector2Int position)
         {
-            positionTransform.localPosition = new Vector3(1f * position.x, positionTransform.localPosition.y, 1f * position.y);
+            positionTransform.localPosition = new Vector3(position.x * GridManager.tileSize, positionTransform.localPosition.y, position.y * GridManager.tileSize);
         }
 
         public void Do_SetSize(Vector2Int size)

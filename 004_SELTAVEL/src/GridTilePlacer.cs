@@ -395,7 +395,7 @@ namespace SELTAVEL
             Vector3 localPosition = GridManager.Instance.Get_ZeroPoint().InverseTransformPoint(touchWorldPosition);
 
             // Find grid position
-            Vector2Int gridPosition = new Vector2Int(Mathf.FloorToInt(localPosition.x / 1.0f), Mathf.FloorToInt(localPosition.z / 1.0f));
+            Vector2Int gridPosition = new Vector2Int(Mathf.FloorToInt(localPosition.x / GridManager.tileSize), Mathf.FloorToInt(localPosition.z / GridManager.tileSize));
 
             // Use brush
             do_UseBrush(gridPosition);

@@ -45,7 +45,7 @@ namespace SELTAVEL
         /// New horse. Its starting health is rolled between 70% and 90% and its happiness between
         /// 60% and 90%.
         /// </summary>
-        public HorseData_Stabled(HorseType type, int stabledSince, HorseCareProfile careProfile) : base(type, new Vector2Int(1, 8))
+        public HorseData_Stabled(HorseType type, int stabledSince, HorseCareProfile careProfile) : base(type, new Vector2Int(1, HorseManager.horseVariants))
         {
             this.stabledSince.value = stabledSince;
             careProfile.Do_Save(this.careProfile);

@@ -413,7 +413,7 @@ namespace SELTAVEL {
 			}
 
 			// The lowest variant is lowered to 0, the unicorn, only after the unicorn unlock.
-			Vector2Int variantRange = new Vector2Int(1, 8);
+			Vector2Int variantRange = new Vector2Int(1, horseVariants);
 			if (QuestManager.Instance.Get_HasUnlock(UnlockType.Horses_Unicorn)) {
 				variantRange.x = 0;
 			}

@@ -82,7 +82,7 @@ namespace SELTAVEL
         public bool Get_ShouldStartRepaying()
         {
             int today = TimeManager.Instance.CurrentDay;
-            if (phase.EnumValue == MortgagePhase.Open && today >= startDay.value + openPeriodInWeeks.value * 7)
+            if (phase.EnumValue == MortgagePhase.Open && today >= startDay.value + openPeriodInWeeks.value * GameDate.daysInWeek)
             {
                 phase.EnumValue = MortgagePhase.Repaying;
                 amountToRepay.value = amountUsed.value;

@@ -66,8 +66,8 @@ namespace SELTAVEL
 
             // Warns when stock is below one day's need, 10 hay and 12 straw per horse; e.g. 3
             // horses warn below 30 hay.
-            bool hayWarning     = horseCount * 10 > hayAmount;
-            bool strawWarning   = horseCount * 12 > strawAmount;
+            bool hayWarning     = horseCount * Instance_Horse.hayPerDay > hayAmount;
+            bool strawWarning   = horseCount * Instance_Horse.strawPerDay > strawAmount;
 
             //red
             hayText.color       = hayWarning    ? Color.red : Color.white;

@@ -48,8 +48,8 @@ namespace SELTAVEL
             var employeeData = this.employee.EmployeeData;
             this.do_SetBasics(employeeData);
 
-            // Shows ride blocks done today out of a fixed 4, e.g. "3 / 4".
-            this.productivityText.text = $"{trainer.Get_RideBlocksToday()} / {4}";
+            // Shows ride blocks done today out of the day's blocks, e.g. "3 / 4".
+            this.productivityText.text = $"{trainer.Get_RideBlocksToday()} / {RideBlock.blocksPerDay}";
 
             for (int i = 0; i < this.caregiverLabels.Length; i++)
             {

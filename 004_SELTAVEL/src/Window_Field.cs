@@ -62,10 +62,10 @@ namespace SELTAVEL
 
             var rideBlocks = field.Get_RideBlocks();
 
-            // Capacity limits are fixed here: 6 horses per block, 4 blocks and 24 riders per day.
-            this.horsesPerBlockText.text = 6.ToString();
-            this.blocksPerDayText.text = $"{rideBlocks.Count()} / {4}";
-            this.ridersPerDayText.text = $"{RideBlock.Get_RiderCount(rideBlocks)} / {24}";
+            // Capacity limits come from RideBlock: 6 horses per block, 4 blocks and 24 riders per day.
+            this.horsesPerBlockText.text = RideBlock.ridersPerBlock.ToString();
+            this.blocksPerDayText.text = $"{rideBlocks.Count()} / {RideBlock.blocksPerDay}";
+            this.ridersPerDayText.text = $"{RideBlock.Get_RiderCount(rideBlocks)} / {RideBlock.ridersPerDay}";
 
             Singleton<CameraControls>.Instance.Do_TrackTransform(field.Movement.Get_MiddlePoint(), 0.5f);
         }
