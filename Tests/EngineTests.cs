@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> The engine rules that the jobs rest on. </summary>
+    /// <summary> The engine rules that the game's code rests on. </summary>
     public class EngineTests : EngineTest
     {
         class Probe : MonoBehaviour

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> 003 job 1: audio channels, their saved settings, the live players and the settings screen. </summary>
+    /// <summary> 003: audio channels, their saved settings, the live players and the settings screen. </summary>
     public class MHUtils_AudioTests : EngineTest
     {
         static AudioPlayer do_PlayMusic()

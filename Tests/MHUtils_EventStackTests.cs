@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 003 job 6: the event stack keeps events on disk and posts them in a batch to the web stand-in, reached through
+    /// 003: the event stack keeps events on disk and posts them in a batch to the web stand-in, reached through
     /// ENGINE_WEB_SERVER; a refused batch stays on disk and goes on the next try.
     /// </summary>
     public class MHUtils_EventStackTests : EngineTest, IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> 003 job 5: the recycler hands back pooled objects per type and key; application events and the main camera. </summary>
+    /// <summary> 003: the recycler hands back pooled objects per type and key; application events and the main camera. </summary>
     public class MHUtils_RecyclerTests : EngineTest
     {
         public class Pooled : MonoBehaviour, IRecyclable

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> 003 job 4: the buttons answer pointer events and animate; the image viewer keeps zoom and position within its bounds. </summary>
+    /// <summary> 003: the buttons answer pointer events and animate; the image viewer keeps zoom and position within its bounds. </summary>
     public class MHUtils_UITests : EngineTest
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> 003 job 3: the window manager opens windows from their prefab keys, stacks them and closes back. </summary>
+    /// <summary> 003: the window manager opens windows from their prefab keys, stacks them and closes back. </summary>
     public class MHUtils_WindowTests : EngineTest
     {
         WindowManager do_CreateManager()

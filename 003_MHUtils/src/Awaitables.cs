@@ -133,7 +133,7 @@ namespace MHUtils
                 onLerp?.Invoke(calculateMethod.Invoke(t / lerpTime));
                 await Awaitable.NextFrameAsync();
             }
-            // Loop always exits with t short of lerpTime, so the final sample is sent here; the
+            // The loop's last sample has t short of lerpTime, so the final sample is sent here; the
             // value is fed raw, not through the easing method. With lerpTime of zero or less the
             // loop never runs and only this call happens.
             onLerp?.Invoke(1f);

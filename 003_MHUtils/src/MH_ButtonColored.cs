@@ -136,7 +136,7 @@ namespace MHUtils
 
         protected virtual void do_ApplyColors()
         {
-            // Second argument false only when input is off and disabled display is wanted.
+            // Last argument false only when input is off and disabled display is wanted.
             buttonColors.Do_ApplyColors(contentGraphics, highlightGraphics, baseGraphics, shadowGraphics,
                 pressedLerp, isInputEnabled || !showInputDisabled);
         }

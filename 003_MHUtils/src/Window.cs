@@ -10,7 +10,7 @@ namespace MHUtils
     public class Window : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         /// <summary>
-        /// Unused by the shown code; close handling uses closeButtonProtectionTime.
+        /// Unused; close handling uses closeButtonProtectionTime.
         /// </summary>
         private const float doubleClickProtectionTime = 0.1f;
         private const float closeButtonProtectionTime = 0.1f;

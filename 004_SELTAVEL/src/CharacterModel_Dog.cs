@@ -89,8 +89,8 @@ namespace SELTAVEL
             Do_Turn(Camera.main.transform.position, () => Do_PlayDogAction(type, onComplete));
         }
         /// <summary>
-        /// Weighted pick: total weight is 28, and a roll of 10 skips Dig (4) and Pee (2), then
-        /// lands on Poo, since 10 - 6 = 4 is below its weight of 8.
+        /// Weighted pick: total weight is 21, and a roll of 10 skips Dig (3), Pee (2) and Poo (1),
+        /// then lands on Shake, since 10 - 6 = 4 is below its weight of 5.
         /// </summary>
         public void Do_PlayRandomDogAction(Action onComplete)
         {

@@ -248,8 +248,8 @@ namespace SELTAVEL
 
 			cart_totalCostText.text = MoneyUI.Do_FormatMoney(totalCost);
 
-			// VAT at 21 percent worked out from the total; the true flag is passed to the VAT
-			// helper and its meaning is not shown here.
+			// VAT at 21 percent worked out from the total; the true flag says that the total
+			// includes it.
 			int vat = VAT.Get_VAT(totalCost, VatType.TwentyOne, true, out int _);
 			cart_vatAmountText.text = MoneyUI.Do_FormatMoney(vat);
 

@@ -16,7 +16,7 @@ namespace SELTAVEL
         public const string dataKey = "customermanager";
 
         /// <summary>
-        /// Prices a customer of difficulty 0 accepts without a word; a customer of difficulty 1
+        /// Prices a customer of difficulty 1 accepts without a word; a customer of difficulty 0
         /// accepts 30% less.
         /// </summary>
         public const int fairRidePrice = 45;

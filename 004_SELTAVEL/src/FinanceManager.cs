@@ -450,7 +450,7 @@ namespace SELTAVEL {
 		}
 
 		public static IEnumerable<FinancialHistory> Get_FinancialHistory (IEnumerable<Vector3Int> v3Collection) {
-			// The HashSet merges identical entries and keeps no order.
+			// The HashSet keeps no order.
 			HashSet<FinancialHistory> collection = new HashSet<FinancialHistory>();
 			foreach(Vector3Int v3 in v3Collection) {
 				collection.Add(new FinancialHistory(v3));

@@ -283,7 +283,7 @@ namespace SELTAVEL
                 return false;
             }
 
-            // It's already inside grid
+            // There's already a tile here
             if(TileManager.Instance.Get_TileAtPosition(gridPosition, out Tile_Instance _))
             {
                 return false;

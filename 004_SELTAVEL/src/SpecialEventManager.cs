@@ -35,7 +35,7 @@ namespace SELTAVEL
 			Dialogue dialogue = Get_Dialogue(out DialogueOption yesOption);
 			bool willTakeDog = false;
 			
-			// The dog arrives at 7:00 and the doctor at 7:04; the dialogue end callback uses dog,
+			// The dog arrives at 7:00 and the doctor at 7:40; the dialogue end callback uses dog,
 			// so the dog must be delivered first.
 			Singleton<CharacterManager>.Instance.Get_Character<CharacterInstance_Dog>(CharacterIdentity.Dog, new GameTime(7, 0), dogInstance =>
 			{

@@ -120,8 +120,7 @@ namespace SELTAVEL
         private IEnumerator PerformHoverAnimation(bool enter)
         {
             Vector2 startPosition = rectTransform.anchoredPosition;
-            // Hover target works out to y = -14, halfway between the resting -28 and the selected
-            // -8.
+            // Hover target works out to y = -14, 14 units up from the resting -28.
             Vector2 targetPosition = enter ? new Vector2(0, 14 - 28) : new Vector2(0, -28);
             float duration = 0.1f;
             float elapsedTime = 0f;

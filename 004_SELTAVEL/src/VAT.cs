@@ -32,7 +32,7 @@ namespace SELTAVEL
             Percentage vat = Get_VAT(type);
             // With a PercentageValue of 0.21, an inclusive amount of 121 gives floor(121 / 1.21) =
             // 100 excluded and a tax of ceil(100 * 0.21) = 21. The excluded part is rounded down
-            // and the tax rounded up, so the two can add up to more than the amount.
+            // and the tax rounded up, so the two can add up to less than the amount (122 gives 100 + 21).
             excludedAmount = includedInAmount ? Mathf.FloorToInt(amount / (1 + vat.PercentageValue)) : amount;
             return Mathf.CeilToInt(excludedAmount * vat.PercentageValue);
         }
