@@ -87,8 +87,7 @@ namespace Examples
 
         static Camera do_CreateCamera(string name)
         {
-            GameObject go = new GameObject(name) { tag = "MainCamera" };
-            return go.AddComponent<Camera>();
+            return new GameObject(name) { tag = "MainCamera" }.AddComponent<Camera>();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
-        /// <summary> Whether the mouse is over a raycast target of any active GraphicRaycaster. </summary>
+        /// <summary> Whether the mouse is over a raycast target, as Do_RaycastAll finds them on the screen. </summary>
         public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         public bool IsPointerOverGameObject(int pointerId)
         {

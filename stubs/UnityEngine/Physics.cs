@@ -204,7 +204,7 @@ namespace UnityEngine
         {
             normal = Vector2.zero;
             Vector3 lo = transform.InverseTransformPoint(origin) - (Vector3)offset;
-            Vector3 ld = transform.InverseTransformPoint((Vector3)(origin + direction)) - (Vector3)offset - lo;
+            Vector3 ld = transform.InverseTransformPoint(origin + direction) - (Vector3)offset - lo;
             if (!BoxCollider.Do_SlabTest(new[] { lo.x, lo.y }, new[] { ld.x, ld.y }, new[] { size.x * 0.5f, size.y * 0.5f }, maxDistance, out distance, out int axis, out float side))
                 return false;
             normal = ((Vector2)(transform.rotation * (axis == 0 ? new Vector3(side, 0f, 0f) : new Vector3(0f, side, 0f)))).normalized;
@@ -217,7 +217,7 @@ namespace UnityEngine
             max = new Vector2(float.MinValue, float.MinValue);
             for (int i = 0; i < 4; i++)
             {
-                Vector3 c = transform.TransformPoint((Vector3)(offset + new Vector2((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y) * 0.5f));
+                Vector3 c = transform.TransformPoint(offset + new Vector2((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y) * 0.5f);
                 min = new Vector2(Mathf.Min(min.x, c.x), Mathf.Min(min.y, c.y));
                 max = new Vector2(Mathf.Max(max.x, c.x), Mathf.Max(max.y, c.y));
             }
