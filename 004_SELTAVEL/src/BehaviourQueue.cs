@@ -47,8 +47,8 @@ namespace SELTAVEL
     {
         public Instance_Building BuildingTarget { get; private set; }
 
-        private IEnumerable<Vector2Int> gridPositionTargets = Enumerable.Empty<Vector2Int>();
-        private IEnumerable<Instance_Building> buildingTargets = Enumerable.Empty<Instance_Building>();
+        private IEnumerable<Vector2Int> gridPositionTargets;
+        private IEnumerable<Instance_Building> buildingTargets;
 
         private bool hasRetried;
 
