@@ -95,8 +95,8 @@ namespace Tests
             do_Play(() =>
             {
                 do_Commands("click MainMenuButton", "wait 1");
-                foreach (string report in new[] { "first", "second" })
-                    do_Commands("click bugReportButton", "wait 1", "type inputField " + report, "click submitButton", "wait 2", "click okayButton", "wait 1");
+                do_Commands("click bugReportButton", "wait 1", "type inputField first", "click submitButton", "wait 2", "click okayButton", "wait 1");
+                do_Commands("click bugReportButton", "wait 1", "click includeSaveFileToggle/button", "type inputField second", "click submitButton", "wait 2", "click okayButton", "wait 1");
             });
             EngineLoop.Do_Reset();
             GameScenes.Do_Register();
@@ -104,6 +104,11 @@ namespace Tests
             do_Commands("wait 1", "click defaultButton", "wait 1", "type usernameInputField docent", "type passwordInputField zadel-42", "click loginButton", "wait 3");
             Assert.Equal(2, Object.FindObjectsByType<Window_BugReportViewer_Listing>(FindObjectsSortMode.None).Length);
             Assert.False(Program.Do_Command("click toggleHiddenButton"));
+
+            // The second went without its save (the toggle switched off): nothing to run.
+            do_Commands("click openSaveFileButton", "wait 3");
+            Assert.Equal("SaveFile is null", GameObject.Find("messageText").GetComponent<TMPro.TMP_Text>().text);
+            do_Commands("click okayButton", "wait 1");
 
             do_Commands("click setHandledButton", "wait 1");
             Window_BugReportViewer_Listing[] shown = Object.FindObjectsByType<Window_BugReportViewer_Listing>(FindObjectsSortMode.None);

@@ -8,8 +8,8 @@ using DG.Tweening;
 namespace SELTAVEL
 {
 	/// <summary>
-	/// Sends the report text with the current save attached. Submitting blocks the window until the
-	/// popup appears.
+	/// Sends the report text, with the current save attached while the toggle is on. Submitting
+	/// blocks the window until the popup appears.
 	/// </summary>
 	public class Window_BugReporter : Window
 	{
@@ -32,7 +32,7 @@ namespace SELTAVEL
 
 			submitButton.onButtonPressed.AddListener(on_SubmitButton);
 
-			// Defaults to on. The save is attached whatever the toggle says.
+			// Defaults to on.
 			includeSaveFileToggle.Do_SetSelected(true);
 		}
 
@@ -57,7 +57,8 @@ namespace SELTAVEL
 			await DataCraft.ImmediateSaveNewNodeAsync(bugReport);
 
 			// upload file
-			await bugReport.Save.UploadFileAsync(saveFileBytes, "stable_success_savefile.json", bugReport);
+			if (includeSaveFileToggle.Get_IsSelected())
+				await bugReport.Save.UploadFileAsync(saveFileBytes, "stable_success_savefile.json", bugReport);
 
 			// show pop up
 			Window_Popup.Show(new LocString("Localization_Windows", "[WIN_BUGREPORT_THANK]"), true);
